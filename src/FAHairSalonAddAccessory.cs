@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class FAHairSalonAddAccessory : MonoBehaviour, IFlowActionMono
+{
+	public Accessory.Data Accessory
+	{
+		get;
+		set;
+	}
+
+	public FlowActionResult Execute(FlowState in_state)
+	{
+		return Execute(in_state, Accessory);
+	}
+
+	public static FlowActionResult Execute(FlowState in_state, Accessory.Data in_accessory)
+	{
+		FSHairSalonAccessorize fSHairSalonAccessorize = in_state as FSHairSalonAccessorize;
+		// Does nothing outside the accessorize state or with no accessory set.
+		if (fSHairSalonAccessorize == null || in_accessory == null)
+		{
+			return FlowActionResult.NOT_EXECUTED;
+		}
+		fSHairSalonAccessorize.CreateAccessory(in_accessory);
+		return FlowActionResult.EXECUTED;
+	}
+}

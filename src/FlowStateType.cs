@@ -1,0 +1,89 @@
+/// <summary>
+/// NONE is -1 so SPLASH is 0. Values are positional, so inserting an entry shifts every later value
+/// and COUNT. New types should be added before COUNT, which must stay last.
+/// </summary>
+public enum FlowStateType
+{
+    NONE = -1,
+    SPLASH,
+    AGE_GATE,
+    LOBBY_START,
+    INTRO,
+
+    LOBBY_MAIN,
+    LOBBY_CUSTOMER,
+
+    HAIR_SALON_MAIN,
+	HAIR_SALON,
+	HAIR_SALON_ACCESSORIZE,
+	HAIR_SALON_DESIGN,
+	HAIR_SALON_CUT,
+	HAIR_SALON_WASH,
+	HAIR_SALON_STYLE,
+	HAIR_SALON_COLOR,
+	HAIR_SALON_PHOTO,
+
+    MAKEUP_MAIN,
+    MAKEUP_SALON_PHOTO,
+
+    NAILS_MAIN,
+    NAILS_HAND,
+    NAILS_NAIL,
+    NAIL_SALON_PHOTO,
+
+    DRESSUP_MAIN,
+    DRESSUP_PHOTO,
+
+    SELFIE,
+    SELFIE_VIDEO,
+
+    PHOTO,
+    PHOTO_STICKERS,
+
+	EVENT_MAIN,
+	EVENT_CAPTURE,
+	EVENT_PHOTO,
+	EVENT_SHARE,
+	EVENT_REWARD,
+	SPOOKYGRAM,
+	SPOOKYGRAM_CREATE_IMAGE,
+	SPOOKYGRAM_CREATE_VIDEO,
+    SPOOKYGRAM_DELETE,
+
+    STORE,
+    STORE_HAIR,
+    STORE_MAKEUP,
+    STORE_DRESSUP,
+
+    MORE_APPS,
+    INFORMATION,
+    PRIVACY_POLICY,
+    FOR_PARENTS,
+    CREDITS,
+    REWARD_VIDEO,
+    RATE,
+    HELP,
+    TUTORIAL,
+
+    AD,
+    AD_SESSIONSTART,
+    AD_SCENETRANSITIONS,
+    AD_INSCENE,
+    AD_MOREAPPS,
+    AD_REWARDVIDEO,
+
+    PURCHASE_DIALOG,
+    ALERT,
+    DEBUG,
+    YES_NO_DIALOG,
+    OK_DIALOG,
+    WAITING_SCREEN,
+
+    CHARACTERSELECT_MAIN,
+    EVENT_GIFTBOX,
+    EVENT_UNLOCK_INSTRUCTION,
+    LOBBY_PROMO,
+
+    // meta
+    COUNT
+}

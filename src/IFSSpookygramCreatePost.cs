@@ -1,0 +1,7 @@
+/// <summary>
+/// Confirms a pending post.
+/// </summary>
+public interface IFSSpookygramCreatePost
+{
+	void ConfirmPost();
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Only COINS is mapped; every other type yields an empty string.
+/// </summary>
+public static class InventoryItemTypeUtils
+{
+	public static string GetSpriteKeyForItem(InventoryItemType type)
+	{
+		switch (type)
+		{
+			case InventoryItemType.COINS:
+				return "Coins";
+		}
+		return string.Empty;
+	}
+
+	public static string GetDisplayName(InventoryItemType type)
+	{
+		switch (type)
+		{
+			case InventoryItemType.COINS: 
+				return "Silver Coins";
+		}
+		return string.Empty;
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using System;
+
+public enum NailsCategory
+{
+    POLISH,
+    EXTENSIONS_BASIC,
+    EXTENSIONS_BLING,
+    STICKERS_PATTERN,
+    STICKERS_BLING,
+    STICKERS_GRAPHIC,
+    BUNDLE,
+    COUNT,
+};
+
+public class NailsData
+{
+    public string Image { get; private set; }
+    public string Category { get; private set; }
+    public string IconKey { get; private set; }
+    public string PairedKey { get; private set; }
+
+    /// <summary>
+    /// COUNT marks "not parsed yet" and also stands for an unknown category.
+    /// </summary>
+    NailsCategory m_category = NailsCategory.COUNT;
+
+    /// <summary>
+    /// Matches the category text case-insensitively via upper case; an unknown value stays COUNT
+    /// and is re-checked on every call.
+    /// </summary>
+    public NailsCategory GetCategory()
+    {
+        if (m_category == NailsCategory.COUNT && Enum.IsDefined(typeof(NailsCategory), Category.ToUpper()))
+        {
+            m_category = (NailsCategory)Enum.Parse(typeof(NailsCategory), Category.ToUpper());
+        }
+        return m_category;
+    }
+}

@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class UIFormatUtils
+{
+    private static readonly Color k_goodCol = new Color(0.550f, 0.8f, 0.165f);
+    private static readonly Color k_badCol = new Color(0.8f, 0.240f, 0.240f);
+
+    /// <summary>
+    /// Positives get '+' and others a space, since negatives carry their own '-'. For example, 5
+    /// gives "+5", -3 gives " -3", and 0 gives " 0".
+    /// </summary>
+    public static string ToDiffString<T>(T val) where T : System.IComparable
+    {
+        char symbol = ' ';
+
+        if(val.CompareTo(default(T)) > 0)
+        {
+            symbol = '+';
+        }       
+
+        return string.Format("{0}{1}", symbol, val);
+    }
+
+    public static string ToDiffPercentageString(float val)
+    {
+        char symbol = ' ';
+
+        if(val > 0.0f)
+        {
+            symbol = '+';
+        }
+
+        // A fraction becomes a whole percent, so 0.25 gives "+25%".
+        return string.Format("{0}{1}%", symbol, Mathf.RoundToInt(val * 100.0f));
+    }
+
+    /// <summary>
+    /// Zero is always white.
+    /// </summary>
+    public static Color ToDiffColour<T>(T val, bool positiveGood) where T : System.IComparable
+    {
+        if(val.CompareTo(default(T)) > 0)
+        {
+            return(positiveGood ? k_goodCol : k_badCol);
+        }
+        else if(val.CompareTo(default(T)) < 0)
+        {
+            return(positiveGood ? k_badCol : k_goodCol);
+        }
+        else
+        {
+            return(Color.white);
+        }
+    }
+}

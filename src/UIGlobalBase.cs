@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to UIBase; exists as its own type.
+/// </summary>
+public class UIGlobalBase : UIBase
+{
+    public UIGlobalBase() { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIHairSalonCut : UIHairSalonSubScene
+{
+    private const string k_name = "UIHairSalon-Cut";
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIHairSalonDesign : UIHairSalonSubScene
+{
+    private const string k_name = "UIHairSalon-Design";
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIHairSalonStyle : UIHairSalonSubScene
+{
+    private const string k_name = "UIHairSalon-Style";
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIHairSalonWash : UIHairSalonSubScene
+{
+    private const string k_name = "UIHairSalon-Wash";
+}
