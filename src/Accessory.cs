@@ -98,7 +98,7 @@ public class Accessory : MonoBehaviour
     HairService hair_service = director.GetService<HairService>();
     CharacterAvatarService avatar_service = director.GetService<CharacterAvatarService>();
 
-    Customer customer = GlobalDirector.Service<GameService>().GetGame().GetActiveCustomer();
+    Game.Customer customer = GlobalDirector.Service<GameService>().GetGame().GetActiveCustomer();
     CharacterAvatar avatar = avatar_service.TryGetAvatar(customer.GetCharacter());
     CharacterAttachments attach = avatar.Attachments;
 
@@ -127,7 +127,7 @@ public class Accessory : MonoBehaviour
 
       for (int i = 0; i < hair_roots.Count; ++i)
       {
-        if ((hair_roots[i].Strand != null) && (hair_roots[i].StrandType == HairPlacement.SURFACE))
+        if ((hair_roots[i].Strand != null) && (hair_roots[i].StrandType == HairStrand.StrandType.FRONT))
           surface_strands.Add(hair_roots[i].Strand);
       }
 

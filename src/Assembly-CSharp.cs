@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using TabTale.Plugins.PSDK;
 using LordeRix;
 using UnityEngine;
+using Application = UnityEngine.Application;
 
 public class PSDKService : Service
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Spine;
 using Spine.Unity;
+using LordeRix;
 
 /// <summary>
 /// Wraps a Spine skeleton: name-prefixed animation lookup, track control, and iris bones offset

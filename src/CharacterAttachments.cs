@@ -131,7 +131,7 @@ public class CharacterAttachments
 			Attachment nextAttachment = Attachments[ i ];
 			nextAttachment.Update();
 
-			if ( nextAttachment.State == Attachment.AttachmentState.DESTROYED )
+			if ( nextAttachment.State == Attachment.AttachmentState.NONE )
 			{
 				// Remove any accessory or sticker with this attachment
 				int index = Accessories.FindIndex( ( Accessory accessory ) => ( nextAttachment == accessory.Attachment ) );

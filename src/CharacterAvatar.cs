@@ -1,6 +1,5 @@
 using Spine.Unity;
 using System;
-using Tags.ExtendedTaggedResources;
 using LordeRix;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Tags.ExtendedTaggedResources;
 using LordeRix;
 using UnityEngine;
 
@@ -54,7 +53,7 @@ public class CharacterAvatarService : Service
 		}
 	}
 
-	public CharacterAvatar CreateAvatar(Character in_char, CharacterAttachments.AttachmentPolicy attachmentPolicy, CharacterBody.ClothingMode clothingMode, CharacterAvatar.HairMode hairMode, int in_editFlags, Vector3? worldPosition = null, Vector3? localScale = null, CharacterAnimationSettings animationSettings = null)
+	public CharacterAvatar CreateAvatar(Character in_char, CharacterAttachments.AttachmentPolicy attachmentPolicy = CharacterAttachments.AttachmentPolicy.ALLOW_ALL, CharacterBody.ClothingMode clothingMode = CharacterBody.ClothingMode.NORMAL, CharacterAvatar.HairMode hairMode = CharacterAvatar.HairMode.NORMAL, int in_editFlags = 0, Vector3? worldPosition = null, Vector3? localScale = null, CharacterAnimationSettings animationSettings = null)
 	{
 		// Names must be unique: a second avatar for a character with the same name returns null
 		// and creates nothing.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using TabTale.Plugins.PSDK;
 using LordeRix;
-using PSDKService = PlatformSpecific.PSDKService;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 
 /// <summary>
@@ -147,7 +147,7 @@ public class FSAd : FSGMAD
 		// READY keeps the state presenting until the ad reports it was shown or closed; SHOWING
 		// and FINISHED both let it go on to active.
 		if(m_adState == AdState.FAILED_NOT_READY || m_adState == AdState.SHOWING || m_adState == AdState.FINISHED)
-			m_fsm.ExecuteAction((int)FlowState.Action.PRESENT_FINISHED);
+			m_fsm.ExecuteAction((int)FlowStateFSM.Action.PRESENT_COMPLETE);
 	}
 
 	public override void UpdateActiveState ()

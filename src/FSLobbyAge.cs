@@ -1,4 +1,5 @@
 using UnityEngine;
+using LordeRix;
 
 /// <summary>
 /// Modal age picker shown on top of the main lobby; it closes itself only once a positive age has

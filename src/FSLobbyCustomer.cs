@@ -68,7 +68,7 @@ public class FSLobbyCustomer : FSGMAD
 
 		// update store button visibility
 		LobbyDirector lobbyDirector = LobbyDirector.GetLobbyDirectorInstance();
-		LobbyState lobbyPersistentState = lobbyDirector.GetLobbyPersistentState();
+		FSLobbyPersistent lobbyPersistentState = lobbyDirector.GetLobbyPersistentState();
 		// Refreshed on both presenting and foregrounding, since a purchase made in a pushed state
 		// can change whether locked packs remain.
 		lobbyPersistentState.UpdateStoreButtonVisibility();
@@ -80,7 +80,7 @@ public class FSLobbyCustomer : FSGMAD
 		
 		// update store button visibility
 		LobbyDirector lobbyDirector = LobbyDirector.GetLobbyDirectorInstance();
-		LobbyState lobbyPersistentState = lobbyDirector.GetLobbyPersistentState();
+		FSLobbyPersistent lobbyPersistentState = lobbyDirector.GetLobbyPersistentState();
 		lobbyPersistentState.UpdateStoreButtonVisibility();
 	}
 
@@ -239,7 +239,7 @@ public class FSLobbyCustomer : FSGMAD
             m_uiLobbyCustomer.SetButtonStatus(
 				activityType, 
 				true, 
-				activityIsAvailable == true ? UIButtonStatus.LockType.NONE : UIButtonStatus.LockType.LOCKED, 
+				activityIsAvailable == true ? UIButtonStatus.LockType.NONE : UIButtonStatus.LockType.GENERIC, 
 				activityIsValidated
 			);
         }

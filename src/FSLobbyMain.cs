@@ -1,5 +1,6 @@
 using UnityEngine;
 using TabTale;
+using LordeRix;
 
 /// <summary>
 /// Entry lobby state: presents the active customer, then hands straight over to LOBBY_CUSTOMER once

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TabTale;
+using LordeRix;
 
 /// <summary>
 /// Global lobby layer holding the persistent UI; checks its command map first, then handles

@@ -1,6 +1,7 @@
 using UnityEngine;
 using LordeRix;
 using A2Store;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Sale popup for one product: logs shown, clicked and dismissed analytics, runs the purchase and
@@ -104,7 +105,7 @@ public class FSLobbyPromo : FSGeneric
 
         // A transaction that has left NONE is finished; it is reported once and then cleared so it
         // is not shown again.
-        if (m_currentTransaction != null && m_currentTransaction.CurrentState != IAPService.Transaction.State.NONE)
+        if (m_currentTransaction != null && m_currentTransaction.CurrentState != IAPService.Transaction.State.PENDING)
         {
             m_uiPromo.HideLoading(0f);
             ShowPurchaseFinishedDialogue(m_currentTransaction);

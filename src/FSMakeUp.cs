@@ -59,7 +59,7 @@ public class FSMakeUp : FSActivity
             MakeUpActivityType.EYELASHES,
             new CharacterMakeUp.Regions[] { CharacterMakeUp.Regions.EYELASH_LEFT, CharacterMakeUp.Regions.EYELASH_RIGHT },
             new string[] { "eyelash_left", "eyelash_right" },
-            TextureRegion.GenerateRoundBrush(80, 80, 40f, 40f, 1f, 1f),
+            TextureRegion.GenerateRoundBrush(80, 80, 40f, 40f, 1f, 1f, false),
             "MakeUp_EYELASHES",
             k_eyesOpenSectionAnims,
             CharacterMakeUp.GetEyelashName(avatar.Char.Char),
@@ -71,7 +71,7 @@ public class FSMakeUp : FSActivity
             MakeUpActivityType.LIPSTICK_COLOUR,
             new CharacterMakeUp.Regions[] { CharacterMakeUp.Regions.LIP_TOP, CharacterMakeUp.Regions.LIP_BOTTOM },
             new string[] { "lip_top", "lip_bottom" },
-            TextureRegion.GenerateRoundBrush(64, 64, 10f, 32f, 1f, 1f),
+            TextureRegion.GenerateRoundBrush(64, 64, 10f, 32f, 1f, 1f, false),
             "MakeUp_LIPS",
             k_eyesOpenSectionAnims,
             CharacterMakeUp.GetLipGradientName(avatar.Char.Char),
@@ -83,7 +83,7 @@ public class FSMakeUp : FSActivity
             MakeUpActivityType.LIPSTICK_PATTERN,
             new CharacterMakeUp.Regions[] { CharacterMakeUp.Regions.LIP_TOP, CharacterMakeUp.Regions.LIP_BOTTOM },
             new string[] { "lip_top", "lip_bottom" },
-            TextureRegion.GenerateRoundBrush(64, 64, 10f, 32f, 1f, 1f),
+            TextureRegion.GenerateRoundBrush(64, 64, 10f, 32f, 1f, 1f, false),
             "MakeUp_LIPS",
             k_eyesOpenSectionAnims,
             true
@@ -94,7 +94,7 @@ public class FSMakeUp : FSActivity
             MakeUpActivityType.EYEBROWS,
             new CharacterMakeUp.Regions[] { CharacterMakeUp.Regions.EYEBROW_LEFT, CharacterMakeUp.Regions.EYEBROW_RIGHT },
             new string[] { "eyebrow_left", "eyebrow_right" },
-            TextureRegion.GenerateRoundBrush(64, 64, 10f, 32f, 1f, 1f),
+            TextureRegion.GenerateRoundBrush(64, 64, 10f, 32f, 1f, 1f, false),
             "MakeUp_EYEBROWS",
             k_eyesOpenSectionAnims,
             CharacterMakeUp.GetBrowGradientName(avatar.Char.Char),
@@ -106,11 +106,11 @@ public class FSMakeUp : FSActivity
         // different types.
         m_activities = new IMakeUpActivity[] {
             eyelashesActivity,
-            new MakeUpActivityEyeliner(avatar, TextureRegion.GenerateRoundBrush(60, 60, 2f, 30f, 1f, 1f)),
+            new MakeUpActivityEyeliner(avatar, TextureRegion.GenerateRoundBrush(60, 60, 2f, 30f, 1f, 1f, false)),
             lipstickColourActivity,
             lipstickPatternActivity,
             eyebrowActivity,
-            new MakeUpActivityEyeshadow(m_avatar, TextureRegion.GenerateRoundBrush(60, 60, 2f, 30f, 1f, 1f)),
+            new MakeUpActivityEyeshadow(m_avatar, TextureRegion.GenerateRoundBrush(60, 60, 2f, 30f, 1f, 1f, false)),
             new MakeUpActivityTextureSwap(m_avatar, animService),
             new MakeUpActivityStickers(m_avatar)
         };
@@ -364,7 +364,7 @@ public class FSMakeUp : FSActivity
     {
         if (m_avatar.Char != null)
         {
-            m_avatar.Char.Save(CustomerPersistence.PersistenceHistoryDepth.IN_PROGRESS_SAVE_NEXT);
+            m_avatar.Char.Save(Character.k_saveMakeUpFlag);
             return true;
         }
         return false;

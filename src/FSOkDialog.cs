@@ -71,7 +71,7 @@ public class FSOkDialog : FlowState
         base.StartDismissingState();
         // Dismissing without a confirm denies a still outstanding transaction, so the caller
         // always gets an answer.
-        if (m_invocationTransaction != null && m_invocationTransaction.state == transaction.TransactionState.OUTSTANDING)
+        if (m_invocationTransaction != null && m_invocationTransaction.state == FlowTransaction.State.PENDING)
         {
             m_invocationTransaction.Deny();
         }

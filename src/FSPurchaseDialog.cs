@@ -66,7 +66,7 @@ public class FSPurchaseDialog : FlowState
 		base.StartDismissingState();
 
 		// Slow purchase or no purchase was made and we're closing. Deny.
-		if (m_invocationTransaction != null && m_invocationTransaction.state == FlowInvocationTransaction.State.PENDING)
+		if (m_invocationTransaction != null && m_invocationTransaction.state == FlowTransaction.State.PENDING)
 		{
 			m_invocationTransaction.Deny();
 		}

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using PlatformSpecific;
 
 public class FSSplash : FSGeneric
 {

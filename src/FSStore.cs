@@ -3,6 +3,7 @@ using UnityEngine;
 using LordeRix;
 
 using Tabtale.TTPlugins;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Modal store that lists IAP products, starts purchases and restores, and shows a result dialog
@@ -139,7 +140,7 @@ public class FSStore : FlowState
 
 		// Check if the recent transaction failed or succeeded.
 		// Show a dialogue to inform the user.
-		if (m_currentTransaction != null && m_currentTransaction.CurrentState != IAPService.Transaction.State.PROCESSING )
+		if (m_currentTransaction != null && m_currentTransaction.CurrentState != IAPService.Transaction.State.PENDING )
 		{
 			m_storeUI.HideLoading(0.0f);
 			ShowPurchaseFinishedDialogue(m_currentTransaction);
@@ -156,7 +157,7 @@ public class FSStore : FlowState
 		switch (m_lastKnownIAPState) 
 		{
 		case IAPService.State.INITIALISING:
-			m_storeUI.ShowLoading("TEXT_FETCHING_STORE_ITEMS", true);
+			m_storeUI.ShowLoading("TEXT_FETCHING_STORE_ITEMS", true, 0.6f);
 			break;
 		case IAPService.State.INITIALISE_FAILED_DISABLED: // No service 
 			GetFlowService().PushState(new FSOkDialog("TITLE_FAILED", "TEXT_STORE_DISABLED"));  
@@ -171,7 +172,7 @@ public class FSStore : FlowState
 			m_storeUI.ShowItems(IAPUtils.PriorityFilterSort(m_iapService.GetAvailableItems(), m_mainProductId));
 			break;
 		case IAPService.State.RESTORING:
-			m_storeUI.ShowLoading("TEXT_RESTORING_STORE_ITEMS");
+			m_storeUI.ShowLoading("TEXT_RESTORING_STORE_ITEMS", false, 0.6f);
 			break;
 		case IAPService.State.PURCHASING:
 			// Needs a current transaction and a text key entry for its product id; with neither

@@ -75,7 +75,7 @@ public class FSYesNoDialog : FlowState
 		base.StartDismissingState();
 
 		// Nothing was confirmed and we're closing. Deny.
-		if (m_invocationTransaction != null && m_invocationTransaction.state == FlowInvocationTransaction.State.PENDING)
+		if (m_invocationTransaction != null && m_invocationTransaction.state == FlowTransaction.State.PENDING)
 		{
 			m_invocationTransaction.Deny();
 		}

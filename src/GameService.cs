@@ -1,5 +1,6 @@
 using UnityEngine;
 using LordeRix;
+using Time = UnityEngine.Time;
 
 public class GameService : Service
 {

@@ -290,7 +290,7 @@ public class HairHead : MonoBehaviour
 				
 				Color[] colors = ColourGradientBank.GetInstance().GetGradient( CharacterUtils.CharacterToDefaultColourGradientName(Char.Char) ).Colors;
 				
-				StubbleTexture.Initialize( colors );
+				StubbleTexture.Initialize( colors, false );
 
 				m_stubble.Initialize( StubbleTexture );
 

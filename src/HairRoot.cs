@@ -388,7 +388,7 @@ public class HairRoot : MonoBehaviour
         strand.StrandTex.InitTextureMode(m_textureMode);
         // Only randomly instantiated textures are reinitialised, with straight pattern and the
         // root colours; other textures keep what the saved strand data gave them.
-        if (Tex.Texture.Instantiation == HairTextureSet.Instantiations.Random)
+        if (Tex.Texture.Instantiation == CustomisableTexture.InstantiationType.NEW)
         {
             strand.StrandTex.Init(strand.Length / strand.MaxLength, m_rootColors, HairTextureSet.Patterns.PatternType.Straight);
         }

@@ -598,7 +598,7 @@ public partial class HairStrand
     
     public void Shave (bool in_buzz) {
         Root.RemoveStrand ();
-        Root.SetState (in_buzz ? HairRoot.RootState.Buzzed : HairRoot.RootState.Empty);
+        Root.SetState (in_buzz ? HairRoot.RootState.STUBBLE : HairRoot.RootState.BALD);
         RemoveRoot();
         DestroyStrand ();
     }
@@ -1292,6 +1292,52 @@ public partial class HairStrand
 	}
 
     #endregion
+
+    /// <summary>
+    /// Intersects the line p1 + t (p2 - p1), for t in [in_tMin, in_tMax], with the circle of
+    /// radius in_radius about in_centre. Returns the number of points found (0 to 2); the nearer
+    /// to p1 comes first.
+    /// </summary>
+    private static int FindLineCircleIntersections(Vector2 in_centre, float in_radius, Vector2 in_p1, Vector2 in_p2,
+        out Vector2 out_intersection1, out Vector2 out_intersection2, float in_tMin, float in_tMax)
+    {
+        out_intersection1 = Vector2.zero;
+        out_intersection2 = Vector2.zero;
+
+        Vector2 d = in_p2 - in_p1;
+        Vector2 f = in_p1 - in_centre;
+        float a = Vector2.Dot(d, d);
+        float b = 2f * Vector2.Dot(f, d);
+        float c = Vector2.Dot(f, f) - in_radius * in_radius;
+        float discriminant = b * b - 4f * a * c;
+        if (a == 0f || discriminant < 0f)
+        {
+            return 0;
+        }
+
+        float root = Mathf.Sqrt(discriminant);
+        float t1 = (-b - root) / (2f * a);
+        float t2 = (-b + root) / (2f * a);
+        int count = 0;
+        if (t1 >= in_tMin && t1 <= in_tMax)
+        {
+            out_intersection1 = in_p1 + t1 * d;
+            count++;
+        }
+        if (discriminant > 0f && t2 >= in_tMin && t2 <= in_tMax)
+        {
+            if (count == 0)
+            {
+                out_intersection1 = in_p1 + t2 * d;
+            }
+            else
+            {
+                out_intersection2 = in_p1 + t2 * d;
+            }
+            count++;
+        }
+        return count;
+    }
 
 	#region Debug
 

@@ -108,7 +108,7 @@ public class HairStubbleTexture
         m_saving.PrepareDefaultWorkRegion();
         // as the array regions are plonked onto the region on the spine object
         // they need to be flipped
-        if (forceNew == true || m_texture.Instantiation == CustomisableTexture.InstantiationState.NEW)
+        if (forceNew == true || m_texture.Instantiation == CustomisableTexture.InstantiationType.NEW)
 		{
             m_display.PrepareDefaultWorkRegion();
             m_display.ColorIndexedFill(m_pattern, initColour);

@@ -3,6 +3,7 @@ using LordeRix;
 using TabTale;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Wraps PSDK billing: builds the product list once billing starts, and tracks one transaction at a

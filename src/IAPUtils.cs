@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using IAPService;
+using static IAPService;
 using LordeRix;
 using UnityEngine;
 using System;

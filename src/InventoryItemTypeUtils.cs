@@ -2,7 +2,7 @@ using UnityEngine;
 
 
 /// <summary>
-/// Only COINS is mapped; every other type yields an empty string.
+/// Only CURRENCY is mapped; every other type yields an empty string.
 /// </summary>
 public static class InventoryItemTypeUtils
 {
@@ -10,7 +10,7 @@ public static class InventoryItemTypeUtils
 	{
 		switch (type)
 		{
-			case InventoryItemType.COINS:
+			case InventoryItemType.CURRENCY:
 				return "Coins";
 		}
 		return string.Empty;
@@ -20,7 +20,7 @@ public static class InventoryItemTypeUtils
 	{
 		switch (type)
 		{
-			case InventoryItemType.COINS: 
+			case InventoryItemType.CURRENCY: 
 				return "Silver Coins";
 		}
 		return string.Empty;

@@ -1,5 +1,6 @@
 using LordeRix;
 using UnityEngine;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Lobby scene: registers the lobby static states and chooses the first screen from the saved game.
@@ -29,8 +30,7 @@ public class LobbyDirector: LocalDirector
     
     protected override string GetDirectorName()
     {
-        // Returns the same name as MainDirector.
-        return "MainDirector";
+        return "LobbyDirector";
     }
 
     protected override void OnRegisteringLocalServices()

@@ -101,7 +101,7 @@ public class LobbySceneController : MonoBehaviour {
         // validate game service is valid
         Game game = LordeRix.GlobalDirector.Service<GameService>().GetGame();
 
-		if (game.State == Game.Mode.DISABLED)
+		if (game.State == Game.GameState.VACANT)
 			return;
 
         MoveCharacterBehindDoor();

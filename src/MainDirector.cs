@@ -1,5 +1,6 @@
 using LordeRix;
 using UnityEngine;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Entry scene: registers flow and video services and pushes the splash state.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using LordeRix;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 /// <summary>
 /// Paints a pattern onto two mirrored regions: each dab combines a fixed per-character luminance
@@ -253,16 +254,16 @@ public class MakeUpActivityPatternPainting : IMakeUpActivity
 	{
 		// All four regions must share the same work rectangle, since the brushes read and write
 		// them at the same coordinates.
-		m_luminanceRegions[regionIdx].PrepareWorkRegion(x, y, w, h, selectRegion: false);
-		m_patternRegions[regionIdx].PrepareWorkRegion(x, y, w, h, selectRegion: false);
-		m_savingRegions[regionIdx].PrepareWorkRegion(x, y, w, h, selectRegion: false);
-		m_displayRegions[regionIdx].PrepareWorkRegion(x, y, w, h, selectRegion: false);
+		m_luminanceRegions[regionIdx].PrepareWorkRegion(x, y, w, h);
+		m_patternRegions[regionIdx].PrepareWorkRegion(x, y, w, h);
+		m_savingRegions[regionIdx].PrepareWorkRegion(x, y, w, h);
+		m_displayRegions[regionIdx].PrepareWorkRegion(x, y, w, h);
 		// The saving region must be brushed first; the display region copies from its freshly
 		// painted work array.
 		m_savingRegions[regionIdx].PatternBrush(m_luminanceRegions[regionIdx], m_patternRegions[regionIdx], m_brush, brushX, brushY);
 		m_displayRegions[regionIdx].ArrayBrush(m_savingRegions[regionIdx], m_brush, brushX, brushY);
-		m_savingRegions[regionIdx].PushWorkArray(useTimer: false);
-		m_displayRegions[regionIdx].PushWorkArray(useTimer: false);
+		m_savingRegions[regionIdx].PushWorkArray();
+		m_displayRegions[regionIdx].PushWorkArray();
 	}
 
 	public void OnStop()

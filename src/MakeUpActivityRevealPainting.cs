@@ -2,6 +2,7 @@ using System;
 using LordeRix;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 /// <summary>
 /// Paints by revealing the selected palette texture: the read regions hold the palette, and each
@@ -216,8 +217,8 @@ public class MakeUpActivityRevealPainting : IMakeUpActivity
 			// The read region is only a source; its work array is dropped so the palette itself is
 			// never changed.
 			m_readRegions[i].DiscardWorkArray();
-			m_savingRegions[i].PushWorkArray(useTimer: false);
-			m_displayRegions[i].PushWorkArray(useTimer: false);
+			m_savingRegions[i].PushWorkArray();
+			m_displayRegions[i].PushWorkArray();
 			if (m_audioInstanceIDPaint == int.MinValue)
 			{
 				m_audioInstanceIDPaint = GlobalDirector.Service<AudioService>().Play2DSound("SFX_Tool_Use_" + m_supportedActivity.ToString());
@@ -245,7 +246,7 @@ public class MakeUpActivityRevealPainting : IMakeUpActivity
 		int num3 = Mathf.Min(xmax, region.w);
 		int ymin2 = Mathf.Max(ymin, 0);
 		int num4 = Mathf.Min(ymax, region.h);
-		region.PrepareWorkRegion(xmin2, ymin2, num3 - xmin2, num4 - ymin2, selectRegion: false);
+		region.PrepareWorkRegion(xmin2, ymin2, num3 - xmin2, num4 - ymin2);
 		out_brushX = xmin - xmin2;
 		out_brushY = ymin - ymin2;
 	}

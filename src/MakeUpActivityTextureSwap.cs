@@ -51,7 +51,7 @@ public class MakeUpActivityTextureSwap : IMakeUpActivity
         // message below is still sent for a manual pick.
         if (data != null)
         {
-            m_avatar.Char.Save(Character.Section.MAKE_UP);
+            m_avatar.Char.Save(Character.k_saveMakeUpFlag);
 
             m_animService.HandleEvent(CharacterAnimationService.EventTrigger.SUCCESS);
 

@@ -1,18 +1,6 @@
 using UnityEngine;
 using System;
 
-public enum NailsCategory
-{
-    POLISH,
-    EXTENSIONS_BASIC,
-    EXTENSIONS_BLING,
-    STICKERS_PATTERN,
-    STICKERS_BLING,
-    STICKERS_GRAPHIC,
-    BUNDLE,
-    COUNT,
-};
-
 public class NailsData
 {
     public string Image { get; private set; }

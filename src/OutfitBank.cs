@@ -3,21 +3,6 @@ using System.Collections.Generic;
 using LordeRix;
 using System.Linq;
 
-public enum OutfitCategory
-{
-    DRESS_LONG,
-    TOP,
-    TROUSERS,
-    SKIRT,
-    SHORTS,
-    SHOES,
-    BOOTS,
-    SOCKS,
-    NECKLACES,
-    EARRINGS,
-    COUNT,
-};
-
 public class OutfitBank
 {
     public Dictionary<string, OutfitData> Outfits = new Dictionary<string, OutfitData>();

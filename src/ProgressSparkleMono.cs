@@ -1,5 +1,5 @@
 using UnityEngine;
-using QDTService;
+using static QDTService;
 
 /// <summary>
 /// A sparkle that flies to a target, then counts its quantity down while dissolving, reporting

@@ -194,8 +194,8 @@ public class TextureRegion
 			}
 
 			// Switching rectangles saves pending edits only when the texture access level is at
-			// least WriteNonReadable; otherwise, or with in_discard, they are dropped.
-			if (in_discard || m_texture.Access < CustomisableTexture.TextureAccess.WriteNonReadable)
+			// least WRITE_NON_READABLE; otherwise, or with in_discard, they are dropped.
+			if (in_discard || m_texture.Access < CustomisableTexture.AccessType.WRITE_NON_READABLE)
 				DiscardWorkArray();
 			else
 				PushWorkArray(true);

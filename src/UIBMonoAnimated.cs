@@ -63,7 +63,7 @@ public class UIBMonoAnimated : UIBase
 		// PRESENTED fires once no child is tweening. That can be the first frame if none are.
 		if (AreMonosAnimating() == false)
 		{
-			m_fsm.ExecuteAction((int)FSMStateBase.State.PRESENTED);
+			m_fsm.ExecuteAction((int)FlowStateFSM.Action.PRESENT_COMPLETE);
 		}
 	}
 
@@ -78,7 +78,7 @@ public class UIBMonoAnimated : UIBase
 	{
 		if (AreMonosAnimating() == false)
 		{
-			m_fsm.ExecuteAction((int)FSMStateBase.State.DISMISSED);
+			m_fsm.ExecuteAction((int)FlowStateFSM.Action.DISMISS_COMPLETE);
 		}
 	}
 }

@@ -25,7 +25,7 @@ public class UICurtain : UIBase
     /// </summary>
     public void CloseImmediately()
     {
-        m_fsm.ExecuteAction((int)FSMStateBase.State.PRESENTING);
+        m_fsm.ExecuteAction((int)FlowStateFSM.Action.PRESENT);
         m_tween.UpdateWithDeltaX(k_duration);
         SetCurtainPositions(k_maxPos);
         m_fsm.UpdateFSM();
@@ -54,7 +54,7 @@ public class UICurtain : UIBase
         m_tween.Initialise(0f, k_duration, k_maxPos - 1f, k_maxPos, EasingType.QUAD_EASE_INOUT, EasingOption.NORMAL);
         SetCurtainPositions(k_maxPos - 1f);
 
-        GlobalDirector.Service<AudioService>().Play2DSound("UI_Transition", false);
+        GlobalDirector.Service<AudioService>().Play2DSound("UI_Transition");
     }
 
     public override void UpdatePresentingState()
@@ -64,7 +64,7 @@ public class UICurtain : UIBase
 
         if (m_tween.IsFinished())
         {
-            m_fsm.ExecuteAction((int)FSMStateBase.State.PRESENTED);
+            m_fsm.ExecuteAction((int)FlowStateFSM.Action.PRESENT_COMPLETE);
         }
     }
 
@@ -77,7 +77,7 @@ public class UICurtain : UIBase
         m_UIContainer.SetActive(true);
         m_tween.Initialise(0f, k_duration, k_maxPos, k_maxPos - 1f, EasingType.QUAD_EASE_INOUT, EasingOption.NORMAL);
 
-        GlobalDirector.Service<AudioService>().Play2DSound("UI_TransitionOut", false);
+        GlobalDirector.Service<AudioService>().Play2DSound("UI_TransitionOut");
     }
 
     public override void UpdateDismissingState()
@@ -87,7 +87,7 @@ public class UICurtain : UIBase
 
         if (m_tween.IsFinished())
         {
-            m_fsm.ExecuteAction((int)FSMStateBase.State.DISMISSED);
+            m_fsm.ExecuteAction((int)FlowStateFSM.Action.DISMISS_COMPLETE);
         }
     }
 

@@ -216,7 +216,7 @@ public class UIDressUp : UIActivity
                                 string currentPromotionThemeKey;
                                 bool promotionAvailable = ThemeBank.GetInstance().TryGetPriorityActivePromotion(out currentPromotionThemeKey);
 
-                                interleaverSort.Type = promotionAvailable && outfitData.ThemeKey == currentPromotionThemeKey ? (int)Interleaver.DefaultType.THEMED_EVENT : (int)Interleaver.DefaultType.THEMED;
+                                interleaverSort.Type = promotionAvailable && outfitData.ThemeKey == currentPromotionThemeKey ? IAPUtils.k_activePromoSortPatternValue : IAPUtils.k_inactivePromoSortPatternValue;
                             }
 
                             if(lockType == LockBank.LockType.REWARDVIDEO)

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using LordeRix;
-using LordeRix.IAPStore;
 
 /// <summary>
 /// Base for store tiles so the store can drive tiles of any layout through one interface.

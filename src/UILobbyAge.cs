@@ -1,5 +1,6 @@
 using LordeRix;
 using UnityEngine;
+using Time = UnityEngine.Time;
 
 /// <summary>
 /// Age picker carousel of 100 numbers that can be dragged, flung, snapped to a slot or spun; slot 0

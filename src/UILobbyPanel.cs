@@ -21,7 +21,7 @@ public class UILobbyPanel : UIBMonoAnimated
 		m_uiAppear.ShowUI(show: true);
 		base.StartPresentingState();
 		// Input stays off until the appear tween ends in UpdatePresentingState.
-		EnableInteraction(enable: false);
+		EnableInteraction(false);
 	}
 
 	public override void UpdatePresentingState()
@@ -29,7 +29,7 @@ public class UILobbyPanel : UIBMonoAnimated
 		m_UIContainer.SetActive(value: true);
 		if (!m_uiAppear.IsTweening())
 		{
-			EnableInteraction(enable: true);
+			EnableInteraction(true);
 			m_fsm.ExecuteAction(2);
 		}
 	}

@@ -1,6 +1,7 @@
 using LordeRix;
 using UnityEngine;
 using UnityEngine.UI;
+using Time = UnityEngine.Time;
 
 /// <summary>
 /// Promotion panel with prices, discount, description and a fading loading overlay.

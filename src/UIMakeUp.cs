@@ -3,6 +3,7 @@ using LordeRix;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 /// <summary>
 /// Makeup screen: builds one button per product, palette colour, sticker and eraser under the
@@ -398,8 +399,8 @@ public class UIMakeUp : UIActivity
                                 {
                                     string priorityPromotion;
                                     bool hasActivePromotion = ThemeBank.GetInstance().TryGetPriorityActivePromotion(out priorityPromotion);
-                                    interleaverSortType.Type = hasActivePromotion && makeUpData.ThemeKey == priorityPromotion ? (int)InterleaverSortType.ThemeStatus.EVENT_THEMED
-                                                                                                                : (int)InterleaverSortType.ThemeStatus.POSSIBLY_RELEVANT_THEMED;
+                                    interleaverSortType.Type = hasActivePromotion && makeUpData.ThemeKey == priorityPromotion ? IAPUtils.k_activePromoSortPatternValue
+                                                                                                                : IAPUtils.k_inactivePromoSortPatternValue;
                                 }
 
                                 TutorialTrackerMono tutorialTracker = selectButton.GetComponent<TutorialTrackerMono>();
@@ -560,8 +561,8 @@ public class UIMakeUp : UIActivity
                     {
                         string priorityPromotion;
                         bool hasActivePromotion = ThemeBank.GetInstance().TryGetPriorityActivePromotion(out priorityPromotion);
-                        interleaverSortType.Type = hasActivePromotion && stickerBank[i].ThemeKey == priorityPromotion ? (int)InterleaverSortType.ThemeStatus.EVENT_THEMED
-                                                                                                        : (int)InterleaverSortType.ThemeStatus.POSSIBLY_RELEVANT_THEMED;
+                        interleaverSortType.Type = hasActivePromotion && stickerBank[i].ThemeKey == priorityPromotion ? IAPUtils.k_activePromoSortPatternValue
+                                                                                                        : IAPUtils.k_inactivePromoSortPatternValue;
                     }
 
                     TutorialTrackerMono tutorialTracker = selectButton.GetComponent<TutorialTrackerMono>();

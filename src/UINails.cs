@@ -401,13 +401,13 @@ public class UINails : UIActivity
                 sortType.Type = (int)lockType;
                 sortType.Identifier = stickerList[j].Id;
 
-                // Themed stickers override the lock-based sort key: PROMOTION when their theme is
-                // the active priority promotion, otherwise PRESALE.
+                // Themed stickers override the lock-based sort key: the active promo weight when
+                // their theme is the active priority promotion, otherwise the inactive one.
                 if (!string.IsNullOrEmpty(stickerList[j].ThemeKey))
                 {
                     string priorityKey;
                     bool hasPriorityPromo = ThemeBank.GetInstance().TryGetPriorityActivePromotion(out priorityKey);
-                    sortType.Type = hasPriorityPromo && stickerList[j].ThemeKey == priorityKey ? (int)LockBank.LockType.PROMOTION : (int)LockBank.LockType.PRESALE;
+                    sortType.Type = hasPriorityPromo && stickerList[j].ThemeKey == priorityKey ? IAPUtils.k_activePromoSortPatternValue : IAPUtils.k_inactivePromoSortPatternValue;
                 }
 
                 // Set the lock icon to be visible

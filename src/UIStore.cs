@@ -134,7 +134,7 @@ public class UIStore : UIBMonoAnimated
     /// </summary>
     public override void StartPresentingState()
 	{
-		GlobalDirector.Service<AudioService>().Play2DSound("UI_Transition", false);
+		GlobalDirector.Service<AudioService>().Play2DSound("UI_Transition");
 
         Vector2 pos = m_scrollRect.anchoredPosition;
         pos.x = m_itemOffscreenX;
@@ -155,7 +155,7 @@ public class UIStore : UIBMonoAnimated
     /// </summary>
     public override void StartDismissingState()
     {
-        GlobalDirector.Service<AudioService>().Play2DSound("UI_Transition", false);
+        GlobalDirector.Service<AudioService>().Play2DSound("UI_Transition");
 
         m_dismissState = DismissState.HIDING_ITEMS;
 
@@ -196,7 +196,7 @@ public class UIStore : UIBMonoAnimated
         {
 			if (!AreMonosAnimating()) 
 			{
-				m_fsm.ExecuteAction((int)FSMStateBase.State.DISMISSED);
+				m_fsm.ExecuteAction((int)FlowStateFSM.Action.DISMISS_COMPLETE);
 			}
         }
     }

@@ -112,7 +112,7 @@ namespace LordeRix {
             m_audioSourcePrefab = AssetBundleService.LoadResource<GameObject>(k_audioSourcesPrefab, ".prefab");
 
             // Initialize all the audio channels
-            m_audioChannels = new AudioChannelData[(int)AudioChannels.COUNT];
+            m_audioChannels = new AudioChannelData[(int)AudioChannels.TOTAL];
             m_playingAudioList = new List<PlayingAudioData>[m_audioChannels.Length];
             for(int i = 0; i < m_audioChannels.Length; ++i) {
                 AudioChannels channel = (AudioChannels)i;
@@ -130,7 +130,7 @@ namespace LordeRix {
             m_audioClipFiles = new Dictionary<string, AudioClipData>();
 
             // Create pools of playing audio to minimize intantiations and Garbage collection
-            m_playingAudioPool = new Pool<PlayingAudioData>("AudioInstancesPool", k_playingAudioPoolCapacity);
+            m_playingAudioPool = new Pool<PlayingAudioData>("AudioInstancesPool", k_playingAudioPoolCapacity, true, null);
             m_playingAudioDictionary = new Dictionary<int, PlayingAudioData>();
 
             // Applies the unmuted mode so that every channel starts at its configured volume and
@@ -432,7 +432,7 @@ namespace LordeRix {
                 } else if(muteList.Contains((AudioChannels.TOTAL))) {
                     MuteAll();
                 } else {
-                    for(int i = 0; i < (int)AudioChannels.COUNT; ++i) {
+                    for(int i = 0; i < (int)AudioChannels.TOTAL; ++i) {
                         AudioChannels channel = (AudioChannels)i;
                         if(muteList.Contains(channel)) {
                             MuteChannel(channel);
@@ -488,7 +488,7 @@ namespace LordeRix {
         }
 
         public void MuteAllChannelsExcept(AudioChannels in_channel) {
-            for(int i = 0; i < (int)AudioChannels.COUNT; ++i) {
+            for(int i = 0; i < (int)AudioChannels.TOTAL; ++i) {
                 if(i != (int)in_channel) {
                     SetChannelVolume((AudioChannels)i, 0.0f);
                 }
@@ -502,7 +502,7 @@ namespace LordeRix {
         }
 
         public void UnmuteAllChannelsExcept(AudioChannels in_channel) {
-            for(int i = 0; i < (int)AudioChannels.COUNT; ++i) {
+            for(int i = 0; i < (int)AudioChannels.TOTAL; ++i) {
                 if(i != (int)in_channel) {
                     SetChannelVolume((AudioChannels)i, ((AudioChannels)i).GetVolume());
                 }
@@ -510,13 +510,13 @@ namespace LordeRix {
         }
 
         public void MuteAll() {
-            for(int i = 0; i < (int)AudioChannels.COUNT; ++i) {
+            for(int i = 0; i < (int)AudioChannels.TOTAL; ++i) {
                 SetChannelVolume((AudioChannels)i, 0.0f);
             }
         }
 
         public void UnmuteAll() {
-            for(int i = 0; i < (int)AudioChannels.COUNT; ++i) {
+            for(int i = 0; i < (int)AudioChannels.TOTAL; ++i) {
                 AudioChannels channel = (AudioChannels)i;
                 SetChannelVolume(channel, channel.GetVolume());
             }

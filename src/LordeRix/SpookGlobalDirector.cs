@@ -24,6 +24,7 @@ namespace LordeRix
             m_serviceProvider.RegisterService<StatService>();
             m_serviceProvider.RegisterService<AdService>();
             m_serviceProvider.RegisterService<MusicService>();
+            m_serviceProvider.RegisterService<AnalyticsService>();
         }
 
         protected override void StartOnState()
@@ -37,7 +38,7 @@ namespace LordeRix
 
             // The mute preference is a persistent flag, so it survives restarts.
             bool isMuted = GlobalDirector.Service<GameService>().GetGame().GetPersistentFlag("preference_audio_mute");
-            AudioMuteMode audioMuteMode = isMuted ? AudioMuteMode.MUTE_ALL : AudioMuteMode.MUTE_NONE;
+            AudioMuteMode audioMuteMode = isMuted ? AudioMuteMode.MUTED : AudioMuteMode.UNMUTED;
             audioService.SetMuteMode(audioMuteMode);
 
             // Only one touch is handled at a time.

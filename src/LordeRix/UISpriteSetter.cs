@@ -88,7 +88,7 @@ namespace LordeRix
 			TaggedResourceLoadService tas = GlobalDirector.Service<TaggedResourceLoadService> ();
 			if (tas != null) {
 				// The atlas is loaded under the active scene's name.
-				UIAtlasResource atlas = tas.LoadUIAtlas (GetEffectiveAtlas (), SceneManager.GetActiveScene ().name);
+				UIAtlasResource atlas = tas.LoadUIAtlas (GetEffectiveAtlas (), UnityEngine.SceneManagement.SceneManager.GetActiveScene ().name);
 				if (m_makeAtlasGlobal) {
 					tas.MoveUIAtlasToGlobal (GetEffectiveAtlas ());
 				}

@@ -1,0 +1,130 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: plays Unity's part. It builds the first scene, runs the player loop, and reads
+    /// standard input as the touch screen: `tap X Y`, `drag X1 Y1 X2 Y2`, `back` (the Escape
+    /// key), `quit`, or the message a screen's button sends to the active flow state. The run
+    /// ends at the end of input or when the game quits.
+    /// </summary>
+    public static class Program
+    {
+        /// <summary>
+        /// Frames run before the first line is read, and after each line (60 frames a second).
+        /// </summary>
+        public const int k_startFrames = 600;
+        public const int k_stepFrames = 240;
+
+        public static int Main(string[] in_args)
+        {
+            Scenes.Start();
+            if (!Run(k_startFrames))
+            {
+                return 0;
+            }
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0)
+                {
+                    continue;
+                }
+
+                Console.WriteLine("> " + line);
+                if (line == "quit")
+                {
+                    break;
+                }
+
+                Apply(line);
+                if (!Run(k_stepFrames))
+                {
+                    return 0;
+                }
+            }
+
+            Console.WriteLine("End of input");
+            return 0;
+        }
+
+        /// <summary>
+        /// Runs frames; false once the game has quit.
+        /// </summary>
+        public static bool Run(int in_frames)
+        {
+            for (int i = 0; i < in_frames; ++i)
+            {
+                Engine.Frame();
+                if (Engine.QuitRequested)
+                {
+                    Console.WriteLine("Quit");
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Turns one typed line into input, or into a button's message to the active flow state.
+        /// </summary>
+        public static void Apply(string in_line)
+        {
+            string[] words = in_line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words[0] == "back")
+            {
+                Input.PressKey(KeyCode.Escape);
+            }
+            else if (words[0] == "tap" && words.Length == 3)
+            {
+                Vector2 at = new Vector2(Number(words[1]), Number(words[2]));
+                Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+                Engine.Frame();
+                Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
+            }
+            else if (words[0] == "drag" && words.Length == 5)
+            {
+                Vector2 from = new Vector2(Number(words[1]), Number(words[2]));
+                Vector2 to = new Vector2(Number(words[3]), Number(words[4]));
+                Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+                Engine.Frame();
+                Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
+                Engine.Frame();
+                Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
+            }
+            else
+            {
+                SendMessage(in_line);
+            }
+        }
+
+        /// <summary>
+        /// What a button's FAGenericMessage does: hands the message to the active flow state.
+        /// </summary>
+        public static FlowActionResult SendMessage(string in_message)
+        {
+            LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
+            FlowService flowService = director != null ? director.GetService<FlowService>() : null;
+            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
+            if (state == null)
+            {
+                Console.WriteLine("No screen takes \"" + in_message + "\"");
+                return FlowActionResult.NOT_EXECUTED;
+            }
+
+            FlowActionResult result = FAGenericMessageStatic.Execute(state, in_message);
+            Console.WriteLine(state.name + ": \"" + in_message + "\" -> " + result);
+            return result;
+        }
+
+        private static float Number(string in_word)
+        {
+            return float.Parse(in_word, CultureInfo.InvariantCulture);
+        }
+    }
+}
