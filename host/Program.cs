@@ -83,19 +83,18 @@ namespace Host
             else if (words[0] == "tap" && words.Length == 3)
             {
                 Vector2 at = new Vector2(Number(words[1]), Number(words[2]));
-                Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
-                Engine.Frame();
-                Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
+                Touch(at, TouchPhase.Began);
+                Touch(at, TouchPhase.Ended);
             }
             else if (words[0] == "drag" && words.Length == 5)
             {
+                // The finger holds still at the end before it lifts, so nothing is flung.
                 Vector2 from = new Vector2(Number(words[1]), Number(words[2]));
                 Vector2 to = new Vector2(Number(words[3]), Number(words[4]));
-                Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
-                Engine.Frame();
-                Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
-                Engine.Frame();
-                Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
+                Touch(from, TouchPhase.Began);
+                Touch(to, TouchPhase.Moved);
+                Touch(to, TouchPhase.Stationary);
+                Touch(to, TouchPhase.Ended);
             }
             else
             {
@@ -120,6 +119,20 @@ namespace Host
             FlowActionResult result = FAGenericMessageStatic.Execute(state, in_message);
             Console.WriteLine(state.name + ": \"" + in_message + "\" -> " + result);
             return result;
+        }
+
+        /// <summary>
+        /// One frame of a finger on the screen; as on a phone, the touch also moves the mouse.
+        /// </summary>
+        private static void Touch(Vector2 in_position, TouchPhase in_phase)
+        {
+            Input.SetTouches(new Touch { position = in_position, phase = in_phase });
+            Input.SetMouse(in_position, in_phase != TouchPhase.Ended);
+            Engine.Frame();
+            if (in_phase == TouchPhase.Ended)
+            {
+                Input.SetTouches();
+            }
         }
 
         private static float Number(string in_word)

@@ -50,6 +50,7 @@ namespace Host
             BuildCanvas();
             GameObject overlay = new GameObject("PostVideoOverlay");
             overlay.AddComponent<CanvasGroup>();
+            overlay.AddComponent<FadeReporter>();
             BuildCurtain();
 
             new GameObject("GlobalDirector").AddComponent<LordeRix.SpookGlobalDirector>();
@@ -88,6 +89,28 @@ namespace Host
             GameObject child = new GameObject(in_name);
             child.transform.SetParent(in_parent.transform, false);
             return child;
+        }
+    }
+
+    /// <summary>
+    /// Stands in for the screen: prints when the overlay starts to fade and when it is clear.
+    /// </summary>
+    public class FadeReporter : MonoBehaviour
+    {
+        private float m_lastAlpha = 1f;
+
+        private void LateUpdate()
+        {
+            float alpha = GetComponent<CanvasGroup>().alpha;
+            if (alpha < 1f && m_lastAlpha >= 1f)
+            {
+                Debug.Log(name + " fading");
+            }
+            if (alpha <= 0f && m_lastAlpha > 0f)
+            {
+                Debug.Log(name + " clear");
+            }
+            m_lastAlpha = alpha;
         }
     }
 }

@@ -25,6 +25,8 @@ namespace LordeRix
             m_serviceProvider.RegisterService<AdService>();
             m_serviceProvider.RegisterService<MusicService>();
             m_serviceProvider.RegisterService<AnalyticsService>();
+            m_serviceProvider.RegisterService<CustomisableTextureService>();
+            m_serviceProvider.RegisterService(new IAPService(new IAPUnlockPurchaseHandler()));
         }
 
         protected override void StartOnState()

@@ -41,6 +41,9 @@ namespace UnityEngine
         /// <summary>Builds the named scene's root objects (set by the host).</summary>
         public static Action<string> SceneBuilder;
 
+        /// <summary>Builds the prefab at a resource path, as the project's asset would hold it, or returns null (a blank prefab). It builds under an inactive root, which then becomes the asset.</summary>
+        public static Func<string, GameObject> PrefabBuilder;
+
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
 
@@ -284,6 +287,25 @@ namespace UnityEngine
         internal static void Register(GameObject in_object)
         {
             s_gameObjects.Add(in_object);
+        }
+
+        /// <summary>Takes a built hierarchy out of the scene and makes it an asset: no life cycle, not found, kept across loads.</summary>
+        internal static void MakeAsset(GameObject in_object)
+        {
+            in_object.m_isAsset = true;
+            s_gameObjects.Remove(in_object);
+            foreach (Component l_component in in_object.m_components)
+            {
+                MonoBehaviour l_behaviour = l_component as MonoBehaviour;
+                if (l_behaviour != null)
+                {
+                    s_behaviours.Remove(l_behaviour);
+                }
+            }
+            foreach (Transform l_child in in_object.transform)
+            {
+                MakeAsset(l_child.gameObject);
+            }
         }
 
         internal static void Register(MonoBehaviour in_behaviour)

@@ -132,7 +132,16 @@ namespace UnityEngine
 
             if (in_type == typeof(Object) || in_type == typeof(GameObject) || typeof(Component).IsAssignableFrom(in_type))
             {
-                GameObject l_prefab = new GameObject(l_name, true, true);
+                GameObject l_prefab = Engine.PrefabBuilder != null ? Engine.PrefabBuilder(in_path) : null;
+                if (l_prefab != null)
+                {
+                    Engine.MakeAsset(l_prefab);
+                    l_prefab.m_activeSelf = true;
+                }
+                else
+                {
+                    l_prefab = new GameObject(l_name, true, true);
+                }
                 if (in_type == typeof(Object) || in_type == typeof(GameObject))
                 {
                     return l_prefab;
