@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 namespace Host
@@ -52,8 +54,12 @@ namespace Host
             return 0;
         }
 
+        private static readonly Dictionary<string, DateTime> s_savedFiles = new Dictionary<string, DateTime>();
+        private static string s_screen;
+
         /// <summary>
-        /// Runs frames; false once the game has quit.
+        /// Runs frames, then reports the screen now showing and the files saved meanwhile; false
+        /// once the game has quit.
         /// </summary>
         public static bool Run(int in_frames)
         {
@@ -67,7 +73,36 @@ namespace Host
                 }
             }
 
+            Report();
             return true;
+        }
+
+        private static void Report()
+        {
+            LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
+            FlowService flowService = director != null ? director.GetService<FlowService>() : null;
+            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
+            string screen = state != null ? state.name : string.Empty;
+            if (screen != s_screen)
+            {
+                s_screen = screen;
+                Console.WriteLine("Screen: " + screen);
+            }
+
+            if (!Directory.Exists(Engine.DataPath))
+            {
+                return;
+            }
+            foreach (string file in Directory.GetFiles(Engine.DataPath))
+            {
+                DateTime written = File.GetLastWriteTimeUtc(file);
+                DateTime known;
+                if (!s_savedFiles.TryGetValue(file, out known) || known != written)
+                {
+                    s_savedFiles[file] = written;
+                    Console.WriteLine("Saved " + Path.GetFileName(file));
+                }
+            }
         }
 
         /// <summary>
@@ -103,22 +138,61 @@ namespace Host
         }
 
         /// <summary>
-        /// What a button's FAGenericMessage does: hands the message to the active flow state.
+        /// A button on screen that sends the message is pressed, as a tap on it would be; with no
+        /// such button, the message goes straight to the active flow state.
         /// </summary>
         public static FlowActionResult SendMessage(string in_message)
         {
-            LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
-            FlowService flowService = director != null ? director.GetService<FlowService>() : null;
-            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
-            if (state == null)
+            try
             {
-                Console.WriteLine("No screen takes \"" + in_message + "\"");
+                foreach (FAGenericMessage action in UnityEngine.Object.FindObjectsOfType<FAGenericMessage>())
+                {
+                    UnityEngine.UI.Button button = action.GetComponent<UnityEngine.UI.Button>();
+                    if (action.m_message == in_message && button != null && button.interactable)
+                    {
+                        Console.WriteLine("Press " + action.name);
+                        button.onClick.Invoke();
+                        return FlowActionResult.EXECUTED;
+                    }
+                }
+
+                // A control may also be named: a toggle flips, a button is pressed.
+                foreach (UnityEngine.UI.Selectable control in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Selectable>())
+                {
+                    if (control.name == in_message && control.interactable)
+                    {
+                        Console.WriteLine("Press " + control.name);
+                        UnityEngine.UI.Toggle toggle = control as UnityEngine.UI.Toggle;
+                        if (toggle != null)
+                        {
+                            toggle.isOn = !toggle.isOn;
+                        }
+                        else if (control is UnityEngine.UI.Button)
+                        {
+                            ((UnityEngine.UI.Button)control).onClick.Invoke();
+                        }
+                        return FlowActionResult.EXECUTED;
+                    }
+                }
+
+                LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
+                FlowService flowService = director != null ? director.GetService<FlowService>() : null;
+                FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
+                if (state == null)
+                {
+                    Console.WriteLine("No screen takes \"" + in_message + "\"");
+                    return FlowActionResult.NOT_EXECUTED;
+                }
+
+                FlowActionResult result = FAGenericMessageStatic.Execute(state, in_message);
+                Console.WriteLine(state.name + ": \"" + in_message + "\" -> " + result);
+                return result;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
                 return FlowActionResult.NOT_EXECUTED;
             }
-
-            FlowActionResult result = FAGenericMessageStatic.Execute(state, in_message);
-            Console.WriteLine(state.name + ": \"" + in_message + "\" -> " + result);
-            return result;
         }
 
         /// <summary>

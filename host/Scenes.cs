@@ -28,6 +28,7 @@ namespace Host
         public static void Start()
         {
             Engine.SceneBuilder = Build;
+            Engine.PrefabBuilder = BuildPrefab;
             UnityEngine.SceneManagement.SceneManager.LoadScene(k_boot);
         }
 

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using LordeRix;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Builds the prefabs the code loads by resource path, as the project's assets would hold
+    /// them: the components and named children the code looks up, and no art. Other paths load
+    /// blank.
+    /// </summary>
+    public static partial class Scenes
+    {
+        private static readonly Dictionary<string, Func<string, GameObject>> s_prefabs = new Dictionary<string, Func<string, GameObject>>
+        {
+            { "Prefabs/Particles/particles", BuildParticles },
+            { "Prefabs/Photo/FlashEffect", BuildFlash },
+            { "Prefabs/Tutorial/TutorialMessage", BuildTutorialMessage },
+            { "Prefabs/Tutorial/TutorialPointer", BuildTutorialPointer },
+            { "Prefabs/UI/UIYesNoDialog", BuildYesNoDialog },
+            { "Prefabs/UI/UIOkDialog", BuildOkDialog },
+            { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
+        };
+
+        private static readonly string[] k_particleNames =
+        {
+            "cut hair", "bubbles (1)", "hair_dryer", "shiney", "steamer", "shower", "mouseBubbles", "lightning_02", "hairMask", "shiney_small",
+        };
+
+        public static GameObject BuildPrefab(string in_path)
+        {
+            Func<string, GameObject> builder;
+            return s_prefabs.TryGetValue(in_path, out builder) ? builder(in_path) : null;
+        }
+
+        /// <summary>
+        /// A prefab's root: inactive while it is built, so nothing on it wakes.
+        /// </summary>
+        private static GameObject PrefabRoot(string in_path)
+        {
+            GameObject root = new GameObject(in_path.Substring(in_path.LastIndexOf('/') + 1));
+            root.SetActive(false);
+            return root;
+        }
+
+        private static GameObject BuildParticles(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            foreach (string name in k_particleNames)
+            {
+                Child(root, name).AddComponent<ParticleSystem>();
+            }
+            return root;
+        }
+
+        private static GameObject BuildFlash(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<Image>();
+            root.AddComponent<FlashEffect>();
+            return root;
+        }
+
+        private static GameObject BuildTutorialMessage(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            GameObject container = LobbyUIChild(root, "Container");
+            GameObject tail = LobbyUIChild(container, "Tail");
+            GameObject text = LobbyUIChild(container, "Text");
+            UITutorialMessage message = root.AddComponent<UITutorialMessage>();
+            LobbySetField(message, "m_text", LobbyLocalisedText(text));
+            LobbySetField(message, "m_container", container.GetComponent<RectTransform>());
+            LobbySetField(message, "m_tail", tail.GetComponent<RectTransform>());
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        private static GameObject BuildTutorialPointer(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            Child(root, "Pointer").AddComponent<SpriteRenderer>();
+            return root;
+        }
+
+        /// <summary>
+        /// The yes/no dialog: "confirm" approves; back (or closing) denies.
+        /// </summary>
+        private static GameObject BuildYesNoDialog(string in_path)
+        {
+            GameObject root = DialogRoot(in_path);
+            UIYesNoDialog dialog = root.AddComponent<UIYesNoDialog>();
+            GameObject container = root.transform.Find("Container").gameObject;
+            LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(container, "Title")));
+            LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(container, "Body")));
+            LobbyButton(container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
+            LobbyUIChild(container, "Cancel_Button").AddComponent<UIButtonInteractionController>().gameObject.AddComponent<FAPopState>();
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        private static GameObject BuildOkDialog(string in_path)
+        {
+            GameObject root = DialogRoot(in_path);
+            UIOkDialog dialog = root.AddComponent<UIOkDialog>();
+            GameObject container = root.transform.Find("Container").gameObject;
+            LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(container, "Title")));
+            LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(container, "Body")));
+            LobbyButton(container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        private static GameObject BuildUnlockEventInstruction(string in_path)
+        {
+            GameObject root = DialogRoot(in_path);
+            UIUnlockEventInstruction dialog = root.AddComponent<UIUnlockEventInstruction>();
+            GameObject container = root.transform.Find("Container").gameObject;
+            LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(container, "Body")));
+            GameObject icon = LobbyUIChild(container, "ActivityIcon");
+            icon.AddComponent<Image>();
+            LobbySetField(dialog, "m_activityIcon", icon.AddComponent<UISpriteSetter>());
+            LobbyButton(container, "GoToRequest_Button", "gotorequest");
+            LobbyUIChild(container, "Close_Button").AddComponent<UIButtonInteractionController>().gameObject.AddComponent<FAPopState>();
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        /// <summary>
+        /// A dialog's root and the "Container" it shows and hides.
+        /// </summary>
+        private static GameObject DialogRoot(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            LobbyUIChild(root, "Container");
+            return root;
+        }
+    }
+}
