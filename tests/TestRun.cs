@@ -34,6 +34,7 @@ public sealed class TestRun : IDisposable
     public void Restart()
     {
         Engine.Reset();
+        TabTale.Plugins.PSDK.PSDKMgr.TestReset();
         foreach (Type type in typeof(Game).Assembly.GetTypes())
         {
             FieldInfo instance = type.IsGenericTypeDefinition ? null : type.GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
@@ -57,6 +58,39 @@ public sealed class TestRun : IDisposable
     public void Frames(int in_count)
     {
         Host.Program.Run(in_count);
+    }
+
+    /// <summary>
+    /// One typed line of the host (a touch, `back`, or a button's message), then the frames the
+    /// host runs after it.
+    /// </summary>
+    public void Send(string in_line)
+    {
+        Host.Program.Apply(in_line);
+        Host.Program.Run(Host.Program.k_stepFrames);
+    }
+
+    /// <summary>
+    /// Starts the program and answers its first question, the age gate, with one turn of the
+    /// age carousel.
+    /// </summary>
+    public void StartPastTheAgeGate()
+    {
+        Start();
+        Send("drag 540 960 340 960");
+        Send("setAge");
+    }
+
+    /// <summary>
+    /// The name of the active screen (flow state).
+    /// </summary>
+    public static string Screen
+    {
+        get
+        {
+            FlowState state = Local<FlowService>().GetActiveStackState();
+            return state != null ? state.name : null;
+        }
     }
 
     public static T Global<T>() where T : LordeRix.Service

@@ -1,0 +1,119 @@
+using LordeRix;
+using UnityEngine;
+using Xunit;
+
+public class LobbyTests
+{
+    [Fact]
+    public void TheAgeGateStaysUntilAnAgeIsChosenThenSavesIt()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.Start();
+            Assert.Equal("Lobby Age", TestRun.Screen);
+
+            run.Send("setAge");
+            Assert.Equal("Lobby Age", TestRun.Screen);
+
+            run.Send("drag 540 960 340 960");
+            run.Send("setAge");
+            Assert.Equal("Main Menu", TestRun.Screen);
+            int age = TestRun.Global<PSDKService>().GetUserAge();
+            Assert.True(age > 0);
+
+            run.Restart();
+            run.Start();
+            Assert.Equal("Main Menu", TestRun.Screen);
+            Assert.Equal(age, TestRun.Global<PSDKService>().GetUserAge());
+        }
+    }
+
+    [Fact]
+    public void GoChangesToTheCharacterSelect()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.StartPastTheAgeGate();
+
+            run.Send("start");
+
+            Assert.Equal("CharacterSelect", TestRun.Scene);
+        }
+    }
+
+    [Fact]
+    public void MuteFromTheInformationPanelIsSavedAndAppliedAtTheNextStart()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.StartPastTheAgeGate();
+            run.Send("information");
+
+            run.Send("AudioOff");
+            Assert.Equal(AudioMuteMode.MUTED, TestRun.Global<AudioService>().MuteMode);
+
+            run.Restart();
+            run.Start();
+            Assert.Equal(AudioMuteMode.MUTED, TestRun.Global<AudioService>().MuteMode);
+            Assert.True(TestRun.Global<GameService>().GetGame().GetPersistentFlag("preference_audio_mute"));
+        }
+    }
+
+    [Fact]
+    public void InformationOpensTheCreditsFromTheirDataFileAndTheHelp()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.StartPastTheAgeGate();
+            run.Send("information");
+
+            run.Send("credits");
+            Assert.Equal("Credits", TestRun.Screen);
+            TMPro.TMP_Text credits = GameObject.Find("CreditsText").GetComponent<TMPro.TMP_Text>();
+            Assert.Equal(Resources.Load<TextAsset>("Text/English/Credits").text, credits.text);
+
+            run.Send("close");
+            run.Send("help");
+            Assert.Equal("Tutorial", TestRun.Screen);
+            run.Send("back");
+            Assert.Equal("Information", TestRun.Screen);
+        }
+    }
+
+    [Fact]
+    public void BackInTheLobbyAsksFirstAndQuitsOnlyWhenConfirmed()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.StartPastTheAgeGate();
+
+            run.Send("back");
+            Assert.Equal("YesNoDialog", TestRun.Screen);
+            run.Send("back");
+            Assert.Equal("Main Menu", TestRun.Screen);
+            Assert.False(Engine.QuitRequested);
+
+            run.Send("back");
+            run.Send("confirm");
+            Assert.True(Engine.QuitRequested);
+        }
+    }
+
+    [Fact]
+    public void TutorialProgressIsSavedWithTheGame()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.Start();
+            Assert.Equal(Tutorial.TutorialState.ACTIVE, TutorialBank.GetInstance().GetTutorialState("AgeGate"));
+
+            run.Send("drag 540 960 340 960");
+            run.Send("setAge");
+            Assert.Equal(Tutorial.TutorialState.COMPLETED, TutorialBank.GetInstance().GetTutorialState("AgeGate"));
+
+            run.Restart();
+            run.Start();
+            Assert.Equal(Tutorial.TutorialState.COMPLETED, TutorialBank.GetInstance().GetTutorialState("AgeGate"));
+        }
+    }
+}
