@@ -1,3 +1,4 @@
+using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
 
@@ -13,6 +14,7 @@ namespace Host
     {
         private const string k_rigShader = "Spine/Skeleton";
         private const string k_rigHairShader = "Sprites/Default";
+        private const float k_rigAnimationSeconds = 1f;
 
         /// <summary>
         /// The atlas whose pages CharacterTextureSet lays over the renderer's materials, one
@@ -28,7 +30,7 @@ namespace Host
         /// Bones by name and parent, parents first: the head, which saved accessories and
         /// stickers are put on by name (CharacterAttachments.cs:328/357, the names written by
         /// AccessoryTool.cs:166 and MakeUpActivityStickers.cs:54), and the eyes and irises that
-        /// eye tracking moves (CharacterAnimationController.cs:121-134).
+        /// eye tracking moves (CharacterAnimationController.cs:125-134).
         /// </summary>
         private static readonly string[,] k_rigBones =
         {
@@ -42,7 +44,8 @@ namespace Host
 
         /// <summary>
         /// Slots on the head: the make-up regions that CharacterMakeUp looks up by slot name
-        /// (CharacterMakeUp.cs:49-57, through CharacterTextureSet.FindRegion, CharacterTextureSet.cs:97).
+        /// (CharacterMakeUp.cs:49-57), through CharacterTextureSet.FindRegion
+        /// (CharacterTextureSet.cs:97).
         /// </summary>
         private static readonly string[] k_rigHeadSlots =
         {
@@ -57,8 +60,8 @@ namespace Host
 
         /// <summary>
         /// The rig: on the root the skeleton (SkeletonAnimation with its MeshFilter and
-        /// MeshRenderer, CharacterAvatar.cs:95-96) and one blank material per atlas page
-        /// (CharacterTextureSet.cs:164-175); under it the HairHead (CharacterAvatar.cs:107).
+        /// MeshRenderer, CharacterAvatar.cs:92-93) and one blank material per atlas page
+        /// (CharacterTextureSet.cs:164-175); under it the HairHead (CharacterAvatar.cs:105).
         /// The skeleton is not initialised here: the copy builds its own when it wakes.
         /// </summary>
         private static GameObject BuildCharacterRig(string in_path)
@@ -75,7 +78,7 @@ namespace Host
             Material[] materials = new Material[pages];
             for (int i = 0; i < pages; ++i)
             {
-                // Named so that sorting by name keeps page order (CharacterTextureSet.cs:167).
+                // Named so that sorting by name keeps page order (CharacterTextureSet.cs:169).
                 materials[i] = new Material(Shader.Find(k_rigShader));
                 materials[i].name = "character_master_rig_" + i.ToString("D2");
             }
@@ -115,6 +118,27 @@ namespace Host
             foreach (string slot in k_rigHeadSlots)
             {
                 data.Slots.Add(new Spine.SlotData(data.Slots.Count, slot, head));
+            }
+
+            // The animations the lobby's settings play, so the skeleton reports the name it plays
+            // (SkeletonAnimation.AnimationName) and an idle completes once a second, not every
+            // frame as an animation the skeleton lacks (zero-length) would.
+            CharacterAnimationSettings settings = LobbyAnimationSettings();
+            foreach (FieldInfo field in typeof(CharacterAnimationSettings).GetFields())
+            {
+                if (field.FieldType != typeof(CharacterAnimationSettings.WeightedAnimation[]))
+                {
+                    continue;
+                }
+
+                CharacterAnimationSettings.WeightedAnimation[] animations = (CharacterAnimationSettings.WeightedAnimation[])field.GetValue(settings);
+                foreach (CharacterAnimationSettings.WeightedAnimation animation in animations)
+                {
+                    if (data.FindAnimation(animation.AnimationName) == null)
+                    {
+                        data.Animations.Add(new Spine.Animation(animation.AnimationName, k_rigAnimationSeconds));
+                    }
+                }
             }
 
             return asset;
@@ -166,10 +190,10 @@ namespace Host
 
         /// <summary>
         /// The lobby's animation settings (the scene's CharacterAnimationSettingsMono): one plain
-        /// animation name per list, since there is no art (a name the skeleton lacks plays as a
-        /// zero-length animation), timers of ten seconds and tolerances of one event.
+        /// animation name per list, since there is no art (the rig's skeleton has each, one
+        /// second long), timers of ten seconds and tolerances of one event.
         /// CharacterAnimationService indexes Body_IdleAnimations when it adds a character
-        /// (CharacterAnimationService.cs:428) and asks each list for a name when its event comes
+        /// (CharacterAnimationService.cs:422) and asks each list for a name when its event comes
         /// (an empty list gives a null name, which the skeleton lookup rejects).
         /// </summary>
         private static CharacterAnimationSettings LobbyAnimationSettings()

@@ -23,6 +23,8 @@ namespace Host
             { "Prefabs/UI/UIYesNoDialog", BuildYesNoDialog },
             { "Prefabs/UI/UIOkDialog", BuildOkDialog },
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
+            { "CharacterMasterRig/Character", BuildCharacterRig },
+            { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
         };
 
         private static readonly string[] k_particleNames =

@@ -22,6 +22,16 @@ namespace Host
 
         public static int Main(string[] in_args)
         {
+            // What an earlier run saved is reported as found; only later saves are reported.
+            if (Directory.Exists(Engine.DataPath))
+            {
+                foreach (string file in Directory.GetFiles(Engine.DataPath))
+                {
+                    s_savedFiles[file] = File.GetLastWriteTimeUtc(file);
+                    Console.WriteLine("Found " + Path.GetFileName(file));
+                }
+            }
+
             Scenes.Start();
             if (!Run(k_startFrames))
             {

@@ -91,7 +91,7 @@ public class FSCharacterSelect : FlowState
 		// spinning.
 		if( m_ui.Present() == FlowStateProgress.COMPLETE && m_selectUI.GetState() != UICharacterSelect.State.SPINNING )
 		{
-			m_fsm.ExecuteAction( (int)UIBaseScene.Action.AFTER_LOBBY_SPIN );
+			m_fsm.ExecuteAction( (int)FlowStateFSM.Action.PRESENT_COMPLETE );
 		}
 	}
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using TMPro;
 using LordeRix;
+using Time = UnityEngine.Time;
 
 /// <summary>
 /// Carousel of character models laid out on world-space slots spaced k_offsetBetweenCharacters

@@ -26,12 +26,22 @@ namespace UnityEngine
             Console.WriteLine("Error: " + ToText(message));
         }
 
-        /// <summary>Prints the exception and keeps it in Engine.LoggedExceptions.</summary>
+        /// <summary>Prints the exception and keeps it in Engine.LoggedExceptions. Like the
+        /// console's collapse, the same exception thrown again frame after frame is printed
+        /// once.</summary>
         public static void LogException(Exception exception)
         {
             Engine.LoggedExceptions.Add(exception);
-            Console.WriteLine("Exception: " + exception);
+            string l_text = "Exception: " + exception;
+            if (l_text != s_lastException || Engine.FrameOfLastLog < Time.frameCount - 1)
+            {
+                Console.WriteLine(l_text);
+            }
+            s_lastException = l_text;
+            Engine.FrameOfLastLog = Time.frameCount;
         }
+
+        private static string s_lastException;
 
         private static string ToText(object in_message)
         {

@@ -47,6 +47,9 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
 
+        /// <summary>The frame of the last exception logged (for the console's collapse).</summary>
+        internal static int FrameOfLastLog = -2;
+
         /// <summary>The last URL given to Application.OpenURL.</summary>
         public static string LastOpenedUrl;
 
