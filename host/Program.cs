@@ -15,10 +15,22 @@ namespace Host
     public static class Program
     {
         /// <summary>
-        /// Frames run before the first line is read, and after each line (60 frames a second).
+        /// Frames run at most before the first line is read, and after each line (60 frames a
+        /// second).
         /// </summary>
-        public const int k_startFrames = 600;
-        public const int k_stepFrames = 240;
+        public const int k_startFrames = 900;
+        public const int k_stepFrames = 900;
+
+        /// <summary>
+        /// Frames a screen stays active, with no transition, before the host reads the next line.
+        /// </summary>
+        public const int k_settledFrames = 60;
+        public const int k_minFrames = 240;
+
+        /// <summary>
+        /// A typed drag moves over this many frames.
+        /// </summary>
+        public const int k_dragSteps = 10;
 
         public static int Main(string[] in_args)
         {
@@ -73,7 +85,10 @@ namespace Host
         /// </summary>
         public static bool Run(int in_frames)
         {
-            for (int i = 0; i < in_frames; ++i)
+            // Past the first four seconds it stops early, once the screen has stayed active for a
+            // second with no transition.
+            int settledFrames = 0;
+            for (int i = 0; i < in_frames && (i < k_minFrames || settledFrames < k_settledFrames); ++i)
             {
                 Engine.Frame();
                 if (Engine.QuitRequested)
@@ -81,10 +96,19 @@ namespace Host
                     Console.WriteLine("Quit");
                     return false;
                 }
+                settledFrames = IsSettled() ? settledFrames + 1 : 0;
             }
 
             Report();
             return true;
+        }
+
+        private static bool IsSettled()
+        {
+            LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
+            FlowService flowService = director != null && director.IsReady() ? director.GetService<FlowService>() : null;
+            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
+            return state != null && flowService.IsReadyForStateChange() && state.GetCurrentState() == FlowStateFSM.State.ACTIVE;
         }
 
         private static void Report()
@@ -133,11 +157,15 @@ namespace Host
             }
             else if (words[0] == "drag" && words.Length == 5)
             {
-                // The finger holds still at the end before it lifts, so nothing is flung.
+                // The finger moves in steps and holds still at the end before it lifts, so
+                // nothing is flung.
                 Vector2 from = new Vector2(Number(words[1]), Number(words[2]));
                 Vector2 to = new Vector2(Number(words[3]), Number(words[4]));
                 Touch(from, TouchPhase.Began);
-                Touch(to, TouchPhase.Moved);
+                for (int step = 1; step <= k_dragSteps; ++step)
+                {
+                    Touch(Vector2.Lerp(from, to, (float)step / k_dragSteps), TouchPhase.Moved);
+                }
                 Touch(to, TouchPhase.Stationary);
                 Touch(to, TouchPhase.Ended);
             }

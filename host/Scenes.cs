@@ -20,6 +20,7 @@ namespace Host
             { k_boot, BuildBoot },
             { "Main", BuildMain },
             { "MainMenu", BuildMainMenu },
+            { "CharacterSelect", BuildCharacterSelect },
         };
 
         /// <summary>

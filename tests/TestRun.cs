@@ -88,7 +88,9 @@ public sealed class TestRun : IDisposable
     {
         get
         {
-            FlowState state = Local<FlowService>().GetActiveStackState();
+            LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
+            FlowService flowService = director != null ? director.GetService<FlowService>() : null;
+            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
             return state != null ? state.name : null;
         }
     }

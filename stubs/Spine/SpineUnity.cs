@@ -65,6 +65,7 @@ namespace Spine.Unity
         public string initialSkinName;
 
         internal Skeleton m_skeleton;
+        [NonSerialized]
         private bool m_valid;
         private readonly Dictionary<Material, Material> m_customMaterialOverride = new Dictionary<Material, Material>();
 
