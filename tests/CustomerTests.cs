@@ -103,4 +103,33 @@ public class CustomerTests
             Assert.Equal(2, TestRun.Global<GameService>().GetGame().CustomersServed);
         }
     }
+
+    [Fact]
+    public void TheRatePromptOpensTheStoreOrStopsAskingAsChosen()
+    {
+        using (TestRun run = new TestRun())
+        {
+            // Two satisfaction points, as two validated events give, earn the prompt.
+            PlayerPrefs.SetInt("RateSatisCount", 2);
+            StartWithACustomer(run);
+            Assert.Equal("Rate", TestRun.Screen);
+
+            run.Send("rate");
+            Assert.StartsWith("market://details?id=", Engine.LastOpenedUrl);
+            Assert.Equal(1, PlayerPrefs.GetInt("RateShown"));
+            Assert.Equal("Lobby Customer", TestRun.Screen);
+        }
+
+        using (TestRun run = new TestRun())
+        {
+            PlayerPrefs.SetInt("RateSatisCount", 2);
+            StartWithACustomer(run);
+
+            run.Send("dont_show");
+            run.Send("later");
+            Assert.Null(Engine.LastOpenedUrl);
+            Assert.Equal(1, PlayerPrefs.GetInt("RateNeverShow"));
+            Assert.Equal(0, PlayerPrefs.GetInt("RateShown"));
+        }
+    }
 }
