@@ -82,10 +82,14 @@ public class CustomerTests
         {
             StartWithACustomer(run);
             run.Send("skip");
+            // The carousel now stops on a locked customer; three turns left reach LAGOONA.
+            run.Send("start");
+            run.Send("tap 100 960");
+            run.Send("tap 100 960");
+            run.Send("tap 100 960");
+            run.Send("charSelected");
             Game game = TestRun.Global<GameService>().GetGame();
-            game.ActivateCustomer(Characters.LAGOONA);
-            TestRun.Local<FlowService>().ChangeScene("MainMenu");
-            run.Frames(Host.Program.k_stepFrames);
+            Assert.Equal(Characters.LAGOONA, game.ActiveCustomer);
 
             run.Send("characterSelect");
             Assert.Equal("YesNoDialog", TestRun.Screen);
