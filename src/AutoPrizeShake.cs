@@ -1,5 +1,6 @@
 using LordeRix;
 using UnityEngine;
+using Time = UnityEngine.Time;
 
 public class AutoPrizeShake : MonoBehaviour
 {

@@ -11,6 +11,6 @@ public class PrimitiveChangeToLobby : MonoBehaviour
         game.ActivateNextCustomer();
         game.UpdateProgress();
 
-        SceneManager.LoadScene("MainMenu");
+        GlobalDirector.Service<SceneService>().LoadScene("MainMenu");
     }
 }

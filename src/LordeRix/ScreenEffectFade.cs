@@ -31,8 +31,8 @@ namespace LordeRix
 
             // Create fade FSM.
             m_fsm = new FSM<OnOffFSM>("ScreenEffectFade");
-            m_fsm.AddStateBinding(OnOffFSM.On, InitialiseOnState, UpdateOnState, false);
-            m_fsm.AddStateBinding(OnOffFSM.Off, InitialiseOffState, null, true);
+            m_fsm.AddStateBinding(OnOffFSM.k_on, InitialiseOnState, UpdateOnState, false);
+            m_fsm.AddStateBinding(OnOffFSM.k_off, InitialiseOffState, null, true);
             m_fsm.Start();
         }
 
@@ -51,7 +51,7 @@ namespace LordeRix
             // Alpha runs from 0 to 1 over in_duration seconds, ending with the screen fully
             // covered.
             m_colourTween = new ColorTween(Time.time, Time.time + in_duration, new Color(0.0f, 0.0f, 0.0f, 0.0f), new Color(0.0f, 0.0f, 0.0f, 1.0f), EasingType.LINEAR, EasingOption.NORMAL, 1);
-            m_fsm.ExecuteAction((int)OnOffFSM.On);
+            m_fsm.ExecuteAction((int)OnOffFSM.k_on);
             m_fadeType = FadeType.BLACK;
         }
 
@@ -77,7 +77,7 @@ namespace LordeRix
                     // until a fade back completes.
                     if (m_fadeType == FadeType.WHITE)
                     {
-                        m_fsm.ExecuteAction((int)OnOffFSM.Off);
+                        m_fsm.ExecuteAction((int)OnOffFSM.k_off);
                     }
                 }
             }
