@@ -42,6 +42,23 @@ public class LobbyTests
     }
 
     [Fact]
+    public void WithAnAdReadyGoWaitsForItToCloseBeforeChangingScene()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.StartPastTheAgeGate();
+            TabTale.Plugins.PSDK.PsdkLocationManager.TestLocationsReady = true;
+
+            run.Send("start");
+            Assert.Equal("MainMenu", TestRun.Scene);
+
+            TabTale.Plugins.PSDK.PsdkLocationManager.TestCloseAd();
+            run.Frames(Host.Program.k_stepFrames);
+            Assert.Equal("CharacterSelect", TestRun.Scene);
+        }
+    }
+
+    [Fact]
     public void MuteFromTheInformationPanelIsSavedAndAppliedAtTheNextStart()
     {
         using (TestRun run = new TestRun())
