@@ -103,19 +103,34 @@ namespace Host
             return true;
         }
 
-        private static bool IsSettled()
+        /// <summary>
+        /// The current scene's flow service, or null while no scene director has one.
+        /// </summary>
+        public static FlowService ActiveFlowService()
         {
             LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
-            FlowService flowService = director != null && director.IsReady() ? director.GetService<FlowService>() : null;
-            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
-            return state != null && flowService.IsReadyForStateChange() && state.GetCurrentState() == FlowStateFSM.State.ACTIVE;
+            return director != null ? director.GetService<FlowService>() : null;
+        }
+
+        /// <summary>
+        /// The flow state on top of the current scene's stack: the screen showing, or null.
+        /// </summary>
+        public static FlowState ActiveScreen()
+        {
+            FlowService flowService = ActiveFlowService();
+            return flowService != null ? flowService.GetActiveStackState() : null;
+        }
+
+        private static bool IsSettled()
+        {
+            FlowState state = ActiveScreen();
+            return state != null && LordeRix.LocalDirector.GetInstance().IsReady() && ActiveFlowService().IsReadyForStateChange()
+                && state.GetCurrentState() == FlowStateFSM.State.ACTIVE;
         }
 
         private static void Report()
         {
-            LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
-            FlowService flowService = director != null ? director.GetService<FlowService>() : null;
-            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
+            FlowState state = ActiveScreen();
             string screen = state != null ? state.name : string.Empty;
             if (screen != s_screen)
             {
@@ -213,9 +228,7 @@ namespace Host
                     }
                 }
 
-                LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
-                FlowService flowService = director != null ? director.GetService<FlowService>() : null;
-                FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
+                FlowState state = ActiveScreen();
                 if (state == null)
                 {
                     Console.WriteLine("No screen takes \"" + in_message + "\"");

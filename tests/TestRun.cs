@@ -88,9 +88,7 @@ public sealed class TestRun : IDisposable
     {
         get
         {
-            LordeRix.LocalDirector director = LordeRix.LocalDirector.GetInstance();
-            FlowService flowService = director != null ? director.GetService<FlowService>() : null;
-            FlowState state = flowService != null ? flowService.GetActiveStackState() : null;
+            FlowState state = Host.Program.ActiveScreen();
             return state != null ? state.name : null;
         }
     }
