@@ -26,5 +26,58 @@ namespace LordeRix
         protected virtual void UpdateOnState()
         {
         }
+
+        /// <summary>
+        /// True from StartOnState until the director is disposed; the service updates run only
+        /// then.
+        /// </summary>
+        protected abstract bool IsRunning();
+
+        /// <summary>
+        /// A running director's frame: the service updates, then UpdateOnState unless a service
+        /// (the scene service, on a load or quit) has disposed the director meanwhile.
+        /// </summary>
+        protected void UpdateRunning()
+        {
+            m_serviceProvider.Update();
+
+            if (IsRunning())
+            {
+                UpdateOnState();
+            }
+        }
+
+        protected void LateUpdate()
+        {
+            if (IsRunning())
+            {
+                m_serviceProvider.LateUpdate();
+            }
+        }
+
+        protected void FixedUpdate()
+        {
+            if (IsRunning())
+            {
+                m_serviceProvider.FixedUpdate();
+            }
+        }
+
+        protected void OnApplicationPause(bool in_paused)
+        {
+            if (!IsRunning())
+            {
+                return;
+            }
+
+            if (in_paused)
+            {
+                m_serviceProvider.Pause();
+            }
+            else
+            {
+                m_serviceProvider.Resume();
+            }
+        }
     }
 }

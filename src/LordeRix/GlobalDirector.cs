@@ -23,6 +23,11 @@ namespace LordeRix
 
         private State m_state = State.NONE;
 
+        protected override bool IsRunning()
+        {
+            return m_state == State.RUNNING;
+        }
+
         public static GlobalDirector GetInstance()
         {
             return s_instance;
@@ -46,7 +51,7 @@ namespace LordeRix
         /// </summary>
         public static bool IsGlobalDirectorReady()
         {
-            return s_instance != null && s_instance.m_state == State.RUNNING;
+            return s_instance != null && s_instance.IsRunning();
         }
 
         public static Transform GetGlobalDirectorTransform()
@@ -133,46 +138,7 @@ namespace LordeRix
             }
             else if (m_state == State.RUNNING)
             {
-                m_serviceProvider.Update();
-
-                // A service (the scene service on quit) may have disposed the director.
-                if (m_state == State.RUNNING)
-                {
-                    UpdateOnState();
-                }
-            }
-        }
-
-        protected void LateUpdate()
-        {
-            if (m_state == State.RUNNING)
-            {
-                m_serviceProvider.LateUpdate();
-            }
-        }
-
-        protected void FixedUpdate()
-        {
-            if (m_state == State.RUNNING)
-            {
-                m_serviceProvider.FixedUpdate();
-            }
-        }
-
-        protected void OnApplicationPause(bool in_paused)
-        {
-            if (m_state != State.RUNNING)
-            {
-                return;
-            }
-
-            if (in_paused)
-            {
-                m_serviceProvider.Pause();
-            }
-            else
-            {
-                m_serviceProvider.Resume();
+                UpdateRunning();
             }
         }
 

@@ -23,6 +23,11 @@ namespace LordeRix
 
         private State m_state = State.NONE;
 
+        protected override bool IsRunning()
+        {
+            return m_state == State.RUNNING;
+        }
+
         /// <summary>
         /// The current scene's director, or null between a dispose and the next scene.
         /// </summary>
@@ -36,7 +41,7 @@ namespace LordeRix
         /// </summary>
         public bool IsReady()
         {
-            return m_state == State.RUNNING;
+            return IsRunning();
         }
 
         /// <summary>
@@ -105,49 +110,11 @@ namespace LordeRix
         {
             if (m_state == State.RUNNING)
             {
-                m_serviceProvider.Update();
-
-                if (m_state == State.RUNNING)
-                {
-                    UpdateOnState();
-                }
+                UpdateRunning();
             }
             else
             {
                 Advance();
-            }
-        }
-
-        protected void LateUpdate()
-        {
-            if (m_state == State.RUNNING)
-            {
-                m_serviceProvider.LateUpdate();
-            }
-        }
-
-        protected void FixedUpdate()
-        {
-            if (m_state == State.RUNNING)
-            {
-                m_serviceProvider.FixedUpdate();
-            }
-        }
-
-        protected void OnApplicationPause(bool in_paused)
-        {
-            if (m_state != State.RUNNING)
-            {
-                return;
-            }
-
-            if (in_paused)
-            {
-                m_serviceProvider.Pause();
-            }
-            else
-            {
-                m_serviceProvider.Resume();
             }
         }
 
