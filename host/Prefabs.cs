@@ -93,25 +93,17 @@ namespace Host
         /// </summary>
         private static GameObject BuildYesNoDialog(string in_path)
         {
-            GameObject root = DialogRoot(in_path);
-            UIYesNoDialog dialog = root.AddComponent<UIYesNoDialog>();
-            GameObject container = root.transform.Find("Container").gameObject;
-            LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(container, "Title")));
-            LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(container, "Body")));
-            LobbyButton(container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
-            LobbyUIChild(container, "Cancel_Button").AddComponent<UIButtonInteractionController>().gameObject.AddComponent<FAPopState>();
+            GameObject container;
+            GameObject root = TitledDialog<UIYesNoDialog>(in_path, out container);
+            CloseButton(container, "Cancel_Button");
             LobbyFillSerializedDefaults(root);
             return root;
         }
 
         private static GameObject BuildOkDialog(string in_path)
         {
-            GameObject root = DialogRoot(in_path);
-            UIOkDialog dialog = root.AddComponent<UIOkDialog>();
-            GameObject container = root.transform.Find("Container").gameObject;
-            LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(container, "Title")));
-            LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(container, "Body")));
-            LobbyButton(container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
+            GameObject container;
+            GameObject root = TitledDialog<UIOkDialog>(in_path, out container);
             LobbyFillSerializedDefaults(root);
             return root;
         }
@@ -126,9 +118,33 @@ namespace Host
             icon.AddComponent<Image>();
             LobbySetField(dialog, "m_activityIcon", icon.AddComponent<UISpriteSetter>());
             LobbyButton(container, "GoToRequest_Button", "gotorequest");
-            LobbyUIChild(container, "Close_Button").AddComponent<UIButtonInteractionController>().gameObject.AddComponent<FAPopState>();
+            CloseButton(container, "Close_Button");
             LobbyFillSerializedDefaults(root);
             return root;
+        }
+
+        /// <summary>
+        /// A dialog with a title, a body and a "confirm" button that also closes it.
+        /// </summary>
+        private static GameObject TitledDialog<T>(string in_path, out GameObject out_container) where T : UIBase
+        {
+            GameObject root = DialogRoot(in_path);
+            T dialog = root.AddComponent<T>();
+            out_container = root.transform.Find("Container").gameObject;
+            LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(out_container, "Title")));
+            LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(out_container, "Body")));
+            LobbyButton(out_container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
+            return root;
+        }
+
+        /// <summary>
+        /// A button that only closes its dialog.
+        /// </summary>
+        private static void CloseButton(GameObject in_container, string in_name)
+        {
+            GameObject button = LobbyUIChild(in_container, in_name);
+            button.AddComponent<UIButtonInteractionController>();
+            button.AddComponent<FAPopState>();
         }
 
         /// <summary>
