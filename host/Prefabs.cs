@@ -23,6 +23,7 @@ namespace Host
             { "Prefabs/UI/UIYesNoDialog", BuildYesNoDialog },
             { "Prefabs/UI/UIOkDialog", BuildOkDialog },
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
+            { "Prefabs/UI/DebugCommands", BuildDebugCommands },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
         };
