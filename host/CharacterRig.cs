@@ -141,6 +141,9 @@ namespace Host
                 }
             }
 
+            // Spine's loader trims its lists, so Items holds exactly the animations.
+            data.Animations.TrimExcess();
+
             return asset;
         }
 

@@ -9,6 +9,58 @@ namespace Host
     public static partial class Scenes
     {
         /// <summary>
+        /// Frames a scene opened by name runs before the first line is read: long enough for
+        /// the recorder to play every customer's animations.
+        /// </summary>
+        public const int k_devSceneFrames = 7200;
+
+        /// <summary>
+        /// The recorder scene: the director on the camera, with the two labels it writes and
+        /// one camera framing (entry 0, the default, which needs no filter).
+        /// </summary>
+        private static void BuildAnimationRecording()
+        {
+            AnimationRecording director = DevSceneDirector<AnimationRecording>();
+            AnimationRecording.CameraSetup framing = new AnimationRecording.CameraSetup { filter = string.Empty, orthographicSize = 5f };
+            LobbySetField(director, "m_cameraSetups", new[] { framing });
+            LobbySetField(director, "m_timeScale", 1f);
+        }
+
+        /// <summary>
+        /// The renderer's scene also holds the animation settings its animation service reads.
+        /// </summary>
+        private static void BuildAnimationRender()
+        {
+            DevSceneDirector<AnimationRender>();
+            new GameObject("CharacterAnimationSettings").AddComponent<CharacterAnimationSettingsMono>().Settings = LobbyAnimationSettings();
+        }
+
+        /// <summary>
+        /// A developer scene holds the global director too, since Unity opens it on its own; its
+        /// director sits on the camera, with the labels for the customer and the animation.
+        /// </summary>
+        private static T DevSceneDirector<T>() where T : LordeRix.LocalDirector
+        {
+            new GameObject("GlobalDirector").AddComponent<LordeRix.SpookGlobalDirector>();
+            GameObject canvas = new GameObject("Canvas");
+            canvas.AddComponent<Canvas>();
+
+            GameObject camera = new GameObject(typeof(T).Name);
+            camera.AddComponent<Camera>();
+            T director = camera.AddComponent<T>();
+            LobbySetField(director, "m_character", DevSceneLabel(canvas, "Character"));
+            LobbySetField(director, "m_animation", DevSceneLabel(canvas, "Animation"));
+            return director;
+        }
+
+        private static TMPro.TextMeshProUGUI DevSceneLabel(GameObject in_canvas, string in_name)
+        {
+            GameObject label = LobbyUIChild(in_canvas, in_name);
+            label.AddComponent<LabelReporter>();
+            return label.AddComponent<TMPro.TextMeshProUGUI>();
+        }
+
+        /// <summary>
         /// The debug menu (UIDebug, its "UI" container) with the button that validates every
         /// activity of the active customer.
         /// </summary>
@@ -23,6 +75,24 @@ namespace Host
             button.AddComponent<FACompleteActivities>();
             LobbyFillSerializedDefaults(root);
             return root;
+        }
+    }
+
+    /// <summary>
+    /// Stands in for the screen: prints a label's text when it changes.
+    /// </summary>
+    public class LabelReporter : MonoBehaviour
+    {
+        private string m_shown = string.Empty;
+
+        private void LateUpdate()
+        {
+            string text = GetComponent<TMPro.TextMeshProUGUI>().text;
+            if (text != m_shown)
+            {
+                m_shown = text;
+                Debug.Log(name + ": " + text);
+            }
         }
     }
 }

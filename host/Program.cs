@@ -44,8 +44,10 @@ namespace Host
                 }
             }
 
-            Scenes.Start();
-            if (!Run(k_startFrames))
+            // Started with a scene's name, the host opens that scene, as the editor would.
+            string scene = in_args.Length > 0 ? in_args[0] : Scenes.k_boot;
+            Scenes.Start(scene);
+            if (!Run(scene == Scenes.k_boot ? k_startFrames : Scenes.k_devSceneFrames))
             {
                 return 0;
             }

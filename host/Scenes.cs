@@ -21,16 +21,19 @@ namespace Host
             { "Main", BuildMain },
             { "MainMenu", BuildMainMenu },
             { "CharacterSelect", BuildCharacterSelect },
+            { "AnimationRecording", BuildAnimationRecording },
+            { "AnimationRender", BuildAnimationRender },
         };
 
         /// <summary>
-        /// Hands the builders to the engine stand-in and loads the first scene.
+        /// Hands the builders to the engine stand-in and loads the first scene, or the scene
+        /// named, as the editor opens one.
         /// </summary>
-        public static void Start()
+        public static void Start(string in_sceneName = k_boot)
         {
             Engine.SceneBuilder = Build;
             Engine.PrefabBuilder = BuildPrefab;
-            UnityEngine.SceneManagement.SceneManager.LoadScene(k_boot);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(in_sceneName);
         }
 
         public static void Build(string in_sceneName)

@@ -89,7 +89,6 @@ public class AnimationRecording : LordeRix.LocalDirector
     
     protected override void OnRegisteringLocalServices()
     {
-        m_serviceProvider.RegisterService<CustomisableTextureService>();
         m_serviceProvider.RegisterService<CharacterAvatarService>();
         m_serviceProvider.RegisterService<HairService>();
     }

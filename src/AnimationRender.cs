@@ -18,12 +18,11 @@ public class AnimationRender : LordeRix.LocalDirector
 
     protected override string GetDirectorName()
     {
-        return "AnimationRecording";
+        return "AnimationRender";
     }
 
     protected override void OnRegisteringLocalServices()
     {
-        m_serviceProvider.RegisterService<CustomisableTextureService>();
         m_serviceProvider.RegisterService<CharacterAvatarService>();
         m_serviceProvider.RegisterService<CharacterAnimationService>();
         m_serviceProvider.RegisterService<HairService>();

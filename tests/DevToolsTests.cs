@@ -1,4 +1,5 @@
 using LordeRix;
+using UnityEngine;
 using Xunit;
 
 public class DevToolsTests
@@ -21,6 +22,35 @@ public class DevToolsTests
 
             run.Send("CompleteActivities");
             Assert.DoesNotContain(customer.Activities.Values, activity => activity.State == Game.ActivityState.AVAILABLE);
+        }
+    }
+
+    [Fact]
+    public void TheRecorderSceneOpenedByNamePlaysEveryCustomersAnimations()
+    {
+        using (TestRun run = new TestRun())
+        {
+            Host.Scenes.Start("AnimationRecording");
+            run.Frames(Host.Scenes.k_devSceneFrames);
+
+            Assert.Contains("Character: Ari\nAnimation: selection", run.Log);
+            Assert.Contains("Character: Twyla", run.Log);
+            Assert.Equal("wait", Object.FindObjectOfType<Spine.Unity.SkeletonAnimation>().AnimationName);
+        }
+    }
+
+    [Fact]
+    public void TheRendererPosesTheFirstAnimationFrozen()
+    {
+        using (TestRun run = new TestRun())
+        {
+            Host.Scenes.Start("AnimationRender");
+            run.Frames(Host.Program.k_minFrames);
+
+            AnimationRender render = Object.FindObjectOfType<AnimationRender>();
+            Assert.Equal("selection", render.Animation);
+            Assert.Equal("selection", render.Avatar.SkeletonAnim.AnimationName);
+            Assert.Equal(0f, render.Avatar.SkeletonAnim.timeScale);
         }
     }
 }

@@ -35,6 +35,11 @@ namespace Spine
             Items[Count++] = in_item;
         }
 
+        public void TrimExcess()
+        {
+            Array.Resize(ref Items, Count);
+        }
+
         public void Clear()
         {
             Array.Clear(Items, 0, Count);
