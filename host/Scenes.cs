@@ -45,9 +45,23 @@ namespace Host
             }
         }
 
+        /// <summary>
+        /// The boot scene: the controller and, for its Android branch, the text, the allow button
+        /// (its label a child, its press the controller's) and the download wheel. The controller
+        /// wakes once its fields are set.
+        /// </summary>
         private static void BuildBoot()
         {
-            new GameObject("OBBDownloader").AddComponent<OBBDownloaderSceneController>();
+            GameObject boot = new GameObject("OBBDownloader");
+            boot.SetActive(false);
+            OBBDownloaderSceneController controller = boot.AddComponent<OBBDownloaderSceneController>();
+            GameObject button = new GameObject("AuthoriseButton");
+            Child(button, "Label").AddComponent<UnityEngine.UI.Text>();
+            button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(controller.OnAuthorisePressed);
+            LobbySetField(controller, "m_text", new GameObject("Text").AddComponent<UnityEngine.UI.Text>());
+            LobbySetField(controller, "m_authoriseButton", button);
+            LobbySetField(controller, "m_downloadingWheel", new GameObject("DownloadingWheel"));
+            boot.SetActive(true);
         }
 
         private static void BuildMain()

@@ -6,11 +6,15 @@ namespace UnityEngine
 {
     /// <summary>
     /// A Java object. Calls are answered by method name: "getExternalStoragePath" gives
-    /// Engine.DataPath, "hasExternalStoragePermission" gives true; any other call does nothing and
-    /// gives the default value (null for objects).
+    /// Engine.DataPath, "hasExternalStoragePermission" gives whether the storage permission is
+    /// granted (it is, unless a test denies it), "tryRequestExternalStoragePermission" grants it
+    /// (the user allows it); any other call does nothing and gives the default value (null for
+    /// objects).
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
+        public static bool TestStoragePermission = true;
+
         public AndroidJavaObject(string className, params object[] args)
         {
         }
@@ -26,6 +30,10 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args)
         {
+            if (methodName == "tryRequestExternalStoragePermission")
+            {
+                TestStoragePermission = true;
+            }
         }
 
         public T CallStatic<T>(string methodName, params object[] args)
@@ -51,7 +59,7 @@ namespace UnityEngine
             }
             else if (in_methodName == "hasExternalStoragePermission")
             {
-                l_answer = true;
+                l_answer = TestStoragePermission;
             }
             return l_answer is T ? (T)l_answer : default(T);
         }

@@ -210,6 +210,7 @@ namespace UnityEngine
             QuitRequested = false;
             LastOpenedUrl = null;
             Platform = RuntimePlatform.LinuxPlayer;
+            AndroidJavaObject.TestStoragePermission = true;
             InternetReachability = NetworkReachability.NotReachable;
             LoggedExceptions.Clear();
         }
