@@ -271,7 +271,7 @@ public class FSHand : FSActivity
             {
                 m_validationService.AddProgress(
                     scoreToApply,
-                    VTSTaskType.NAILS,
+                    1,
                     m_sceneController.CustomerHandAvatar.Hand.GetNailTouchArea((CharacterNails.Regions)i).transform.position);
             }
         }
@@ -283,7 +283,7 @@ public class FSHand : FSActivity
     {
         FlowActionResult result = base.HandleGenericMessage(message);
 
-        if (result == FlowActionResult.PASS_ON)
+        if (result == FlowActionResult.NO_ACTION)
         {
             if (message == "rings")
             {
@@ -336,7 +336,7 @@ public class FSHand : FSActivity
         // With no active character nothing is saved, and false is returned.
         if( character != null )
         {
-            character.Save( Character.Section.NAILS_AND_HAND );
+            character.Save( Character.k_saveNailsFlag );
             gameService.SaveGame();
             return true;
         }

@@ -249,7 +249,7 @@ public class FSNails : FSActivity
 
         FlowActionResult result = base.HandleGenericMessage(message);
 
-        if (result == FlowActionResult.PASS_ON)
+        if (result == FlowActionResult.NO_ACTION)
         {            
             if (message == "hand")
             {
@@ -257,7 +257,7 @@ public class FSNails : FSActivity
                 // Commits the nail view's attachments into the hand avatar's active region and
                 // saves before changing to the hand state, which rebuilds from that data.
                 m_sceneController.CustomerHandAvatar.Nails.SetAttachmentDataForActiveEditingRegion(m_sceneController.CustomerNailView.GetAttachmentDataConvertedForHandAvatar());
-                m_sceneController.CustomerHandAvatar.Char.Save(Character.Section.NAILS_AND_HAND);
+                m_sceneController.CustomerHandAvatar.Char.Save(Character.k_saveNailsFlag);
                 m_flowService.ChangeState(FlowStateSet.GetStaticState(FlowStateType.NAILS_HAND));
             }
             else if (message == "copy_to_all")
@@ -265,7 +265,7 @@ public class FSNails : FSActivity
                 m_showCurtain = true;
                 // apply current nail attachments to active nail and hand avatar
                 m_sceneController.CustomerHandAvatar.Nails.SetAttachmentDataForActiveEditingRegion(m_sceneController.CustomerNailView.GetAttachmentDataConvertedForHandAvatar());
-                m_sceneController.CustomerHandAvatar.Char.Save(Character.Section.NAILS_AND_HAND);
+                m_sceneController.CustomerHandAvatar.Char.Save(Character.k_saveNailsFlag);
 
                 // copy the current nail to all other nails
                 m_sceneController.CustomerHandAvatar.Nails.CopyEditingRegionToAllRegions();
@@ -356,7 +356,7 @@ public class FSNails : FSActivity
 
         if( character != null )
         {
-            character.Save( Character.Section.NAILS_AND_HAND );
+            character.Save( Character.k_saveNailsFlag );
             gameService.SaveGame();
             return true;
         }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Rendering;
 using LordeRix;
-using LordeRixPrivate;
 using System.Collections.Generic;
 
 public class FingerView : MonoBehaviour

@@ -152,6 +152,17 @@ public class NailView : MonoBehaviour
         return data;
     }
 
+    /// <summary>
+    /// Where a screen point falls on the nail quad, from 0 to 1 across the nail region (the UVs
+    /// the colour painting uses); false off the nail.
+    /// </summary>
+    public bool ConvertScreenPositionToUV(Vector2 in_screenPos, out Vector2 out_uv)
+    {
+        Vector3 local = transform.InverseTransformPoint(m_camera.ScreenToWorldPoint(in_screenPos));
+        out_uv = new Vector2((local.x - m_verts[0].x) / NailMeshWidth, (local.y - m_verts[0].y) / NailMeshHeight);
+        return out_uv.x >= 0f && out_uv.x <= 1f && out_uv.y >= 0f && out_uv.y <= 1f;
+    }
+
     void CreateMesh()
     {
         m_mesh = new Mesh();

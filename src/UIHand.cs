@@ -92,7 +92,7 @@ public class UIHand : UIActivity
                 {
                     if (selected)
                     {
-                        analytics.LogEvent("RV_Decoration_Category_Open", selectionType == UISelectionType.MANUAL ? "Manually" : "Automatically", SceneManager.GetActiveScene().name + "_" + element.gameObject.name);
+                        analytics.LogEvent("RV_Decoration_Category_Open", selectionType == UISelectionType.MANUAL ? "Manually" : "Automatically", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "_" + element.gameObject.name);
                     }
                 };
             }

@@ -534,7 +534,7 @@ public class UINails : UIActivity
                 {
                     if (selected)
                     {
-                        analytics.LogEvent("RV_Decoration_Category_Open", selectionType == UISelectionType.MANUAL ? "Manually" : "Automatically", SceneManager.GetActiveScene().name + "_" + element.gameObject.name);
+                        analytics.LogEvent("RV_Decoration_Category_Open", selectionType == UISelectionType.MANUAL ? "Manually" : "Automatically", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "_" + element.gameObject.name);
                     }
                 };
             }
