@@ -674,7 +674,7 @@ public class CharacterNails
         m_regionWidth = tempRegion.w;
         m_regionHeight = tempRegion.h;
 
-        string persistentTextureName = Character.GetNailsTexturePersistenceFileName( m_avatar.Char ) + ".png";
+        string persistentTextureName = Character.GetNailsTexturePersistenceFileName( m_avatar.Char ) + m_characterName + ".png";
         // One strip holds all five fingers side by side. For example, 100x80 regions give a 500x80
         // texture that starts transparent.
         m_persistentTexture = ctService.CreateOrLoadCustomisableTexture( GetLabelForReference(), m_regionWidth * (int)Regions.COUNT, m_regionHeight, persistentTextureName, persistentTextureName, new Color32( 0, 0, 0, 0 ) );
