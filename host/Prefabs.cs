@@ -25,6 +25,17 @@ namespace Host
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
+            { "Nails/HandAvatar/HandAvatar", BuildHandAvatar },
+            { "Prefabs/Nails/NailTouchArea", BuildNailTouchArea },
+            { "Prefabs/Nails/HandRingHint", BuildHandRingHint },
+            { "Prefabs/MakeUp/MakeUpSticker", BuildNailsSticker },
+            { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
+            { "Prefabs/UI/UIHandRingButton", BuildNailsItemButton<FAHandApply> },
+            { "Prefabs/UI/UINailsColourButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsSelectButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsStickerButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsEraseButton", BuildNailsEraseButton },
+            { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
         };
 
         private static readonly string[] k_particleNames =

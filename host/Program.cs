@@ -209,12 +209,15 @@ namespace Host
                     }
                 }
 
-                // A control may also be named: a toggle flips, a button is pressed.
+                // A control may also be named, by its object's name or by the name the tutorial
+                // tracks it by (an item button): a toggle flips, a button is pressed, and the
+                // control's other click handlers (a menu tab's) take the tap too.
                 foreach (UnityEngine.UI.Selectable control in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Selectable>())
                 {
-                    if (control.name == in_message && control.interactable)
+                    TutorialTrackerMono tracker = control.GetComponent<TutorialTrackerMono>();
+                    if ((control.name == in_message || (tracker != null && tracker.TrackerName == in_message)) && control.interactable)
                     {
-                        Console.WriteLine("Press " + control.name);
+                        Console.WriteLine("Press " + in_message);
                         UnityEngine.UI.Toggle toggle = control as UnityEngine.UI.Toggle;
                         if (toggle != null)
                         {
@@ -223,6 +226,10 @@ namespace Host
                         else if (control is UnityEngine.UI.Button)
                         {
                             ((UnityEngine.UI.Button)control).onClick.Invoke();
+                        }
+                        foreach (UnityEngine.EventSystems.IPointerClickHandler handler in control.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+                        {
+                            handler.OnPointerClick(null);
                         }
                         return FlowActionResult.EXECUTED;
                     }

@@ -23,9 +23,13 @@ public class CharacterHandAvatarService : Service
 
     public override void ServiceUpdate()
     {
+        // Only a shown hand: a hidden one's touch areas are inactive.
         foreach (CharacterHandAvatar hand in m_hands.Values)
         {
-            hand.Hand.Update();
+            if (hand.Trans.gameObject.activeSelf)
+            {
+                hand.Hand.Update();
+            }
         }
     }
 

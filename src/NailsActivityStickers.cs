@@ -29,13 +29,11 @@ public class NailsActivityStickers : INailsActivity
     private IFlowServiceExternalEngage      m_uiButtonEngager;
 
     /// <summary>
-    /// The constructor needs the scene controller already loaded, since it reads the active region
-    /// here rather than in OnStart.
+    /// The constructor needs the scene controller already loaded.
     /// </summary>
     public NailsActivityStickers()
     {
         m_sceneController = GameObject.FindObjectOfType<NailsSceneController>();
-        m_rewardSuffix = "_"+m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLower();
         m_stickerPrefab = Resources.Load<GameObject>(k_stickerPrefabPath);
         m_stickerPhysicsLayer = LayerMask.NameToLayer("Sticker");
         m_uiButtonEngager = new UIButtonEngager(this);
@@ -48,6 +46,7 @@ public class NailsActivityStickers : INailsActivity
 
     public void OnStart()
     {
+        m_rewardSuffix = "_"+m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLower();
         m_validationService = LordeRix.LocalDirector.GetInstance().GetService<ActivityValidationService>();
     }
 

@@ -150,6 +150,14 @@ namespace UnityEngine
                 {
                     return l_prefab.transform;
                 }
+                // The prefab's own component of that type, as Unity loads it; else one is added.
+                foreach (Component l_component in l_prefab.GetComponents<Component>())
+                {
+                    if (in_type.IsInstanceOfType(l_component))
+                    {
+                        return l_component;
+                    }
+                }
                 return l_prefab.AddComponent(in_type);
             }
 
