@@ -32,7 +32,7 @@ namespace Host
 
         /// <summary>
         /// The menus of the nail screen (UINails.cs:134) with the tab message each sends
-        /// (FSNails.cs:19), and the buttons of both screens with the messages they send.
+        /// (FSNails.cs:19), and the messages of its other buttons (FSNails.cs:254-293).
         /// </summary>
         private static readonly string[,] k_nailsMenus =
         {
@@ -270,9 +270,12 @@ namespace Host
         {
             GameObject root = PrefabRoot(in_path);
             root.AddComponent<RectTransform>();
-            LobbyUIChild(root, "ButtonStatus").AddComponent<Image>().gameObject.AddComponent<UISpriteSetter>();
-            LobbyUIChild(root, "Icon").AddComponent<Image>().gameObject.AddComponent<UISpriteSetter>();
-            LobbyUIChild(root, "Colour").AddComponent<Image>();
+            foreach (string image in new[] { "ButtonStatus", "Icon", "Colour" })
+            {
+                GameObject child = LobbyUIChild(root, image);
+                child.AddComponent<Image>();
+                child.AddComponent<UISpriteSetter>();
+            }
             root.AddComponent<UIButtonInteractionController>();
             root.AddComponent<FALockedButtonController>();
             root.AddComponent<T>();

@@ -47,7 +47,7 @@ public class NailsTests
     }
 
     [Fact]
-    public void TappingANailOpensItForEditing()
+    public void TappingANailOpensItForEditingAndTheNextNailFollows()
     {
         using (TestRun run = new TestRun())
         {
@@ -58,6 +58,9 @@ public class NailsTests
 
             Assert.Equal("Nails", TestRun.Screen);
             Assert.Equal(CharacterNails.Regions.INDEX_FINGER, Hand.Nails.GetActiveEditingRegion());
+
+            run.Send("next_nail");
+            Assert.Equal(CharacterNails.Regions.MIDDLE_FINGER, Hand.Nails.GetActiveEditingRegion());
         }
     }
 
