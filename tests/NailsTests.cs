@@ -157,6 +157,7 @@ public class NailsTests
 
             Assert.Equal("Lobby Customer", TestRun.Screen);
             Assert.True(TestRun.Global<GameService>().GetGame().GetActiveCustomer().GetActivity(Game.ActivityType.NAILS).IsValidated());
+            Assert.True(GameObject.Find("Nails_Button").GetComponent<UIButtonStatus>().Complete);
 
             run.Restart();
             run.Start();
