@@ -212,7 +212,7 @@ namespace Host
         /// A sticker, ring or accessory: the MakeUpSticker, and as its first child the sprite that
         /// shows it and the card a drag on the "Sticker" layer hits (NailsActivityStickers.cs:103).
         /// </summary>
-        private static GameObject BuildNailsSticker(string in_path)
+        private static GameObject BuildMakeUpSticker(string in_path)
         {
             GameObject root = PrefabRoot(in_path);
             root.AddComponent<MakeUpSticker>();

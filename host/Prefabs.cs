@@ -28,7 +28,7 @@ namespace Host
             { "Nails/HandAvatar/HandAvatar", BuildHandAvatar },
             { "Prefabs/Nails/NailTouchArea", BuildNailTouchArea },
             { "Prefabs/Nails/HandRingHint", BuildHandRingHint },
-            { "Prefabs/MakeUp/MakeUpSticker", BuildNailsSticker },
+            { "Prefabs/MakeUp/MakeUpSticker", BuildMakeUpSticker },
             { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
             { "Prefabs/UI/UIHandRingButton", BuildNailsItemButton<FAHandApply> },
             { "Prefabs/UI/UINailsColourButton", BuildNailsItemButton<FANailsApply> },
