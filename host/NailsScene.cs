@@ -103,7 +103,7 @@ namespace Host
 
         /// <summary>
         /// UIHand: its container (child 0) with the "HandMenus" (the Rings menu the ring buttons go
-        /// into) and the "HandNavigation" tab that opens it.
+        /// into) and the "HandNavigation" with the Rings tab, which sends "rings".
         /// </summary>
         private static void BuildHandScreen(GameObject in_canvas)
         {
@@ -118,8 +118,8 @@ namespace Host
 
         /// <summary>
         /// UINails: its container (child 0) with the "NailsMenus", the "NailsNavigation" tabs that
-        /// open them, and the buttons that go back to the hand, copy the nail to all, or move to
-        /// another nail.
+        /// pick each menu's activity, and the buttons that go back to the hand, copy the nail to
+        /// all, or move to another nail.
         /// </summary>
         private static void BuildNailsScreen(GameObject in_canvas)
         {
