@@ -26,6 +26,17 @@ namespace Host
             { "Prefabs/UI/DebugCommands", BuildDebugCommands },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
+            { "Nails/HandAvatar/HandAvatar", BuildHandAvatar },
+            { "Prefabs/Nails/NailTouchArea", BuildNailTouchArea },
+            { "Prefabs/Nails/HandRingHint", BuildHandRingHint },
+            { "Prefabs/MakeUp/MakeUpSticker", BuildMakeUpSticker },
+            { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
+            { "Prefabs/UI/UIHandRingButton", BuildNailsItemButton<FAHandApply> },
+            { "Prefabs/UI/UINailsColourButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsSelectButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsStickerButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsEraseButton", BuildNailsEraseButton },
+            { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
         };
 
         private static readonly string[] k_particleNames =
