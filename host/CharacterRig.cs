@@ -17,6 +17,23 @@ namespace Host
         private const float k_rigAnimationSeconds = 1f;
 
         /// <summary>
+        /// The hair roots on the rig's head (HairHead.FindRoots takes them when the character has
+        /// no saved hair).
+        /// </summary>
+        private const int k_rigHairRoots = 4;
+
+        /// <summary>
+        /// The slot, and its atlas region, of the stubble on the head (HairHead.cs:281).
+        /// </summary>
+        private const string k_rigStubble = "frankie/stubble";
+
+        /// <summary>
+        /// How far, in degrees per unit of length, a segment of the rig's hair bends from the one
+        /// above it (HairStrand.RecalculateFreedomRanges).
+        /// </summary>
+        private const float k_rigHairFlexAngle = 30f;
+
+        /// <summary>
         /// The atlas whose pages CharacterTextureSet lays over the renderer's materials, one
         /// material per page, by resource level (CharacterTextureSet.cs:14).
         /// </summary>
@@ -61,7 +78,8 @@ namespace Host
         /// <summary>
         /// The rig: on the root the skeleton (SkeletonAnimation with its MeshFilter and
         /// MeshRenderer, CharacterAvatar.cs:92-93) and one blank material per atlas page
-        /// (CharacterTextureSet.cs:164-175); under it the HairHead (CharacterAvatar.cs:105).
+        /// (CharacterTextureSet.cs:164-175); under it the HairHead (CharacterAvatar.cs:105) with
+        /// its stubble and hair roots.
         /// The skeleton is not initialised here: the copy builds its own when it wakes.
         /// </summary>
         private static GameObject BuildCharacterRig(string in_path)
@@ -89,6 +107,19 @@ namespace Host
             Material hairMaterial = new Material(Shader.Find(k_rigHairShader));
             hairMaterial.name = "Hair";
             LobbySetField(hairHead, "m_hairMaterialReference", hairMaterial);
+            hairHead.StyleAtlas = "hair_patterns";
+            Child(hair, "HairStubble").AddComponent<HairStubble>();
+            for (int i = 0; i < k_rigHairRoots; ++i)
+            {
+                // Across the top of the head, one unit apart, each on its own strand of the hair texture,
+                // hanging down.
+                GameObject hairRoot = BuildHairRoot("HairRoot" + i);
+                hairRoot.transform.SetParent(hair.transform, false);
+                hairRoot.transform.localPosition = new Vector3(i - (k_rigHairRoots - 1) * 0.5f, 0f, 0f);
+                hairRoot.GetComponent<HairRoot>().HairIndex = i;
+                hairRoot.GetComponent<HairRoot>().CreationAngle = 0f;
+                hairRoot.GetComponent<HairRoot>().m_flexAngles = new[] { k_rigHairFlexAngle };
+            }
             LobbyFillSerializedDefaults(root);
 
             return root;
@@ -120,10 +151,18 @@ namespace Host
                 data.Slots.Add(new Spine.SlotData(data.Slots.Count, slot, head));
             }
 
+            // The stubble's slot, showing the atlas region the stubble texture paints
+            // (HairHead.cs:281, through CharacterTextureSet.FindRegion).
+            Spine.SlotData stubble = new Spine.SlotData(data.Slots.Count, k_rigStubble, head);
+            stubble.AttachmentName = k_rigStubble;
+            data.Slots.Add(stubble);
+            data.DefaultSkin = new Spine.Skin("default");
+            data.DefaultSkin.AddAttachment(data.Slots.Count - 1, k_rigStubble, new Spine.RegionAttachment(k_rigStubble));
+
             // The animations the lobby's settings play, so the skeleton reports the name it plays
             // (SkeletonAnimation.AnimationName) and an idle completes once a second, not every
             // frame as an animation the skeleton lacks (zero-length) would.
-            CharacterAnimationSettings settings = LobbyAnimationSettings();
+            foreach (CharacterAnimationSettings settings in new[] { LobbyAnimationSettings(), SalonAnimationSettings() })
             foreach (FieldInfo field in typeof(CharacterAnimationSettings).GetFields())
             {
                 if (field.FieldType != typeof(CharacterAnimationSettings.WeightedAnimation[]))

@@ -17,6 +17,14 @@ namespace Host
         private static readonly Dictionary<string, Func<string, GameObject>> s_prefabs = new Dictionary<string, Func<string, GameObject>>
         {
             { "Prefabs/Particles/particles", BuildParticles },
+            { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
+            { "Prefabs/Particles/ToolSparkle_Particle", BuildSalonParticles },
+            { "Prefabs/Particles/Sparkle", BuildSalonParticles },
+            { "Prefabs/Particles/Drip", BuildSalonParticles },
+            { "Prefabs/Particles/Drip_Bounce", BuildSalonParticles },
+            { "Prefabs/Particles/ShampooContainer", BuildShampooContainer },
+            { "Prefabs/TrailRenderers/cutting_trail", BuildCuttingTrail },
+            { "Prefabs/Hair/HairRoot", BuildHairRoot },
             { "Prefabs/Photo/FlashEffect", BuildFlash },
             { "Prefabs/Tutorial/TutorialMessage", BuildTutorialMessage },
             { "Prefabs/Tutorial/TutorialPointer", BuildTutorialPointer },

@@ -140,7 +140,7 @@ public class AccessoryTool : HairTool
 			for (int i = 0; i < roots.Count; i++)
 			{
 				// Only default strands take accessories
-				if (roots[i].StrandType != HairStrand.StrandType.DEFAULT)
+				if (roots[i].StrandType != HairStrand.StrandType.FRONT)
 					continue;
 				
 				// data is reused for every root, so it is copied out only when it beats the best

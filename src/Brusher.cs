@@ -137,7 +137,7 @@ public class Brusher
 		// Undoes the full damping set when the strand was picked.
 		in_data.strand.SetAngularConstraintDamping(0);
 
-		in_data.strand.LockSegmentsInsideHardZone();
+		in_data.strand.LockSegmentsInsideHardZone(in_data.strand.Length);
 	}
 
 	public bool HasStrands()

@@ -37,7 +37,7 @@ public class ColorTool : HairTool
 		get; set;
 	}
 
-	public override Tool HairToolType { get { return (m_largeBrush ? Tool.COLOR : Tool.COLOR_SMALL); } }
+	public override Tool HairToolType { get { return (m_largeBrush ? Tool.COLOR_LARGE : Tool.COLOR_SMALL); } }
 
 	public override float InputEndRadius { get { return 1; } }
 

@@ -13,7 +13,7 @@ public class CutTool : HairTool
 		{
 			// Feathered cutting reports itself as the feather tool; otherwise the same class acts
 			// as plain scissors.
-			return m_feathered ? Tool.FEATHER : Tool.SCISSOR;
+			return m_feathered ? Tool.SCISSORS_ANGLED : Tool.SCISSORS_FLAT;
 		}
 	}
 

@@ -164,7 +164,7 @@ public class FAHairReset : MonoBehaviour, IFlowActionMono
 		CharacterAvatar avatar = character.GetAvatar();
 		if (avatar != null)
 		{
-			Attachment[] attachments = avatar.Attachments.Attachments;
+			System.Collections.Generic.List<Attachment> attachments = avatar.Attachments.Attachments;
 			foreach (Attachment attachment in attachments)
 			{
 				if (attachment is HairAttachment)
@@ -183,7 +183,7 @@ public class FAHairReset : MonoBehaviour, IFlowActionMono
 		hairHead.StubbleTexture.Texture.ReloadSourceTexture();
 		// Takes the saved texture name but loads nothing, then saves over it so the reset
 		// persists.
-		hairHead.Init(create_initial_root: false, load_texture: false, Character.GetHairTexturePersistenceFileName(character) + ".png");
+		hairHead.Init(false, false, Character.GetHairTexturePersistenceFileName(character) + ".png");
 		hairHead.SaveTexture();
 		Color[] colors = ColourGradientBank.GetInstance().GetGradient(CharacterUtils.CharacterToDefaultColourGradientName(character.Char)).Colors;
 		hairHead.StubbleTexture.Initialize(colors, true);

@@ -1,5 +1,4 @@
 using System;
-using PlatformSpecific;
 using LordeRix;
 using UnityEngine.SceneManagement;
 
@@ -90,7 +89,7 @@ public class FSHairSalon:FSActivity
 		{
 			return;
 		}
-		GlobalDirector.Service<AnalyticsService>().LogEvent("RV_Decoration_Category_Open", in_selectionType == UISelectionType.MANUAL ? "Manually" : "Automatically", SceneManager.GetActiveScene().name + "_" + in_section);
+		GlobalDirector.Service<AnalyticsService>().LogEvent("RV_Decoration_Category_Open", in_selectionType == UISelectionType.MANUAL ? "Manually" : "Automatically", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "_" + in_section);
 
 		FlowService flow = GetFlowService();
 		FlowState activeState = flow.GetActiveStackState();
@@ -158,7 +157,7 @@ public class FSHairSalon:FSActivity
 		// With no character on the active customer nothing is saved, and false is returned.
 		if( character != null )
 		{
-			character.Save(CharacterAccessorySlots.Slot.HAIR);
+			character.Save(Character.k_saveHairFlag | Character.k_saveAttachmentsFlag);
 			gs.SaveGame();
 			return true;
 		}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LordeRix;
 
 /// <summary>
 /// Shared base for the salon tool steps, on the main layer, mirroring each tool's lifecycle onto

@@ -29,6 +29,17 @@ public class HairStubble : MonoBehaviour
         m_halfHeight = m_height * 0.5f;
     }
 
+    /// <summary>
+    /// Maps a world point into the stubble's uvs, the stubble being centred on this object; false
+    /// when the point falls outside it.
+    /// </summary>
+    public bool CalculateInput(Vector2 in_position, out Vector2 out_uvs)
+    {
+        Vector3 local = transform.InverseTransformPoint(in_position);
+        out_uvs = new Vector2((local.x + m_halfWidth) / m_width, (local.y + m_halfHeight) / m_height);
+        return out_uvs.x >= 0f && out_uvs.x <= 1f && out_uvs.y >= 0f && out_uvs.y <= 1f;
+    }
+
     public void Color(Color[] in_palette, Vector2 in_uvs)
     {
         m_texture.Colour(in_palette, in_uvs);

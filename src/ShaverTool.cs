@@ -22,7 +22,7 @@ public class ShaverTool : HairTool
 	{
 		get
 		{
-			return m_buzz ? Tool.CLIPPER : Tool.RAZOR;
+			return m_buzz ? Tool.SHAVER_BUZZ : Tool.SHAVER_BALD;
 		}
 	}
 	

@@ -39,9 +39,9 @@ public class UIHairSalon : UIActivity
 		m_animStateCountdownTimer = k_panDuration;
 		// The jump to 1 happens first, so the pan always starts from the same place.
 		// TransitionTime is set before ScrollTo so that the scroll uses the pan duration.
-		m_parallaxService.ScrollImmediate(1);
+		m_parallaxService.ScrollImmediate(1, UISelectionType.AUTO);
 		m_parallaxService.TransitionTime = k_panDuration;
-		m_parallaxService.ScrollTo(2);
+		m_parallaxService.ScrollTo(2, UISelectionType.AUTO);
 		base.StartPresentingState();
 	}
 

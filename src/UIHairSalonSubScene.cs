@@ -33,12 +33,12 @@ public abstract class UIHairSalonSubScene : UIBase
         // This walks hairTools until it finds an unlocked one. If none is unlocked, the check
         // below sets the default to null. DefaultHairTool must be assigned in the inspector, or
         // the first check fails.
-        while (DefaultHairTool.GetComponentInChildren<UIButtonStatus>().Lock != UIButtonStatus.LockedState.NOT_LOCKED && i < hairTools.Length)
+        while (DefaultHairTool.GetComponentInChildren<UIButtonStatus>().Lock != UIButtonStatus.LockType.NONE && i < hairTools.Length)
         {
             DefaultHairTool = hairTools[i++];
         }
 
-        if (DefaultHairTool.GetComponentInChildren<UIButtonStatus>().Lock != UIButtonStatus.LockedState.NOT_LOCKED)
+        if (DefaultHairTool.GetComponentInChildren<UIButtonStatus>().Lock != UIButtonStatus.LockType.NONE)
             DefaultHairTool = null;
 
         // Subclass setup runs after hairTools and the default tool are resolved.
@@ -88,7 +88,7 @@ public abstract class UIHairSalonSubScene : UIBase
 
                 if (service != null)
                 {
-                    service.SetTool(DefaultHairTool.Tool);
+                    service.SetTool(DefaultHairTool.Tool, UISelectionType.AUTO);
                 }
             }
         }

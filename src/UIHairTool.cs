@@ -74,7 +74,7 @@ public class UIHairTool : MonoBehaviour
             if (in_active)
             {
                 GlobalDirector.Service<AnalyticsService>().LogEvent("RV_Decoration_Category_Open", (selectionType == UISelectionType.MANUAL) ? "Manually" : "Automatically",
-                    SceneManager.GetActiveScene().name + "_" + in_type);
+                    UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "_" + in_type);
             }
         }
 
