@@ -17,7 +17,6 @@ namespace Host
         private static readonly Dictionary<string, Func<string, GameObject>> s_prefabs = new Dictionary<string, Func<string, GameObject>>
         {
             { "Prefabs/Particles/particles", BuildParticles },
-            { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
             { "Prefabs/Particles/ToolSparkle_Particle", BuildSalonParticles },
             { "Prefabs/Particles/Sparkle", BuildSalonParticles },
             { "Prefabs/Particles/Drip", BuildSalonParticles },
@@ -33,6 +32,17 @@ namespace Host
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
+            { "Nails/HandAvatar/HandAvatar", BuildHandAvatar },
+            { "Prefabs/Nails/NailTouchArea", BuildNailTouchArea },
+            { "Prefabs/Nails/HandRingHint", BuildHandRingHint },
+            { "Prefabs/MakeUp/MakeUpSticker", BuildMakeUpSticker },
+            { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
+            { "Prefabs/UI/UIHandRingButton", BuildNailsItemButton<FAHandApply> },
+            { "Prefabs/UI/UINailsColourButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsSelectButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsStickerButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsEraseButton", BuildNailsEraseButton },
+            { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
         };
 
         private static readonly string[] k_particleNames =

@@ -148,18 +148,6 @@ namespace Host
         }
 
         /// <summary>
-        /// The sparkle a tool's score sends to the validate button.
-        /// </summary>
-        private static GameObject BuildProgressSparkle(string in_path)
-        {
-            GameObject root = PrefabRoot(in_path);
-            root.AddComponent<SpriteRenderer>();
-            root.AddComponent<ParticleSystem>();
-            root.AddComponent<ProgressSparkleMono>();
-            return root;
-        }
-
-        /// <summary>
         /// A salon effect that is one particle system: the chosen tool's sparkle, the mask's
         /// sparkle, the shower's drips.
         /// </summary>

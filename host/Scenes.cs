@@ -22,6 +22,7 @@ namespace Host
             { "MainMenu", BuildMainMenu },
             { "CharacterSelect", BuildCharacterSelect },
             { "Salon", BuildSalon },
+            { "Nails", BuildNails },
         };
 
         /// <summary>
