@@ -25,6 +25,10 @@ namespace Host
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
+            { "Prefabs/Spookygram/UISpookygram", BuildSpookygram },
+            { "Prefabs/Spookygram/UISpookygramPost", BuildSpookygramPost },
+            { "Prefabs/Spookygram/UISpookygramConfirmDelete", BuildSpookygramConfirmDelete },
+            { "Prefabs/Spookygram/UISpookygramCreateVideoPost", BuildSpookygramCreateVideoPost },
         };
 
         private static readonly string[] k_particleNames =

@@ -54,7 +54,7 @@ public class FASpookygramSharePost : MonoBehaviour, IFlowActionMono
 			}
 			break;
 		case ShareType.FACEBOOK :
-			LordeRix.GlobalDirector.Service<FacebookService>().Share( hasVideo ? FacebookService.MediaType.VIDEO : FacebookService.MediaType.IMAGE, localisation.GetLocalisedText( "TEXT_SHARE_HASHTAG" ), hasVideo ? postData.videoPath : postData.imagePath  );
+			LordeRix.GlobalDirector.Service<FacebookService>().Share( hasVideo ? FacebookService.MediaType.VIDEO : FacebookService.MediaType.PHOTO, localisation.GetLocalisedText( "TEXT_SHARE_HASHTAG" ), hasVideo ? postData.videoPath : postData.imagePath  );
 			break;
 		}
 		// Metrics and the shares stat are recorded after the share call, whichever share type ran.

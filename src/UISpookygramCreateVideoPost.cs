@@ -2,6 +2,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using LordeRix;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Confirmation screen for a recorded video. It shows a thumbnail frame, saves the thumbnail, puts

@@ -35,6 +35,7 @@ public sealed class TestRun : IDisposable
     {
         Engine.Reset();
         TabTale.Plugins.PSDK.PSDKMgr.TestReset();
+        Facebook.Unity.FB.TestReset();
         foreach (Type type in typeof(Game).Assembly.GetTypes())
         {
             FieldInfo instance = type.IsGenericTypeDefinition ? null : type.GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);

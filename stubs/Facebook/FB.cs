@@ -66,8 +66,8 @@ namespace Facebook.Unity
 
     /// <summary>
     /// The SDK's calls. Init answers at once and the SDK is then initialised. Nobody is signed in:
-    /// a sign-in answers cancelled, unless a test sets TestLoginAccepted; then it signs in with the
-    /// permissions asked for. Graph API posts answer an error when nobody is signed in and success
+    /// with no Facebook to reach, a sign-in answers an error, unless a test sets TestLoginAccepted;
+    /// then it signs in with the permissions asked for. Graph API posts answer an error when nobody is signed in and success
     /// when someone is; nothing is sent anywhere.
     /// </summary>
     public static class FB
@@ -120,7 +120,7 @@ namespace Facebook.Unity
             }
             else
             {
-                answer = new Result(true, null);
+                answer = new Result(false, k_notLoggedInError);
             }
             if (in_callback != null)
             {

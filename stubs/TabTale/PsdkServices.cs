@@ -58,7 +58,7 @@ namespace TabTale.Plugins.PSDK
     }
 
     /// <summary>
-    /// Share: opens nothing; the paths passed are kept.
+    /// Share: opens nothing; the paths passed are printed and kept.
     /// </summary>
     public class PsdkShare : IPsdkShare
     {
@@ -74,11 +74,13 @@ namespace TabTale.Plugins.PSDK
 
         public void ShareImage(string in_imagePath)
         {
+            Debug.Log("Share image " + in_imagePath);
             m_shared.Add(in_imagePath);
         }
 
         public void ShareVideo(string in_videoPath)
         {
+            Debug.Log("Share video " + in_videoPath);
             m_shared.Add(in_videoPath);
         }
     }

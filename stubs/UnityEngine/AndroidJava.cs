@@ -7,7 +7,8 @@ namespace UnityEngine
     /// <summary>
     /// A Java object. Calls are answered by method name: "getExternalStoragePath" gives
     /// Engine.DataPath, "hasExternalStoragePermission" gives true; any other call does nothing and
-    /// gives the default value (null for objects).
+    /// gives the default value (null for objects). A static call with no answer is printed with its
+    /// text arguments (the gallery saves).
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
@@ -26,6 +27,7 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args)
         {
+            Debug.Log("Java " + methodName + " " + string.Join(" ", Array.FindAll(args, (object in_arg) => in_arg is string)));
         }
 
         public T CallStatic<T>(string methodName, params object[] args)

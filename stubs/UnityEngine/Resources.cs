@@ -36,7 +36,8 @@ namespace UnityEngine
     /// Loads assets by path. A TextAsset comes from the data file Engine.ResourcesPath/&lt;path&gt;.&lt;any
     /// extension&gt;. Anything else (and a missing data file) is a blank placeholder of the asked type:
     /// a prefab (a game object outside the scene, named after the path) for GameObject and
-    /// component types, a blank texture, or a new empty object. The same path and type give the
+    /// component types (the host's prefab, with its component of that type where it has one), a
+    /// blank texture, or a new empty object. The same path and type give the
     /// same asset until it is unloaded.
     /// </summary>
     public static class Resources
@@ -150,7 +151,8 @@ namespace UnityEngine
                 {
                     return l_prefab.transform;
                 }
-                return l_prefab.AddComponent(in_type);
+                Component l_component = l_prefab.GetComponentOfType(in_type);
+                return l_component != null ? l_component : l_prefab.AddComponent(in_type);
             }
 
             Type l_made = in_type == typeof(Texture) ? typeof(Texture2D) : in_type;

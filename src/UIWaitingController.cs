@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// The waiting screen: a spinner turning while the game waits for an answer from outside.
+/// FSWaitingScreen ticks it each frame.
+/// </summary>
+public class UIWaitingController : UIBMonoAnimated
+{
+    private const float k_spinDegreesPerSecond = 360.0f;
+
+    [SerializeField]
+    private Transform m_spinner;
+
+    public override void StartInitializationState()
+    {
+        m_UIContainer = transform.Find("Container").gameObject;
+
+        base.StartInitializationState();
+    }
+
+    public void OnUpdate()
+    {
+        m_spinner.Rotate(0.0f, 0.0f, -k_spinDegreesPerSecond * LordeRix.Time.getDeltaTime(TimeChannel.GAME_UNSCALED));
+    }
+}
