@@ -43,6 +43,10 @@ namespace Host
             { "Prefabs/UI/UINailsStickerButton", BuildNailsItemButton<FANailsApply> },
             { "Prefabs/UI/UINailsEraseButton", BuildNailsEraseButton },
             { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
+            { "Prefabs/Spookygram/UISpookygram", BuildSpookygram },
+            { "Prefabs/Spookygram/UISpookygramPost", BuildSpookygramPost },
+            { "Prefabs/Spookygram/UISpookygramConfirmDelete", BuildSpookygramConfirmDelete },
+            { "Prefabs/Spookygram/UISpookygramCreateVideoPost", BuildSpookygramCreateVideoPost },
         };
 
         private static readonly string[] k_particleNames =
