@@ -25,6 +25,10 @@ namespace Host
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
+            { "Prefabs/UI/UIClothingSelectButton", BuildClothingSelectButton },
+            { "Prefabs/Particles/clothing_shine_particles", BuildClothingParticles },
+            { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
+            { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
         };
 
         private static readonly string[] k_particleNames =

@@ -204,15 +204,17 @@ namespace Host
                     if (action.m_message == in_message && button != null && button.interactable)
                     {
                         Console.WriteLine("Press " + action.name);
-                        button.onClick.Invoke();
+                        Click(button);
                         return FlowActionResult.EXECUTED;
                     }
                 }
 
-                // A control may also be named: a toggle flips, a button is pressed.
+                // A control may also be named, or a button a screen builds by the name it tracks
+                // it by: a toggle flips, a button is pressed.
                 foreach (UnityEngine.UI.Selectable control in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Selectable>())
                 {
-                    if (control.name == in_message && control.interactable)
+                    TutorialTrackerMono tracker = control.GetComponent<TutorialTrackerMono>();
+                    if ((control.name == in_message || (tracker != null && tracker.TrackerName == in_message)) && control.interactable)
                     {
                         Console.WriteLine("Press " + control.name);
                         UnityEngine.UI.Toggle toggle = control as UnityEngine.UI.Toggle;
@@ -222,7 +224,7 @@ namespace Host
                         }
                         else if (control is UnityEngine.UI.Button)
                         {
-                            ((UnityEngine.UI.Button)control).onClick.Invoke();
+                            Click((UnityEngine.UI.Button)control);
                         }
                         return FlowActionResult.EXECUTED;
                     }
@@ -243,6 +245,19 @@ namespace Host
             {
                 Debug.LogException(e);
                 return FlowActionResult.NOT_EXECUTED;
+            }
+        }
+
+        /// <summary>
+        /// A tap on a button: the button's click and the object's other click handlers (a tab
+        /// selects itself), as the event system sends a tap to every handler on the object.
+        /// </summary>
+        private static void Click(UnityEngine.UI.Button in_button)
+        {
+            in_button.onClick.Invoke();
+            foreach (UnityEngine.EventSystems.IPointerClickHandler handler in in_button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+            {
+                handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
             }
         }
 

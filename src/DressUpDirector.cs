@@ -30,6 +30,7 @@ public class DressUpDirector : ActivityDirector
         m_serviceProvider.RegisterService<SalonParticleService>();
         m_serviceProvider.RegisterService<ActivityValidationService>();
         m_serviceProvider.RegisterService<TutorialService>();
+        m_serviceProvider.RegisterService<CurrencyService>();
     }
 
     protected override void ActivityStart()

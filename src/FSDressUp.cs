@@ -166,7 +166,7 @@ public class FSDressUp : FSActivity
     {
         if( null != m_avatar.Char )
         {
-            m_avatar.Char.Save( (int)ActivitySaveArgs.ArgsFlags.DRESSING );
+            m_avatar.Char.Save( Character.k_saveBodyFlag );
             return true;
         }
         return false;

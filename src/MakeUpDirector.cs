@@ -35,6 +35,7 @@ public class MakeUpDirector : ActivityDirector
         m_serviceProvider.RegisterService<SalonParticleService>();
         m_serviceProvider.RegisterService<ActivityValidationService>();
         m_serviceProvider.RegisterService<TutorialService>();
+        m_serviceProvider.RegisterService<CurrencyService>();
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 using LordeRix;
 
 /// <summary>
@@ -256,9 +257,8 @@ public class UIDressUp : UIActivity
 
             if (activeClothes.Contains(m_selectElements[i].m_outfitId))
             {
-                // dispatchEvent is false so that syncing to the worn clothes does not raise
-                // selection events.
-                navManager.Select(m_selectElements[i].m_navElement, UISelectionType.AUTO, dispatchEvent: false);
+                // deselectOthers is false so that every worn item of a tab stays selected.
+                navManager.Select(m_selectElements[i].m_navElement, UISelectionType.AUTO, false);
             }
             else
             {
