@@ -29,6 +29,8 @@ namespace Host
             "BOTTOM", "DRESS", "TOP", "SHOE", "SOCK", "ACCESSORY",
         };
 
+        private const float k_dressingRoomHalfHeight = 10f;
+
         private static void BuildDressUp()
         {
             GameObject canvas;
@@ -46,18 +48,20 @@ namespace Host
 
         /// <summary>
         /// The roots both dressing scenes share, inactive until filled in: Camera.main, looking
-        /// down +z at the stage, which the painters and stickers map touches through (the screen's
-        /// centre is at in_lookAt); the screens' camera and canvas; the character animation
-        /// settings; the event system.
+        /// down +z at the stage's centre (the world origin) k_dressingRoomHalfHeight units up and
+        /// down, which the painters and stickers map touches through; the screens' camera and
+        /// canvas; the character animation settings; the event system.
         /// </summary>
-        private static List<GameObject> DressingRoomRoots(out GameObject out_canvas, Vector3 in_lookAt = default(Vector3))
+        private static List<GameObject> DressingRoomRoots(out GameObject out_canvas)
         {
             BuildCurtain();
 
             List<GameObject> roots = new List<GameObject>();
             GameObject mainCamera = LobbyRoot(roots, "Main Camera");
-            mainCamera.transform.position = new Vector3(in_lookAt.x, in_lookAt.y, -10f);
-            mainCamera.AddComponent<Camera>().orthographic = true;
+            mainCamera.transform.position = new Vector3(0f, 0f, -10f);
+            Camera camera = mainCamera.AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = k_dressingRoomHalfHeight;
 
             Camera foregroundCamera = LobbyRoot(roots, "ForegroundUICamera").AddComponent<Camera>();
             LobbyRoot(roots, "CharacterAnimationSettings").AddComponent<CharacterAnimationSettingsMono>().Settings = LobbyAnimationSettings();

@@ -29,6 +29,11 @@ namespace Host
             { "Prefabs/Particles/clothing_shine_particles", BuildClothingParticles },
             { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
             { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
+            { "Prefabs/UI/UIMakeUpSelectButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpColourButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpStickerButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpEraseButton", BuildMakeUpEraseButton },
+            { "Prefabs/MakeUp/MakeUpSticker", BuildMakeUpSticker },
         };
 
         private static readonly string[] k_particleNames =

@@ -294,7 +294,7 @@ public class FSMakeUp : FSActivity
         FlowActionResult result = base.HandleGenericMessage(message);
         // Base handling gets the first chance at each message. Only unhandled tool names are
         // treated here.
-        if ((result == FlowActionResult.NOT_EXECUTED) && k_activityMessages.Contains(message))
+        if ((result == FlowActionResult.NO_ACTION) && k_activityMessages.Contains(message))
         {
             m_makeUpUI.SelectItems(m_avatar.MakeUp.CreateData().MakeUp);
             MakeUpActivityType type = ParseActivity(message);

@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using LordeRix;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The make-up scene "Makeup": the stage, the towel FSMakeUp ties to her head, the canvas
+    /// with UIMakeUp (its menus, the tabs that switch the painting activity and the validate
+    /// button) and the scene's director; and the prefabs of its buttons and stickers. Blank: no
+    /// art.
+    /// </summary>
+    public static partial class Scenes
+    {
+        /// <summary>
+        /// The menus UIMakeUp fills (UIMakeUp.k_sortableMenus), in tab order, the tabs named as
+        /// their menus (UIMakeUp.SetupEraseButtons finds a tab by its menu's name), and the
+        /// activity each tab sends (FSMakeUp.k_activityMessages). The first is the activity the
+        /// screen opens on.
+        /// </summary>
+        private static readonly string[] k_makeUpMenus =
+        {
+            "EyeShadow", "Eyeliner", "Lipstick", "Eyebrows", "Eyelashes", "Contacts", "Stickers",
+        };
+
+        private static readonly string[] k_makeUpTabMessages =
+        {
+            "eyeshadow", "eyeliner", "lipstick", "eyebrows", "eyelashes", "contacts", "stickers",
+        };
+
+        /// <summary>
+        /// Half the size, in a sticker's own units, of the blank card a touch picks it up by.
+        /// </summary>
+        private const float k_stickerCardHalfSize = 0.5f;
+
+        private static void BuildMakeUp()
+        {
+            GameObject canvas;
+            List<GameObject> roots = DressingRoomRoots(out canvas);
+            LobbyRoot(roots, "Towel");
+
+            GameObject container;
+            GameObject screen = DressingRoomScreen(canvas, "UIMakeUp", out container);
+            DressingRoomMenus(screen, container, "MakeUpMenus", "MakeUpNavigation", k_makeUpMenus, k_makeUpMenus, k_makeUpTabMessages);
+            UIValidateButton validate = DressingRoomValidateButton(container);
+            LobbySetField(screen.AddComponent<UIMakeUp>(), "m_validateButton", validate);
+
+            DressingRoomOpen(roots);
+            new GameObject("MakeUpDirector").AddComponent<MakeUpDirector>();
+        }
+
+        /// <summary>
+        /// The make-up, colour and sticker buttons: a menu button whose action (FAMakeUpApply)
+        /// goes on after the lock answer; the colour button also has its "Colour" swatch.
+        /// </summary>
+        private static GameObject BuildMakeUpSelectButton(string in_path)
+        {
+            GameObject root = DressingRoomButton(in_path);
+            root.AddComponent<FAMakeUpApply>();
+            if (in_path.EndsWith("ColourButton"))
+            {
+                GameObject colour = LobbyUIChild(root, "Colour");
+                colour.AddComponent<UnityEngine.UI.Image>();
+                colour.AddComponent<UISpriteSetter>();
+            }
+            return root;
+        }
+
+        /// <summary>
+        /// The eraser: a button with FAMakeUpApply, its navigation element and the appear
+        /// animation its tab shows and hides.
+        /// </summary>
+        private static GameObject BuildMakeUpEraseButton(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            root.AddComponent<UIButtonInteractionController>();
+            root.AddComponent<FAMakeUpApply>();
+            root.AddComponent<UINavigationElement>();
+            root.AddComponent<UIAppear>();
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        /// <summary>
+        /// A sticker: MakeUpSticker on the root; its first child holds the sprite and the card a
+        /// touch picks it up by, on the "Sticker" layer.
+        /// </summary>
+        private static GameObject BuildMakeUpSticker(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<MakeUpSticker>();
+            GameObject sprite = Child(root, "Sprite");
+            sprite.layer = LayerMask.NameToLayer("Sticker");
+            sprite.AddComponent<SpriteRenderer>();
+            sprite.AddComponent<UISpriteSetter>();
+            Mesh card = new Mesh();
+            card.vertices = new[]
+            {
+                new Vector3(-k_stickerCardHalfSize, -k_stickerCardHalfSize, 0f),
+                new Vector3(-k_stickerCardHalfSize, k_stickerCardHalfSize, 0f),
+                new Vector3(k_stickerCardHalfSize, k_stickerCardHalfSize, 0f),
+                new Vector3(k_stickerCardHalfSize, -k_stickerCardHalfSize, 0f),
+            };
+            card.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+            sprite.AddComponent<MeshCollider>().sharedMesh = card;
+            return root;
+        }
+    }
+}
