@@ -141,6 +141,8 @@ namespace Host
                 }
             }
 
+            // And those the make-up painters play (MakeUpScene.cs).
+            MakeUpRigAnimations(data);
             return asset;
         }
 

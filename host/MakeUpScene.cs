@@ -50,6 +50,27 @@ namespace Host
         }
 
         /// <summary>
+        /// The animations the make-up painters play by section (FSMakeUp.k_eyes*SectionAnims),
+        /// one second long on the rig as the lobby's are, so none completes every frame.
+        /// </summary>
+        private static void MakeUpRigAnimations(Spine.SkeletonData in_data)
+        {
+            foreach (string[][] sections in new[] { FSMakeUp.k_eyesClosedSectionAnims, FSMakeUp.k_eyesOpenSectionAnims })
+            {
+                foreach (string[] names in sections)
+                {
+                    foreach (string name in names)
+                    {
+                        if (in_data.FindAnimation(name) == null)
+                        {
+                            in_data.Animations.Add(new Spine.Animation(name, k_rigAnimationSeconds));
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// The make-up, colour and sticker buttons: a menu button whose action (FAMakeUpApply)
         /// goes on after the lock answer; the colour button also has its "Colour" swatch.
         /// </summary>

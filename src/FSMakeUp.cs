@@ -364,7 +364,7 @@ public class FSMakeUp : FSActivity
     {
         if (m_avatar.Char != null)
         {
-            m_avatar.Char.Save(Character.k_saveMakeUpFlag);
+            m_avatar.Char.Save(Character.k_saveMakeUpFlag | Character.k_saveAttachmentsFlag);
             return true;
         }
         return false;

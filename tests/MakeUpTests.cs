@@ -56,7 +56,9 @@ public class MakeUpTests
             run.Send("finish");
             Assert.Equal("Lobby Customer", TestRun.Screen);
             Assert.True(Object.FindObjectOfType<UILobbyCustomer>().m_activityButtonStatus[(int)Game.ActivityType.MAKEUP].Complete);
-            Assert.Contains("contacts_01", File.ReadAllText(Path.Combine(run.DataPath, "frankie_customer.json")));
+            string saved = File.ReadAllText(Path.Combine(run.DataPath, "frankie_customer.json"));
+            Assert.Contains("contacts_01", saved);
+            Assert.Contains("sticker_01", saved);
             Assert.True(File.Exists(Path.Combine(run.DataPath, "MakeUpPersistent_frankie.png")));
         }
     }
