@@ -9,8 +9,7 @@ namespace Host
     /// <summary>
     /// The dress-up scene "Dressup": the stage cameras, the canvas with UIDressUp (its clothing
     /// menus, the tabs that open them and the validate button) and the scene's director; and the
-    /// prefabs the dress-up and make-up scenes load: the clothing button, the clothing particles
-    /// and the progress sparkle. Blank: no art.
+    /// prefabs of its clothing button and particles. Blank: no art.
     /// </summary>
     public static partial class Scenes
     {
@@ -196,23 +195,6 @@ namespace Host
             return root;
         }
 
-        /// <summary>
-        /// The coin purchase a COST-locked item opens: the item's graphic, its cost, "confirm"
-        /// (buy) and a close button.
-        /// </summary>
-        private static GameObject BuildPurchaseDialog(string in_path)
-        {
-            GameObject root = DialogRoot(in_path);
-            UIPurchaseDialog dialog = root.AddComponent<UIPurchaseDialog>();
-            GameObject container = root.transform.Find("Container").gameObject;
-            LobbySetField(dialog, "m_itemContainer", LobbyUIChild(container, "ItemContainer").GetComponent<RectTransform>());
-            LobbySetField(dialog, "m_costText", LobbyLocalisedText(LobbyUIChild(container, "CostText")));
-            LobbyButton(container, "Confirm_Button", "confirm");
-            CloseButton(container, "Close_Button");
-            LobbyFillSerializedDefaults(root);
-            return root;
-        }
-
         private static GameObject BuildClothingParticles(string in_path)
         {
             GameObject root = PrefabRoot(in_path);
@@ -220,17 +202,6 @@ namespace Host
             return root;
         }
 
-        /// <summary>
-        /// The sparkle a score sends to the validate button.
-        /// </summary>
-        private static GameObject BuildProgressSparkle(string in_path)
-        {
-            GameObject root = PrefabRoot(in_path);
-            root.AddComponent<SpriteRenderer>();
-            root.AddComponent<ParticleSystem>();
-            root.AddComponent<ProgressSparkleMono>();
-            return root;
-        }
     }
 
     /// <summary>

@@ -7,8 +7,8 @@ namespace Host
     /// <summary>
     /// The make-up scene "Makeup": the stage, the towel FSMakeUp ties to her head, the canvas
     /// with UIMakeUp (its menus, the tabs that switch the painting activity and the validate
-    /// button) and the scene's director; and the prefabs of its buttons and stickers. Blank: no
-    /// art.
+    /// button) and the scene's director; and the prefabs of its buttons (the stickers' is
+    /// NailsScene.cs's). Blank: no art.
     /// </summary>
     public static partial class Scenes
     {
@@ -27,11 +27,6 @@ namespace Host
         {
             "eyeshadow", "eyeliner", "lipstick", "eyebrows", "eyelashes", "contacts", "stickers",
         };
-
-        /// <summary>
-        /// Half the size, in a sticker's own units, of the blank card a touch picks it up by.
-        /// </summary>
-        private const float k_stickerCardHalfSize = 0.5f;
 
         private static void BuildMakeUp()
         {
@@ -103,29 +98,5 @@ namespace Host
             return root;
         }
 
-        /// <summary>
-        /// A sticker: MakeUpSticker on the root; its first child holds the sprite and the card a
-        /// touch picks it up by, on the "Sticker" layer.
-        /// </summary>
-        private static GameObject BuildMakeUpSticker(string in_path)
-        {
-            GameObject root = PrefabRoot(in_path);
-            root.AddComponent<MakeUpSticker>();
-            GameObject sprite = Child(root, "Sprite");
-            sprite.layer = LayerMask.NameToLayer("Sticker");
-            sprite.AddComponent<SpriteRenderer>();
-            sprite.AddComponent<UISpriteSetter>();
-            Mesh card = new Mesh();
-            card.vertices = new[]
-            {
-                new Vector3(-k_stickerCardHalfSize, -k_stickerCardHalfSize, 0f),
-                new Vector3(-k_stickerCardHalfSize, k_stickerCardHalfSize, 0f),
-                new Vector3(k_stickerCardHalfSize, k_stickerCardHalfSize, 0f),
-                new Vector3(k_stickerCardHalfSize, -k_stickerCardHalfSize, 0f),
-            };
-            card.triangles = new[] { 0, 1, 2, 0, 2, 3 };
-            sprite.AddComponent<MeshCollider>().sharedMesh = card;
-            return root;
-        }
     }
 }

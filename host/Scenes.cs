@@ -23,6 +23,7 @@ namespace Host
             { "CharacterSelect", BuildCharacterSelect },
             { "Makeup", BuildMakeUp },
             { "Dressup", BuildDressUp },
+            { "Nails", BuildNails },
         };
 
         /// <summary>
