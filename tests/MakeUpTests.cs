@@ -99,11 +99,12 @@ public class MakeUpTests
     }
 
     [Fact]
-    public void ALockedColourOffersItsPurchaseAndStaysLocked()
+    public void ALockedEyeshadowOffersItsPurchaseAndThePreviousOneStaysSelected()
     {
         using (TestRun run = new TestRun())
         {
             StartMakingUp(run);
+            run.Send("UIMakeUpSelectButton_eyeshadow_01");
 
             run.Send("UIMakeUpSelectButton_eyeshadow_02");
             Assert.Equal("PurchaseDialog", TestRun.Screen);
@@ -111,6 +112,8 @@ public class MakeUpTests
             run.Send("back");
             Assert.Equal("MakeUp", TestRun.Screen);
             Assert.True(LockBank.GetInstance().IsLocked("eyeshadow_02"));
+            UIMakeUp.SelectedPairing selected = Object.FindObjectOfType<UIMakeUp>().FilterFirstSelectedItemsByActivity(MakeUpActivityType.EYESHADOW);
+            Assert.Equal("eyeshadow_01", selected.m_makeUpId);
         }
     }
 }
