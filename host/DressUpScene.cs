@@ -28,6 +28,10 @@ namespace Host
             "BOTTOM", "DRESS", "TOP", "SHOE", "SOCK", "ACCESSORY",
         };
 
+        /// <summary>
+        /// Half the height, in world units, that Camera.main shows: enough for the make-up
+        /// stage's head (low on the screen) and the point its stickers appear at (the centre).
+        /// </summary>
         private const float k_dressingRoomHalfHeight = 10f;
 
         private static void BuildDressUp()
