@@ -47,6 +47,12 @@ namespace Host
             { "Prefabs/Spookygram/UISpookygramPost", BuildSpookygramPost },
             { "Prefabs/Spookygram/UISpookygramConfirmDelete", BuildSpookygramConfirmDelete },
             { "Prefabs/Spookygram/UISpookygramCreateVideoPost", BuildSpookygramCreateVideoPost },
+            { "Prefabs/UI/UIClothingSelectButton", BuildClothingSelectButton },
+            { "Prefabs/Particles/clothing_shine_particles", BuildClothingParticles },
+            { "Prefabs/UI/UIMakeUpSelectButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpColourButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpStickerButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpEraseButton", BuildMakeUpEraseButton },
         };
 
         private static readonly string[] k_particleNames =
