@@ -9,10 +9,17 @@ namespace Host
     public static partial class Scenes
     {
         /// <summary>
-        /// Frames a scene opened by name runs before the first line is read: long enough for
-        /// the recorder to play every customer's animations.
+        /// Frames a scene opened by name runs at most before the first line is read; it stops
+        /// early once its labels have stayed unchanged for k_devSceneQuietSeconds (the recorder
+        /// changes them at least every two seconds until it has played every animation).
         /// </summary>
-        public const int k_devSceneFrames = 7200;
+        public const int k_devSceneFrames = 36000;
+        public const float k_devSceneQuietSeconds = 5f;
+
+        public static bool IsDevSceneQuiet()
+        {
+            return Object.FindObjectOfType<LabelReporter>() != null && Time.time - LabelReporter.s_changedAt > k_devSceneQuietSeconds;
+        }
 
         /// <summary>
         /// The recorder scene: the director on the camera, with the two labels it writes and
@@ -83,6 +90,8 @@ namespace Host
     /// </summary>
     public class LabelReporter : MonoBehaviour
     {
+        public static float s_changedAt;
+
         private string m_shown = string.Empty;
 
         private void LateUpdate()
@@ -91,6 +100,7 @@ namespace Host
             if (text != m_shown)
             {
                 m_shown = text;
+                s_changedAt = Time.time;
                 Debug.Log(name + ": " + text);
             }
         }

@@ -125,8 +125,13 @@ namespace Host
 
         private static bool IsSettled()
         {
+            // A developer scene has no screen: it has settled once its labels stay unchanged.
             FlowState state = ActiveScreen();
-            return state != null && LordeRix.LocalDirector.GetInstance().IsReady() && ActiveFlowService().IsReadyForStateChange()
+            if (state == null)
+            {
+                return Scenes.IsDevSceneQuiet();
+            }
+            return LordeRix.LocalDirector.GetInstance().IsReady() && ActiveFlowService().IsReadyForStateChange()
                 && state.GetCurrentState() == FlowStateFSM.State.ACTIVE;
         }
 

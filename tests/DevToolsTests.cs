@@ -35,7 +35,9 @@ public class DevToolsTests
 
             Assert.Contains("Character: Ari\nAnimation: selection", run.Log);
             Assert.Contains("Character: Twyla", run.Log);
-            Assert.Equal("wait", Object.FindObjectOfType<Spine.Unity.SkeletonAnimation>().AnimationName);
+            Spine.Unity.SkeletonAnimation last = Object.FindObjectOfType<Spine.Unity.SkeletonAnimation>();
+            Spine.Animation[] animations = last.Skeleton.Data.Animations.Items;
+            Assert.Equal(animations[animations.Length - 1].Name, last.AnimationName);
         }
     }
 

@@ -9,7 +9,8 @@ namespace UnityEngine
     /// Engine.DataPath, "hasExternalStoragePermission" gives whether the storage permission is
     /// granted (it is, unless a test denies it), "tryRequestExternalStoragePermission" grants it
     /// (the user allows it); any other call does nothing and gives the default value (null for
-    /// objects).
+    /// objects). A static call with no answer is printed with its text arguments (the gallery
+    /// saves).
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
@@ -34,6 +35,7 @@ namespace UnityEngine
             {
                 TestStoragePermission = true;
             }
+            Debug.Log("Java " + methodName + " " + string.Join(" ", Array.FindAll(args, (object in_arg) => in_arg is string)));
         }
 
         public T CallStatic<T>(string methodName, params object[] args)
