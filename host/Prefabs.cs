@@ -22,6 +22,8 @@ namespace Host
             { "Prefabs/Tutorial/TutorialPointer", BuildTutorialPointer },
             { "Prefabs/UI/UIYesNoDialog", BuildYesNoDialog },
             { "Prefabs/UI/UIOkDialog", BuildOkDialog },
+            { "Prefabs/UI/UIStoreLarge", BuildStore },
+            { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
@@ -134,6 +136,7 @@ namespace Host
             LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(out_container, "Title")));
             LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(out_container, "Body")));
             LobbyButton(out_container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
+            root.AddComponent<TextReporter>();
             return root;
         }
 

@@ -164,6 +164,10 @@ namespace Host
             {
                 Input.PressKey(KeyCode.Escape);
             }
+            else if (words[0] == "online")
+            {
+                Engine.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            }
             else if (words[0] == "tap" && words.Length == 3)
             {
                 Vector2 at = new Vector2(Number(words[1]), Number(words[2]));

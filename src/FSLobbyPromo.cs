@@ -103,7 +103,7 @@ public class FSLobbyPromo : FSGeneric
             return;
         }
 
-        // A transaction that has left NONE is finished; it is reported once and then cleared so it
+        // A transaction that has left PENDING is finished; it is reported once and then cleared so it
         // is not shown again.
         if (m_currentTransaction != null && m_currentTransaction.CurrentState != IAPService.Transaction.State.PENDING)
         {

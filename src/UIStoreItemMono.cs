@@ -40,8 +40,9 @@ public class UIStoreItemMono : IUIStoreItemMono
 
     private LordeRix.FloatTween m_tween = new LordeRix.FloatTween();
 
-    public override void Show(string messageId, string name, string description, int quantity, string price, string imageKey, float delay, float duration, bool available)
+    public override void Show(string messageId, string name, string description, string price, string imageKey, float delay, float duration, bool available)
     {
+        int quantity = 0;
         m_genericMessage.m_message = messageId;
         m_button.SetLocalInteractable(available);
         // Strips each bracketed part with the space before it from the displayed name, so "Dress

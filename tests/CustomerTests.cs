@@ -8,7 +8,7 @@ public class CustomerTests
     /// From the start through the character select: FRANKIE, the first pick, is active and the
     /// lobby presents her.
     /// </summary>
-    private static void StartWithACustomer(TestRun in_run)
+    internal static void StartWithACustomer(TestRun in_run)
     {
         in_run.StartPastTheAgeGate();
         in_run.Send("start");

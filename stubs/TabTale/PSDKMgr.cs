@@ -150,6 +150,7 @@ namespace TabTale.Plugins.PSDK
             s_instance = null;
             PsdkSingleton<PsdkEventSystem>.ResetInstance();
             PsdkBilling.TestPurchaseSucceeds = false;
+            PsdkBilling.TestPrices.Clear();
             PsdkRewardedAds.ResetForTests();
             PsdkLocationManager.TestLocationsReady = false;
         }

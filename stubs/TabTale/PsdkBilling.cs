@@ -47,7 +47,8 @@ namespace TabTale.Plugins.PSDK
     /// <summary>
     /// Billing with no store: it starts with PURCHASING_UNAVAILABLE, knows no prices, fails every
     /// purchase with PURCHASING_UNAVAILABLE and restores nothing. Answers are raised at once
-    /// through PsdkEventSystem. A test may let purchases succeed with TestPurchaseSucceeds.
+    /// through PsdkEventSystem. A test may set prices with TestPrices and let purchases succeed
+    /// with TestPurchaseSucceeds.
     /// </summary>
     public class PsdkBilling : IPsdkBilling
     {
@@ -55,6 +56,12 @@ namespace TabTale.Plugins.PSDK
         /// Not part of the SDK (tests): when true, PurchaseItem answers Success for the item.
         /// </summary>
         public static bool TestPurchaseSucceeds;
+
+        /// <summary>
+        /// Not part of the SDK (tests): the store's prices by store item id; an item not listed
+        /// has none.
+        /// </summary>
+        public static readonly Dictionary<string, decimal> TestPrices = new Dictionary<string, decimal>();
 
         private readonly List<string> m_purchaseRequests = new List<string>();
 
@@ -73,12 +80,12 @@ namespace TabTale.Plugins.PSDK
 
         public string GetLocalizedPriceString(string in_itemId)
         {
-            return string.Empty;
+            return TestPrices.ContainsKey(in_itemId) ? TestPrices[in_itemId].ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
         }
 
         public decimal GetPriceInLocalCurrency(string in_itemId)
         {
-            return 0m;
+            return TestPrices.ContainsKey(in_itemId) ? TestPrices[in_itemId] : 0m;
         }
 
         public string GetISOCurrencySymbol(string in_itemId)
