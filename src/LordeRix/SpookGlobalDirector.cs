@@ -27,6 +27,7 @@ namespace LordeRix
             m_serviceProvider.RegisterService<AnalyticsService>();
             m_serviceProvider.RegisterService<CustomisableTextureService>();
             m_serviceProvider.RegisterService(new IAPService(new IAPUnlockPurchaseHandler()));
+            m_serviceProvider.RegisterService<PlayerInventory>();
         }
 
         protected override void StartOnState()
