@@ -9,8 +9,8 @@ namespace Host
     /// <summary>
     /// The start: plays Unity's part. It builds the first scene, runs the player loop, and reads
     /// standard input as the touch screen: `tap X Y`, `drag X1 Y1 X2 Y2`, `back` (the Escape
-    /// key), `quit`, or the message a screen's button sends to the active flow state. The run
-    /// ends at the end of input or when the game quits.
+    /// key), `online` (the phone gets a connection), `quit`, or the message a screen's button
+    /// sends to the active flow state. The run ends at the end of input or when the game quits.
     /// </summary>
     public static class Program
     {
