@@ -31,7 +31,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void WithNoStoreAPurchaseIsRefusedOfflineOrUnpaid()
+    public void WithNoStoreAPurchaseIsRefusedOfflineOrUnpaidAndBackWaitsForTheAnswer()
     {
         using (TestRun run = new TestRun())
         {
@@ -45,7 +45,14 @@ public class StoreTests
 
             run.Send("confirm");
             run.Send("online");
+            PsdkBilling.TestHoldAnswer = true;
             run.Send(k_characterPack1);
+            Assert.Contains("Buying Ancients pack...", run.Log);
+            run.Send("back");
+            Assert.Equal("Store", TestRun.Screen);
+
+            PsdkBilling.TestAnswerPurchase();
+            run.Frames(Host.Program.k_stepFrames);
             Assert.Equal("OkDialog", TestRun.Screen);
             Assert.Contains("Purchases are disabled on this device.", run.Log);
             Assert.Equal(new[] { IAPUtils.ConvertToLiveProductId(k_characterPack1) }, Billing.PurchaseRequests);

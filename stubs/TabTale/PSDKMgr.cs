@@ -149,8 +149,7 @@ namespace TabTale.Plugins.PSDK
         {
             s_instance = null;
             PsdkSingleton<PsdkEventSystem>.ResetInstance();
-            PsdkBilling.TestPurchaseSucceeds = false;
-            PsdkBilling.TestPrices.Clear();
+            PsdkBilling.ResetForTests();
             PsdkRewardedAds.ResetForTests();
             PsdkLocationManager.TestLocationsReady = false;
         }

@@ -63,6 +63,14 @@ namespace TabTale.Plugins.PSDK
         /// </summary>
         public static readonly Dictionary<string, decimal> TestPrices = new Dictionary<string, decimal>();
 
+        /// <summary>
+        /// Not part of the SDK (tests): when true, PurchaseItem keeps its answer until
+        /// TestAnswerPurchase, as a store would while the player pays.
+        /// </summary>
+        public static bool TestHoldAnswer;
+
+        private static PurchaseIAPResult s_heldAnswer;
+
         private readonly List<string> m_purchaseRequests = new List<string>();
 
         /// <summary>
@@ -110,7 +118,33 @@ namespace TabTale.Plugins.PSDK
                 answer.result = PurchaseIAPResultCode.Failed;
                 answer.error = TabTale.BillerErrors.PURCHASING_UNAVAILABLE;
             }
+            if (TestHoldAnswer)
+            {
+                s_heldAnswer = answer;
+                return;
+            }
             PsdkEventSystem.Instance.RaiseBillingPurchased(answer);
+        }
+
+        /// <summary>
+        /// Not part of the SDK (tests): raises the answer PurchaseItem kept, if any.
+        /// </summary>
+        public static void TestAnswerPurchase()
+        {
+            PurchaseIAPResult answer = s_heldAnswer;
+            s_heldAnswer = null;
+            if (answer != null)
+            {
+                PsdkEventSystem.Instance.RaiseBillingPurchased(answer);
+            }
+        }
+
+        internal static void ResetForTests()
+        {
+            TestPurchaseSucceeds = false;
+            TestPrices.Clear();
+            TestHoldAnswer = false;
+            s_heldAnswer = null;
         }
 
         /// <summary>
