@@ -174,21 +174,28 @@ public class StoreTests
     }
 
     [Fact]
-    public void AfterTheFullPackNoAdWaitsBeforeTheSceneChanges()
+    public void TheFullPackEndsTheBannersAndTheLocationAds()
     {
         using (TestRun run = new TestRun())
         {
+            PsdkBanners.TestActive = true;
             run.StartPastTheAgeGate();
+            PsdkBanners banners = (PsdkBanners)PSDKMgr.Instance.GetBannersService();
+            Assert.True(banners.IsShowing);
+
             PsdkBilling.TestPurchaseSucceeds = true;
             run.Send("online");
             run.Send("store");
             run.Send("com.elvetra.spook.fullpack");
+            Assert.False(banners.IsShowing);
             run.Send("confirm");
             run.Send("back");
 
+            // With an ad ready, Go no longer waits for one.
             PsdkLocationManager.TestLocationsReady = true;
             run.Send("start");
             Assert.Equal("CharacterSelect", TestRun.Scene);
+            Assert.False(banners.IsShowing);
         }
     }
 }

@@ -152,6 +152,7 @@ namespace TabTale.Plugins.PSDK
             PsdkBilling.ResetForTests();
             PsdkRewardedAds.ResetForTests();
             PsdkLocationManager.TestLocationsReady = false;
+            PsdkBanners.TestActive = false;
         }
     }
 }

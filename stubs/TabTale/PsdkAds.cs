@@ -70,10 +70,21 @@ namespace TabTale.Plugins.PSDK
     }
 
     /// <summary>
-    /// Banners. The service is not active (there is no ad network), so it shows nothing.
+    /// Banners. The service is not active (there is no ad network), so it shows nothing, unless a
+    /// test sets TestActive.
     /// </summary>
     public class PsdkBanners : IPsdkBanners
     {
+        /// <summary>
+        /// Not part of the SDK (tests): when true, the service is active and Show shows a banner.
+        /// </summary>
+        public static bool TestActive;
+
+        /// <summary>
+        /// Not part of the SDK (tests): whether a banner is showing.
+        /// </summary>
+        public bool IsShowing { get; private set; }
+
         public bool Setup()
         {
             return true;
@@ -81,16 +92,18 @@ namespace TabTale.Plugins.PSDK
 
         public bool Show()
         {
-            return false;
+            IsShowing = TestActive;
+            return TestActive;
         }
 
         public void Hide()
         {
+            IsShowing = false;
         }
 
         public bool IsActive()
         {
-            return false;
+            return TestActive;
         }
 
         public float GetAdHeight()
