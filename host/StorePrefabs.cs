@@ -7,8 +7,7 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// The store's prefabs: the pack store (FSStore) and the coin purchase dialog
-    /// (FSPurchaseDialog). No art.
+    /// The store's prefab: the pack store (FSStore). No art.
     /// </summary>
     public static partial class Scenes
     {
@@ -94,24 +93,6 @@ namespace Host
             LobbySetField(item, "m_genericMessage", button.GetComponent<FAGenericMessage>());
             LobbySetField(item, "m_button", controller);
             return item;
-        }
-
-        /// <summary>
-        /// UIPurchaseDialog: the container with the item's place and its cost, a "confirm" button
-        /// (the dialog stays open when the coins are short) and a close button.
-        /// </summary>
-        private static GameObject BuildPurchaseDialog(string in_path)
-        {
-            GameObject root = DialogRoot(in_path);
-            UIPurchaseDialog dialog = root.AddComponent<UIPurchaseDialog>();
-            GameObject container = root.transform.Find("Container").gameObject;
-            LobbySetField(dialog, "m_itemContainer", LobbyUIChild(container, "Item").GetComponent<RectTransform>());
-            LobbySetField(dialog, "m_costText", LobbyLocalisedText(LobbyUIChild(container, "Cost")));
-            LobbyButton(container, "Confirm_Button", "confirm");
-            CloseButton(container, "Close_Button");
-            root.AddComponent<TextReporter>();
-            LobbyFillSerializedDefaults(root);
-            return root;
         }
     }
 
