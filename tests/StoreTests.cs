@@ -198,4 +198,63 @@ public class StoreTests
             Assert.False(banners.IsShowing);
         }
     }
+
+    /// <summary>
+    /// From the start to the nails with FRANKIE, her thumb picked; the colour menu shows.
+    /// </summary>
+    private static void StartNailsOnTheThumb(TestRun in_run)
+    {
+        CustomerTests.StartWithACustomer(in_run);
+        in_run.Send("nails");
+        in_run.Send("tap 300 1344");
+    }
+
+    [Fact]
+    public void CoinsFromATestBuyACoinLockedColour()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartNailsOnTheThumb(run);
+            TestRun.Global<PlayerInventory>().AddItem(InventoryItemType.CURRENCY, 150);
+            run.Send("UINailsColourButton_ColourThick_nails_gold");
+            run.Send("confirm");
+
+            Assert.False(LockBank.GetInstance().IsLocked("nails_gold"));
+            Assert.Equal(50, TestRun.Global<PlayerInventory>().GetAmount(InventoryItemType.CURRENCY));
+
+            run.Restart();
+            run.Start();
+            Assert.False(LockBank.GetInstance().IsLocked("nails_gold"));
+            Assert.Equal(50, TestRun.Global<PlayerInventory>().GetAmount(InventoryItemType.CURRENCY));
+        }
+    }
+
+    [Fact]
+    public void ARewardedVideoOpensAColourForTheSessionOnly()
+    {
+        const string k_blue = "UINailsColourButton_ColourThick_NailsBlue";
+        using (TestRun run = new TestRun())
+        {
+            StartNailsOnTheThumb(run);
+            // With no ad ready, the store offers the colour's pack instead.
+            run.Send(k_blue);
+            Assert.Equal("Store", TestRun.Screen);
+            run.Send("back");
+
+            PsdkRewardedAds.TestAdReady = true;
+            run.Send(k_blue);
+            PsdkRewardedAds.TestFinishAd(false);
+            run.Frames(Host.Program.k_stepFrames);
+            Assert.True(LockBank.GetInstance().IsLocked("NailsBlue"));
+
+            run.Send(k_blue);
+            PsdkRewardedAds.TestFinishAd(true);
+            run.Frames(Host.Program.k_stepFrames);
+            Assert.Equal("Nails", TestRun.Screen);
+            Assert.False(LockBank.GetInstance().IsLocked("NailsBlue"));
+
+            PSDKMgr.TestResume(AppLifeCycleResumeState.ALCRS_NEW_SESSION);
+            Assert.True(LockBank.GetInstance().IsLocked("NailsBlue"));
+        }
+    }
 }
