@@ -80,7 +80,7 @@ public class StoreTests
             Assert.False(LockBank.GetInstance().IsLocked("cleo"));
             Assert.True(LockBank.GetInstance().IsLocked("ari"));
             Assert.Equal(1, PlayerPrefs.GetInt(k_characterPack1));
-            Assert.Contains("\"draculaura\"", File.ReadAllText(Path.Combine(run.DataPath, "Locks.json")));
+            Assert.Contains("\"Name\":\"draculaura\",\"Locked\":false", File.ReadAllText(Path.Combine(run.DataPath, "Locks.json")));
 
             // Without the saved locks, the purchase recorded in the player preferences unlocks the
             // pack again.
