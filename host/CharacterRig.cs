@@ -17,21 +17,9 @@ namespace Host
         private const float k_rigAnimationSeconds = 1f;
 
         /// <summary>
-        /// The hair roots on the rig's head (HairHead.FindRoots takes them when the character has
-        /// no saved hair).
-        /// </summary>
-        private const int k_rigHairRoots = 4;
-
-        /// <summary>
         /// The slot, and its atlas region, of the stubble on the head (HairHead.cs:281).
         /// </summary>
         private const string k_rigStubble = "frankie/stubble";
-
-        /// <summary>
-        /// How far, in degrees per unit of length, a segment of the rig's hair bends from the one
-        /// above it (HairStrand.RecalculateFreedomRanges).
-        /// </summary>
-        private const float k_rigHairFlexAngle = 30f;
 
         /// <summary>
         /// The atlas whose pages CharacterTextureSet lays over the renderer's materials, one
@@ -79,7 +67,7 @@ namespace Host
         /// The rig: on the root the skeleton (SkeletonAnimation with its MeshFilter and
         /// MeshRenderer, CharacterAvatar.cs:92-93) and one blank material per atlas page
         /// (CharacterTextureSet.cs:164-175); under it the HairHead (CharacterAvatar.cs:105) with
-        /// its stubble and hair roots.
+        /// its stubble; the hair roots come from the character's data.
         /// The skeleton is not initialised here: the copy builds its own when it wakes.
         /// </summary>
         private static GameObject BuildCharacterRig(string in_path)
@@ -109,17 +97,6 @@ namespace Host
             LobbySetField(hairHead, "m_hairMaterialReference", hairMaterial);
             hairHead.StyleAtlas = "hair_patterns";
             Child(hair, "HairStubble").AddComponent<HairStubble>();
-            for (int i = 0; i < k_rigHairRoots; ++i)
-            {
-                // Across the top of the head, one unit apart, each on its own strand of the hair texture,
-                // hanging down.
-                GameObject hairRoot = BuildHairRoot("HairRoot" + i);
-                hairRoot.transform.SetParent(hair.transform, false);
-                hairRoot.transform.localPosition = new Vector3(i - (k_rigHairRoots - 1) * 0.5f, 0f, 0f);
-                hairRoot.GetComponent<HairRoot>().HairIndex = i;
-                hairRoot.GetComponent<HairRoot>().CreationAngle = 0f;
-                hairRoot.GetComponent<HairRoot>().m_flexAngles = new[] { k_rigHairFlexAngle };
-            }
             LobbyFillSerializedDefaults(root);
 
             return root;

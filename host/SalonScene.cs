@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using LordeRix;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -21,7 +22,16 @@ namespace Host
         {
             { typeof(UIHairSalonWash), new[] { HairTool.Tool.SHOWER, HairTool.Tool.SHAMPOO, HairTool.Tool.MASK, HairTool.Tool.DRYER } },
             { typeof(UIHairSalonCut), new[] { HairTool.Tool.SCISSORS_FLAT, HairTool.Tool.SCISSORS_ANGLED, HairTool.Tool.SHAVER_BUZZ, HairTool.Tool.SHAVER_BALD, HairTool.Tool.GROW, HairTool.Tool.BRUSH } },
+            { typeof(UIHairSalonColor), new[] { HairTool.Tool.COLOR_LARGE, HairTool.Tool.COLOR_SMALL } },
+            { typeof(UIHairSalonStyle), new[] { HairTool.Tool.STRAIGHTENER, HairTool.Tool.CURLER, HairTool.Tool.TOASTER, HairTool.Tool.WAVY } },
+            { typeof(UIHairSalonDesign), new[] { HairTool.Tool.MOUSSE, HairTool.Tool.BRAID, HairTool.Tool.PONYTAIL, HairTool.Tool.ELECTRIFY } },
+            { typeof(UIHairSalonAccessorize), new[] { HairTool.Tool.ACCESSORY, HairTool.Tool.BACKGROUND } },
         };
+
+        /// <summary>
+        /// The photo booth's backdrops, and the colour of the overlay at the bottom of each.
+        /// </summary>
+        private static readonly string[] k_photoboothBackgrounds = { "photobooth_bg_01", "photobooth_bg_02", "photobooth_bg_03" };
 
         /// <summary>
         /// Built as LobbyScene builds the lobby: every root inactive until filled in, then switched
@@ -52,6 +62,7 @@ namespace Host
             GameObject canvas = LobbyRoot(roots, "UICanvas");
             LobbyCameraCanvas(canvas, foregroundCamera);
             canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
+            BuildPhotoboothBackground(canvas);
             BuildHairSalonScreen(canvas);
             foreach (KeyValuePair<System.Type, HairTool.Tool[]> section in s_salonTools)
             {
@@ -72,9 +83,10 @@ namespace Host
         }
 
         /// <summary>
-        /// UIHairSalon: its "UI" container with a navigation button per section (named after it),
-        /// the "TableUI" the parallax scroll changes sections through, and the shower head (its
-        /// head and pipe) the shower moves.
+        /// UIHairSalon: its "UI" container with a navigation button per section (named after it)
+        /// and the reset button, the "TableUI" the parallax scroll changes sections through and
+        /// the accessories are dragged over, and the shower head (its head and pipe) the shower
+        /// moves.
         /// </summary>
         private static void BuildHairSalonScreen(GameObject in_canvas)
         {
@@ -85,6 +97,7 @@ namespace Host
             {
                 navigation.Add(LobbyUIChild(container, section.ToString()));
             }
+            GameObject reset = LobbyUIChild(container, "Reset_Button");
             GameObject table = LobbyUIChild(screen, "TableUI");
             GameObject shower = LobbyUIChild(screen, "ShowerHead");
             GameObject head = LobbyUIChild(shower, "Head");
@@ -99,18 +112,28 @@ namespace Host
             }
             table.AddComponent<UIExternalInteractionController>();
             table.AddComponent<FAHairSalonChangeSection>();
+            table.AddComponent<DraggableTable>();
+            reset.AddComponent<Image>();
+            reset.AddComponent<UISpriteSetter>();
+            reset.AddComponent<UIButtonAnimation>();
+            reset.AddComponent<UIButtonInteractionController>();
+            reset.AddComponent<UIHairTool>();
+            reset.AddComponent<FAHairReset>();
+            reset.AddComponent<HairResetButton>();
             ShowerHead showerHead = shower.AddComponent<ShowerHead>();
             LobbySetField(showerHead, "m_showerHead", head.GetComponent<RectTransform>());
             LobbySetField(showerHead, "m_showerPipe", pipe.GetComponent<RectTransform>());
         }
 
         /// <summary>
-        /// A section's tool table (a UIHairSalonSubScene) with a button per tool, the first its
-        /// default.
+        /// A section's tool table (a UIHairSalonSubScene) with the "SubMenu" its pickers go in and
+        /// a button per tool, the first its default.
         /// </summary>
         private static void BuildHairSalonSection(GameObject in_canvas, System.Type in_type, HairTool.Tool[] in_tools)
         {
             GameObject screen = LobbyUIChild(in_canvas, in_type.Name);
+            // The colour and accessory pickers are built into it.
+            LobbyUIChild(screen, "SubMenu");
             UIHairSalonSubScene section = (UIHairSalonSubScene)screen.AddComponent(in_type);
             for (int i = 0; i < in_tools.Length; ++i)
             {
@@ -142,9 +165,101 @@ namespace Host
             lockCheck.m_lockName = lockName;
             lockCheck.m_itemCategory = lockName;
             button.AddComponent<FAHairSalonToolSelect>();
+            if (in_tool == HairTool.Tool.BACKGROUND)
+            {
+                // Pressed again while chosen, the background tool changes the backdrop.
+                button.AddComponent<FAHairSalonPhotoboothBackground>();
+            }
             button.AddComponent<UIButtonStatus>();
             LobbySetField(button.AddComponent<UILockedButtonStatusController>(), "m_lockName", lockName);
             return tool;
+        }
+
+        /// <summary>
+        /// The photo booth's backdrop: the image it slides in, with its bottom overlay.
+        /// </summary>
+        private static void BuildPhotoboothBackground(GameObject in_canvas)
+        {
+            GameObject booth = LobbyUIChild(in_canvas, "PhotoboothBackground");
+            GameObject background = LobbyUIChild(booth, "Background");
+            Image image = background.AddComponent<Image>();
+            background.AddComponent<UISpriteSetter>();
+            LobbyUIChild(background, "OverlayBottom").AddComponent<Image>();
+            PhotoboothBackground photobooth = booth.AddComponent<PhotoboothBackground>();
+            LobbySetField(photobooth, "m_background", image);
+            LobbySetField(photobooth, "m_backgroundSprites", k_photoboothBackgrounds);
+            LobbySetField(photobooth, "m_overlayColours", new[] { Color.white, Color.white, Color.white });
+        }
+
+        /// <summary>
+        /// A colour swatch: the animated holder the menu sorts, and in it the button with its lock
+        /// check, then the colour choice, and its lock look.
+        /// </summary>
+        private static GameObject BuildColorPicker(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Animator>();
+            GameObject picker = LobbyUIChild(root, "Picker");
+            GameObject status = LobbyUIChild(picker, "ButtonStatus");
+            status.AddComponent<Image>();
+            status.AddComponent<UISpriteSetter>();
+            picker.AddComponent<UIButtonInteractionController>();
+            picker.AddComponent<FALockedButtonController>();
+            LobbySetField(picker.AddComponent<ColorPicker>(), "m_colorBottle", picker.AddComponent<UIColorBottle>());
+            picker.AddComponent<UIButtonStatus>();
+            picker.AddComponent<UILockedButtonStatusController>();
+            root.AddComponent<InterleaverSortType>();
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        /// <summary>
+        /// An accessory's button: its picture, lock check, then the accessory it adds, its lock
+        /// look and its sort type.
+        /// </summary>
+        private static GameObject BuildAccessoryPicker(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            GameObject status = LobbyUIChild(root, "ButtonStatus");
+            status.AddComponent<Image>();
+            status.AddComponent<UISpriteSetter>();
+            root.AddComponent<Image>();
+            UISpriteSetter picture = root.AddComponent<UISpriteSetter>();
+            root.AddComponent<UIButtonInteractionController>();
+            root.AddComponent<FALockedButtonController>();
+            FAHairSalonAddAccessory add = root.AddComponent<FAHairSalonAddAccessory>();
+            root.AddComponent<UIButtonStatus>();
+            root.AddComponent<UILockedButtonStatusController>();
+            root.AddComponent<InterleaverSortType>();
+            UIHairSalonAccessoryPicker accessoryPicker = root.AddComponent<UIHairSalonAccessoryPicker>();
+            LobbySetField(accessoryPicker, "m_flowAction", add);
+            LobbySetField(accessoryPicker, "m_spriteSetter", picture);
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        /// <summary>
+        /// An accessory on the customer: its sprite, which the accessory names.
+        /// </summary>
+        private static GameObject BuildAccessory(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<SpriteRenderer>();
+            root.AddComponent<UISpriteSetter>();
+            root.AddComponent<Accessory>();
+            return root;
+        }
+
+        /// <summary>
+        /// The glow under the accessory being dragged.
+        /// </summary>
+        private static GameObject BuildAccessoryGlow(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<SpriteRenderer>();
+            return root;
         }
 
         /// <summary>
@@ -209,16 +324,20 @@ namespace Host
 namespace Host
 {
     /// <summary>
-    /// Stands in for the salon's screen: prints the section and the tool when they change, each
-    /// strand's state, wetness and length and the attachments on the hair when a stroke has
-    /// changed them, the customer's reaction to a stroke, the salon's validation
-    /// progress, and the activity once it is validated.
+    /// Stands in for the salon's screen: prints the section and the tool when they change; each
+    /// strand's state, length, shape and wetness and the attachments on the hair when a stroke
+    /// (or a reset) has changed them; the photo booth's backdrop; the customer's reaction to a
+    /// stroke and the tool's score; the salon's validation progress, and the activity once it is
+    /// validated.
     /// </summary>
     public class SalonReporter : MonoBehaviour
     {
         private FSHairSalon.Section m_section = FSHairSalon.Section.NONE;
         private HairTool m_tool;
         private string m_strands = string.Empty;
+        private string m_shapes = string.Empty;
+        private string m_background;
+        private float m_score;
         private bool m_touching;
         private string m_animation;
         private float m_progress;
@@ -247,31 +366,62 @@ namespace Host
                 Debug.Log("Tool " + (m_tool != null ? m_tool.HairToolType.ToString() : "none"));
             }
 
+            // Each strand's state, length, shape (its end's style, its wave and how many segments
+            // hold their styled angle, as the mousse leaves them) and wetness, and the foam, drips
+            // and accessories on the hair.
+            string shapes = string.Empty;
             string strands = string.Empty;
             foreach (HairRoot root in director.GetService<HairService>().HairRoots)
             {
-                float wet = 0f;
-                if (root.Strand != null)
+                HairStrand strand = root.Strand;
+                float wet = strand != null && strand.Segments.Count > 0 ? strand.Segments.Max(segment => segment.Wet) : 0f;
+                string shape = string.Format(System.Globalization.CultureInfo.InvariantCulture, " {0}:{1} length {2:0.0}",
+                    root.name, root.State, strand != null ? strand.Length : 0f);
+                if (strand != null)
                 {
-                    foreach (HairSegment segment in root.Strand.Segments)
-                    {
-                        wet = Mathf.Max(wet, segment.Wet);
-                    }
+                    shape += string.Format(System.Globalization.CultureInfo.InvariantCulture, " {0} wave {1:0.0} held {2}",
+                        strand.StrandTex.EndStyle, root.ShapeCurve.frequency, strand.Segments.Count(segment => segment.State != HairSegment.HairState.Free));
                 }
-                strands += string.Format(System.Globalization.CultureInfo.InvariantCulture, " {0}:{1} wet {2:0.00} length {3:0.0}",
-                    root.name, root.State, wet, root.Strand != null ? root.Strand.Length : 0f);
+                shapes += shape;
+                strands += shape + string.Format(System.Globalization.CultureInfo.InvariantCulture, " wet {0:0.00}", wet);
             }
-            // The foam and drips the wash tools hang on the strands.
-            strands += " attachments " + SalonActivityAvatar().Attachments.Attachments.Count;
+            string attachments = " attachments " + SalonActivityAvatar().Attachments.Attachments.Count;
+            foreach (Accessory accessory in SalonActivityAvatar().Attachments.Accessories)
+            {
+                attachments += string.Format(System.Globalization.CultureInfo.InvariantCulture, " {0} at ({1:0.0}, {2:0.0})",
+                    accessory.Name, accessory.transform.position.x, accessory.transform.position.y);
+            }
+            shapes += attachments;
+            strands += attachments;
 
-            // Once a stroke ends, or the salon opens.
+            // Once a stroke ends, or when the hair's shape changes otherwise (a reset).
             bool touching = Input.touchCount > 0;
-            if (strands != m_strands && !touching && (m_touching || m_strands.Length == 0))
+            if (!touching && ((m_touching && strands != m_strands) || shapes != m_shapes))
             {
                 m_strands = strands;
+                m_shapes = shapes;
                 Debug.Log("Strands" + strands);
             }
+
+            // The score the tool in hand has earned, once a stroke ends.
+            if (m_touching && !touching && m_tool != null)
+            {
+                string reward = m_tool.GetRewardName();
+                float score = RewardBank.GetInstance().GetRewardCumulativeScore(reward);
+                if (score != m_score)
+                {
+                    m_score = score;
+                    Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Score {0} {1:0.00}", reward, score));
+                }
+            }
             m_touching = touching;
+
+            PhotoboothBackground background = Object.FindObjectOfType<PhotoboothBackground>();
+            if (background.GetCurrentBackgroundSpriteName() != m_background)
+            {
+                m_background = background.GetCurrentBackgroundSpriteName();
+                Debug.Log("Background " + m_background);
+            }
 
             // The customer's reaction to a stroke's first frame: success or fail.
             string animation = SalonActivityAvatar().SkeletonAnim.AnimationName;

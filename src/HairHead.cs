@@ -526,7 +526,7 @@ public class HairHead : MonoBehaviour
 			
 			root.transform.SetParent( transform );
 
-			root.ApplyData( entry.Value );
+			root.ApplyData( entry.Value, true );
 			root.InitComponents();
 
 			Roots[i] = root;

@@ -48,11 +48,11 @@ public class UIHairSalonColor : UIHairSalonSubScene
             var pickerGO = GameObject.Instantiate(pickerTemplate);
             pickerGO.transform.SetParent(containerTransform, false);
 
-            var picker = pickerGO.GetComponentInChildren<ColorPicker>();
+            var picker = pickerGO.GetComponentInChildren<ColorPicker>(true);
             picker.name = hairColourIDs[i];
             picker.SetGradient(grad);
 
-            InterleaverSortType interleaverSortType = pickerGO.GetComponentInChildren<InterleaverSortType>();
+            InterleaverSortType interleaverSortType = pickerGO.GetComponentInChildren<InterleaverSortType>(true);
             interleaverSortType.Type = (int)lockType;
             interleaverSortType.Identifier = colourLockIdentifier;
             if (lockType == LockBank.LockType.REWARDVIDEO)

@@ -8,11 +8,14 @@ using Xunit;
 public class SalonTests
 {
     /// <summary>
-    /// A stroke across the customer's hair, halfway down, one across the roots (and the stubble
-    /// on the head), and one in a corner, far from any strand.
+    /// A stroke across the customer's hair, halfway down, one down its first strand, one across
+    /// the roots (and the stubble on the head), one over the ponytail's root, above them, and one
+    /// in a corner, far from any strand.
     /// </summary>
     private const string k_strokeOverTheHair = "drag 250 490 830 490";
     private const string k_strokeAtTheRoots = "drag 400 790 700 790";
+    private const string k_strokeDownAStrand = "drag 396 768 396 384";
+    private const string k_strokeAtThePonytail = "drag 400 864 700 864";
     private const string k_strokeThatMisses = "drag 1000 1850 1050 1900";
 
     /// <summary>
@@ -26,9 +29,18 @@ public class SalonTests
         in_run.Send("salon");
     }
 
+    /// <summary>
+    /// The roots of the customer's hair, less the ponytail's (which has no strand until one is
+    /// grown), and their strands.
+    /// </summary>
+    private static List<HairRoot> Roots()
+    {
+        return TestRun.Local<HairService>().HairRoots.Where(root => root.StrandType != HairStrand.StrandType.PONYTAIL).ToList();
+    }
+
     private static List<HairStrand> Strands()
     {
-        return TestRun.Local<HairService>().HairRoots.Select(root => root.Strand).ToList();
+        return Roots().Select(root => root.Strand).ToList();
     }
 
     private static HairTool.Tool CurrentTool()
@@ -58,6 +70,7 @@ public class SalonTests
             StartInTheSalon(run);
             run.Send(k_strokeOverTheHair);
             List<float> lengths = Strands().Select(strand => strand.Length).ToList();
+            List<Vector3> places = Roots().Select(root => root.transform.localPosition).ToList();
             Assert.True(TestRun.Global<GameService>().GetGame().GetActiveCustomer().GetActivity(Game.ActivityType.SALON).IsValidated());
 
             run.Send("finish");
@@ -66,6 +79,7 @@ public class SalonTests
             Assert.True(File.Exists(Path.Combine(run.DataPath, "frankie_customer.json")));
             Assert.True(File.Exists(Path.Combine(run.DataPath, "frankie_customer_hair.png")));
             Assert.Equal(lengths, Strands().Select(strand => strand.Length).ToList());
+            Assert.Equal(places, Roots().Select(root => root.transform.localPosition).ToList());
             Assert.True(Object.FindObjectOfType<UILobbyCustomer>().m_activityButtonStatus[0].Complete);
         }
     }
@@ -99,10 +113,10 @@ public class SalonTests
             Assert.True(Strands().Sum(strand => strand.Length) < before);
             run.Send("SHAVER_BUZZ");
             run.Send(k_strokeAtTheRoots);
-            Assert.All(TestRun.Local<HairService>().HairRoots, root => Assert.Equal(HairRoot.RootState.STUBBLE, root.State));
+            Assert.All(Roots(), root => Assert.Equal(HairRoot.RootState.STUBBLE, root.State));
             run.Send("SHAVER_BALD");
             run.Send(k_strokeAtTheRoots);
-            Assert.All(TestRun.Local<HairService>().HairRoots, root => Assert.Equal(HairRoot.RootState.BALD, root.State));
+            Assert.All(Roots(), root => Assert.Equal(HairRoot.RootState.BALD, root.State));
             run.Send("GROW");
             run.Send(k_strokeAtTheRoots);
 
@@ -140,6 +154,118 @@ public class SalonTests
             run.Send("confirm");
 
             Assert.Equal("MainMenu", TestRun.Scene);
+        }
+    }
+
+    [Fact]
+    public void AColourStrokeScoresWithThePickedColourAndALockedColourAsksToUnlock()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartInTheSalon(run);
+            run.Send("COLOR");
+            run.Send("Yellow");
+            Assert.Equal(ColourGradientBank.GetInstance().GetGradient("Yellow").Colors, ColorTool.Color);
+
+            run.Send(k_strokeDownAStrand);
+            Assert.True(RewardBank.GetInstance().GetRewardCumulativeScore("HairTool_Colour") > 0f);
+
+            // Blue comes with a character pack.
+            run.Send("Blue");
+            Assert.Equal("Store", TestRun.Screen);
+            Assert.Equal(ColourGradientBank.GetInstance().GetGradient("Yellow").Colors, ColorTool.Color);
+        }
+    }
+
+    [Fact]
+    public void StyleAndDesignToolsReshapeTheTouchedStrands()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartInTheSalon(run);
+            run.Send("STYLE");
+            run.Send("WAVY");
+            run.Send(k_strokeOverTheHair);
+            Assert.All(Strands(), strand => Assert.Equal(HairTextureSet.Patterns.PatternType.Wavy, strand.StrandTex.EndStyle));
+            Assert.All(Roots(), root => Assert.Equal(DesignTool.k_wavyShapeCurve, root.ShapeCurve));
+
+            run.Send("DESIGN");
+            run.Send(k_strokeOverTheHair);
+            Assert.All(Strands(), strand => Assert.Contains(strand.Segments, segment => segment.State == HairSegment.HairState.LockedFromRoot));
+            run.Send("PONYTAIL");
+            run.Send(k_strokeAtThePonytail);
+
+            HairRoot ponytail = TestRun.Local<HairService>().HairRoots.Single(root => root.StrandType == HairStrand.StrandType.PONYTAIL);
+            Assert.True(ponytail.Strand.Length > 0f);
+        }
+    }
+
+    [Fact]
+    public void AnAccessoryIsAddedAndDraggedAndTheBackdropChanges()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartInTheSalon(run);
+            run.Send("ACCESSORIZE");
+            run.Send("Picker-accessory_tiara");
+            CharacterAttachments attachments = TestRun.Global<GameService>().GetGame().GetActiveCustomer().GetCharacter().GetAvatar().Attachments;
+            Accessory tiara = Assert.Single(attachments.Accessories);
+            Vector3 placed = tiara.transform.position;
+
+            run.Send("drag 540 960 700 1100");
+            Assert.NotEqual(placed, tiara.transform.position);
+
+            PhotoboothBackground background = Object.FindObjectOfType<PhotoboothBackground>();
+            string backdrop = background.GetCurrentBackgroundSpriteName();
+            run.Send("BACKGROUND");
+            Assert.NotEqual(backdrop, background.GetCurrentBackgroundSpriteName());
+        }
+    }
+
+    [Fact]
+    public void AccessoriesAndTheBackdropAreOnlyChangedWhereTheyCanBe()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartInTheSalon(run);
+            Accessory.Data tiara = JsonUtils.ParseJsonFileFromAsset<Accessory.Data[]>("Metadata/AccessoryBank")[2];
+            Assert.Equal(FlowActionResult.NOT_EXECUTED, FAHairSalonAddAccessory.Execute(TestRun.Local<FlowService>().GetActiveStackState(), tiara));
+            run.Send("ACCESSORIZE");
+            FlowState accessorize = TestRun.Local<FlowService>().GetActiveStackState();
+            Assert.Equal(FlowActionResult.NOT_EXECUTED, FAHairSalonAddAccessory.Execute(accessorize, null));
+
+            while (FAHairSalonAddAccessory.Execute(accessorize, tiara) == FlowActionResult.EXECUTED && Accessory.CreateAccessory(tiara) != null)
+            {
+            }
+            Assert.Equal(10, TestRun.Global<GameService>().GetGame().GetActiveCustomer().GetCharacter().GetAvatar().Attachments.Accessories.Count);
+
+            Object.DestroyImmediate(Object.FindObjectOfType<PhotoboothBackground>().gameObject);
+            Assert.Equal(FlowActionResult.NOT_EXECUTED, FAHairSalonPhotoboothBackground.StaticExecute(accessorize));
+        }
+    }
+
+    [Fact]
+    public void ResettingTheHairAsksFirstAndOnApprovalRestoresTheDefaultHair()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartInTheSalon(run);
+            run.Send(k_strokeOverTheHair);
+            List<float> cut = Strands().Select(strand => strand.Length).ToList();
+            string hairFile = Path.Combine(run.DataPath, "frankie_customer_hair.png");
+
+            run.Send("Reset_Button");
+            Assert.Equal("YesNoDialog", TestRun.Screen);
+            Assert.Equal(FlowActionResult.NOT_EXECUTED, Object.FindObjectOfType<FAHairReset>().Execute(TestRun.Local<FlowService>().GetActiveStackState()));
+            run.Send("back");
+            Assert.Equal(cut, Strands().Select(strand => strand.Length).ToList());
+            Assert.False(File.Exists(hairFile));
+
+            run.Send("Reset_Button");
+            run.Send("confirm");
+
+            Assert.All(Strands(), strand => Assert.Equal(8f, strand.Length));
+            Assert.True(File.Exists(hairFile));
         }
     }
 }
