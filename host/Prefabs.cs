@@ -48,6 +48,16 @@ namespace Host
             { "Prefabs/UI/UINailsStickerButton", BuildNailsItemButton<FANailsApply> },
             { "Prefabs/UI/UINailsEraseButton", BuildNailsEraseButton },
             { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
+            { "Prefabs/Spookygram/UISpookygram", BuildSpookygram },
+            { "Prefabs/Spookygram/UISpookygramPost", BuildSpookygramPost },
+            { "Prefabs/Spookygram/UISpookygramConfirmDelete", BuildSpookygramConfirmDelete },
+            { "Prefabs/Spookygram/UISpookygramCreateVideoPost", BuildSpookygramCreateVideoPost },
+            { "Prefabs/UI/UIClothingSelectButton", BuildClothingSelectButton },
+            { "Prefabs/Particles/clothing_shine_particles", BuildClothingParticles },
+            { "Prefabs/UI/UIMakeUpSelectButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpColourButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpStickerButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpEraseButton", BuildMakeUpEraseButton },
         };
 
         private static readonly string[] k_particleNames =
