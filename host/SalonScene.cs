@@ -29,7 +29,7 @@ namespace Host
         };
 
         /// <summary>
-        /// The photo booth's backdrops, and the colour of the overlay at the bottom of each.
+        /// The photo booth's backdrops.
         /// </summary>
         private static readonly string[] k_photoboothBackgrounds = { "photobooth_bg_01", "photobooth_bg_02", "photobooth_bg_03" };
 
@@ -176,7 +176,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The photo booth's backdrop: the image it slides in, with its bottom overlay.
+        /// The photo booth's backdrop: the image it slides in, with its bottom overlay (white under
+        /// each backdrop).
         /// </summary>
         private static void BuildPhotoboothBackground(GameObject in_canvas)
         {
@@ -188,7 +189,7 @@ namespace Host
             PhotoboothBackground photobooth = booth.AddComponent<PhotoboothBackground>();
             LobbySetField(photobooth, "m_background", image);
             LobbySetField(photobooth, "m_backgroundSprites", k_photoboothBackgrounds);
-            LobbySetField(photobooth, "m_overlayColours", new[] { Color.white, Color.white, Color.white });
+            LobbySetField(photobooth, "m_overlayColours", k_photoboothBackgrounds.Select(sprite => Color.white).ToArray());
         }
 
         /// <summary>
@@ -294,7 +295,7 @@ namespace Host
             root.AddComponent<TrailRenderer>().sharedMaterial = new Material(Shader.Find("Particles/Additive"));
             return root;
         }
-    
+
         /// <summary>
         /// A hair root: the mesh its strand is drawn with (HairRoot.cs:119-120).
         /// </summary>
@@ -319,10 +320,7 @@ namespace Host
             return settings;
         }
     }
-}
 
-namespace Host
-{
     /// <summary>
     /// Stands in for the salon's screen: prints the section and the tool when they change; each
     /// strand's state, length, shape and wetness and the attachments on the hair when a stroke
@@ -417,7 +415,7 @@ namespace Host
             m_touching = touching;
 
             PhotoboothBackground background = Object.FindObjectOfType<PhotoboothBackground>();
-            if (background.GetCurrentBackgroundSpriteName() != m_background)
+            if (background != null && background.GetCurrentBackgroundSpriteName() != m_background)
             {
                 m_background = background.GetCurrentBackgroundSpriteName();
                 Debug.Log("Background " + m_background);
