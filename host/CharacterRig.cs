@@ -17,6 +17,11 @@ namespace Host
         private const float k_rigAnimationSeconds = 1f;
 
         /// <summary>
+        /// The slot, and its atlas region, of the stubble on the head (HairHead.cs:281).
+        /// </summary>
+        private const string k_rigStubble = "frankie/stubble";
+
+        /// <summary>
         /// The atlas whose pages CharacterTextureSet lays over the renderer's materials, one
         /// material per page, by resource level (CharacterTextureSet.cs:14).
         /// </summary>
@@ -61,7 +66,8 @@ namespace Host
         /// <summary>
         /// The rig: on the root the skeleton (SkeletonAnimation with its MeshFilter and
         /// MeshRenderer, CharacterAvatar.cs:92-93) and one blank material per atlas page
-        /// (CharacterTextureSet.cs:164-175); under it the HairHead (CharacterAvatar.cs:105).
+        /// (CharacterTextureSet.cs:164-175); under it the HairHead (CharacterAvatar.cs:105) with
+        /// its stubble; the hair roots come from the character's data.
         /// The skeleton is not initialised here: the copy builds its own when it wakes.
         /// </summary>
         private static GameObject BuildCharacterRig(string in_path)
@@ -89,6 +95,8 @@ namespace Host
             Material hairMaterial = new Material(Shader.Find(k_rigHairShader));
             hairMaterial.name = "Hair";
             LobbySetField(hairHead, "m_hairMaterialReference", hairMaterial);
+            hairHead.StyleAtlas = "hair_patterns";
+            Child(hair, "HairStubble").AddComponent<HairStubble>();
             LobbyFillSerializedDefaults(root);
 
             return root;
@@ -120,10 +128,18 @@ namespace Host
                 data.Slots.Add(new Spine.SlotData(data.Slots.Count, slot, head));
             }
 
+            // The stubble's slot, showing the atlas region the stubble texture paints
+            // (HairHead.cs:281, through CharacterTextureSet.FindRegion).
+            Spine.SlotData stubble = new Spine.SlotData(data.Slots.Count, k_rigStubble, head);
+            stubble.AttachmentName = k_rigStubble;
+            data.Slots.Add(stubble);
+            data.DefaultSkin = new Spine.Skin("default");
+            data.DefaultSkin.AddAttachment(data.Slots.Count - 1, k_rigStubble, new Spine.RegionAttachment(k_rigStubble));
+
             // The animations the lobby's settings play, so the skeleton reports the name it plays
             // (SkeletonAnimation.AnimationName) and an idle completes once a second, not every
             // frame as an animation the skeleton lacks (zero-length) would.
-            CharacterAnimationSettings settings = LobbyAnimationSettings();
+            foreach (CharacterAnimationSettings settings in new[] { LobbyAnimationSettings(), SalonAnimationSettings() })
             foreach (FieldInfo field in typeof(CharacterAnimationSettings).GetFields())
             {
                 if (field.FieldType != typeof(CharacterAnimationSettings.WeightedAnimation[]))
@@ -141,6 +157,8 @@ namespace Host
                 }
             }
 
+            // And those the make-up painters play (MakeUpScene.cs).
+            MakeUpRigAnimations(data);
             return asset;
         }
 

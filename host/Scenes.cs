@@ -21,6 +21,9 @@ namespace Host
             { "Main", BuildMain },
             { "MainMenu", BuildMainMenu },
             { "CharacterSelect", BuildCharacterSelect },
+            { "Salon", BuildSalon },
+            { "Makeup", BuildMakeUp },
+            { "Dressup", BuildDressUp },
             { "Nails", BuildNails },
         };
 
