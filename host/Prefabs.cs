@@ -24,11 +24,17 @@ namespace Host
             { "Prefabs/Particles/ShampooContainer", BuildShampooContainer },
             { "Prefabs/TrailRenderers/cutting_trail", BuildCuttingTrail },
             { "Prefabs/Hair/HairRoot", BuildHairRoot },
+            { "Prefabs/Particles/ToolSparkleLight_Particle", BuildSalonParticles },
+            { "Prefabs/UI/ColorPicker", BuildColorPicker },
+            { "Prefabs/Accessories/UIAccessoryPicker", BuildAccessoryPicker },
+            { "Prefabs/Accessories/Accessory", BuildAccessory },
+            { "Prefabs/AccessoryGlow", BuildAccessoryGlow },
             { "Prefabs/Photo/FlashEffect", BuildFlash },
             { "Prefabs/Tutorial/TutorialMessage", BuildTutorialMessage },
             { "Prefabs/Tutorial/TutorialPointer", BuildTutorialPointer },
             { "Prefabs/UI/UIYesNoDialog", BuildYesNoDialog },
             { "Prefabs/UI/UIOkDialog", BuildOkDialog },
+            { "Prefabs/UI/UIStoreLarge", BuildStore },
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "Prefabs/UI/DebugCommands", BuildDebugCommands },
             { "CharacterMasterRig/Character", BuildCharacterRig },
@@ -163,6 +169,7 @@ namespace Host
             LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(out_container, "Title")));
             LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(out_container, "Body")));
             LobbyButton(out_container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
+            root.AddComponent<TextReporter>();
             return root;
         }
 
