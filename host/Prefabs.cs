@@ -53,6 +53,9 @@ namespace Host
             { "Prefabs/UI/UIMakeUpColourButton", BuildMakeUpSelectButton },
             { "Prefabs/UI/UIMakeUpStickerButton", BuildMakeUpSelectButton },
             { "Prefabs/UI/UIMakeUpEraseButton", BuildMakeUpEraseButton },
+            { "Prefabs/Spookygram/UISpookygramCreateImagePost", BuildSpookygramCreateImagePost },
+            { "Prefabs/Spookygram/Sticker", BuildSpookygramSticker },
+            { "Prefabs/Spookygram/UIStickerPicker", BuildSpookygramStickerPicker },
         };
 
         private static readonly string[] k_particleNames =

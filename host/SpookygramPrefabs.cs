@@ -17,6 +17,11 @@ namespace Host
         private const float k_spookygramPostHeight = 1000f;
 
         /// <summary>
+        /// The side of a post's square photo, in canvas units.
+        /// </summary>
+        private const float k_spookygramPhotoSize = 720f;
+
+        /// <summary>
         /// UISpookygram: "Container" holds the feed (a viewport over the posts' column, and the
         /// text shown when there are none) and the "quit" button.
         /// </summary>
@@ -89,12 +94,70 @@ namespace Host
         }
 
         /// <summary>
-        /// A frame: the photo, and the character's badge with its icon and name.
+        /// UISpookygramCreateImagePost: the frame the stickers go on, the stickers' panel the
+        /// pickers are listed in, "confirm", and the share panel.
+        /// </summary>
+        private static GameObject BuildSpookygramCreateImagePost(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            UISpookygramCreateImagePost screen = root.AddComponent<UISpookygramCreateImagePost>();
+            GameObject container = LobbyUIChild(root, "AspectRatioContainer");
+            LobbySetField(screen, "m_aspectRatioContainer", container.GetComponent<RectTransform>());
+            LobbySetField(screen, "m_frame", SpookygramFrame<UISpookygramFrame>(LobbyUIChild(container, "Frame")));
+            GameObject panel = LobbyUIChild(container, "StickersPanel");
+            LobbySetField(screen, "m_stickersPanel", panel.GetComponent<RectTransform>());
+            LobbySetField(screen, "m_stickersContent", LobbyUIChild(panel, "Content").GetComponent<RectTransform>());
+            SpookygramCreateButtons(screen, container);
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        /// <summary>
+        /// A sticker placed on the photo.
+        /// </summary>
+        private static GameObject BuildSpookygramSticker(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Image>();
+            root.AddComponent<UISpriteSetter>();
+            root.AddComponent<SpookygramSticker>();
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        /// <summary>
+        /// A sticker's button in the panel, pressed by its name ("Picker-" and the sticker): a
+        /// locked sticker answers through its lock before it is placed.
+        /// </summary>
+        private static GameObject BuildSpookygramStickerPicker(string in_path)
+        {
+            GameObject root = PrefabRoot(in_path);
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Image>();
+            root.AddComponent<UIButtonInteractionController>();
+            root.AddComponent<FALockedButtonController>();
+            UISpookygramSticker picker = root.AddComponent<UISpookygramSticker>();
+            LobbySetField(picker, "m_flowAction", root.AddComponent<FASpookygramAddSticker>());
+            LobbySetField(picker, "m_spriteSetter", root.AddComponent<UISpriteSetter>());
+            root.AddComponent<TutorialTrackerMono>();
+            root.AddComponent<InterleaverSortType>();
+            LobbyFillSerializedDefaults(root);
+            return root;
+        }
+
+        /// <summary>
+        /// A frame: the photo, at its size, and the character's badge with its icon and name.
         /// </summary>
         private static T SpookygramFrame<T>(GameObject in_object) where T : UISpookygramFrame
         {
             T frame = in_object.AddComponent<T>();
-            LobbySetField(frame, "m_image", LobbyUIChild(in_object, "Image").AddComponent<RawImage>());
+            GameObject image = LobbyUIChild(in_object, "Image");
+            RectTransform rect = image.GetComponent<RectTransform>();
+            rect.anchorMin = rect.anchorMax = new Vector2(0.5f, 0.5f);
+            rect.sizeDelta = new Vector2(k_spookygramPhotoSize, k_spookygramPhotoSize);
+            LobbySetField(frame, "m_image", image.AddComponent<RawImage>());
             GameObject badge = LobbyUIChild(in_object, "Badge");
             GameObject icon = LobbyUIChild(badge, "Icon");
             icon.AddComponent<Image>();

@@ -5,7 +5,7 @@ public class FAEventLaunchSpookygram : MonoBehaviour, IFlowActionMono
 {
 	public FlowActionResult Execute(FlowState state)
 	{
-		FSSpookygram fSSpookygram = new FSSpookygram(isVisible: true, FSSpookygram.LaunchPath.FROM_EVENT);
+		FSSpookygram fSSpookygram = new FSSpookygram(goToCharSelectOnClose: true, FSSpookygram.LaunchPath.FROM_EVENT);
 		// The event is validated when the new state runs, before any gift box appears.
 		fSSpookygram.AddFAIntent(new FAValidateEventCommand());
 		// A gift box modal is queued only when another event reward remains.

@@ -5,6 +5,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using LordeRix;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Screen where the player places stickers on a captured photo and confirms it as a post. With no
@@ -153,7 +154,7 @@ public class UISpookygramCreateImagePost : UIBMonoAnimated
 
         // Logged as soon as the post is confirmed, even when the sticker bake finishes frames
         // later.
-        if (m_imageType == FSSpookygramCreateImagePost.ImageType.SELFIE)
+        if (m_imageType == FSSpookygramCreateImagePost.ImageType.Selfie)
         {
             GlobalDirector.Service<AnalyticsService>().LogEvent("Selfie_Uploading_Photo_Video", new object[] { "Selfie_Uploading_Photo_Video", "UploadingPhoto" });
         }
@@ -375,7 +376,7 @@ public class UISpookygramCreateImagePost : UIBMonoAnimated
 
 			if (!m_confirmed)
 			{
-				if (m_imageType == FSSpookygramCreateImagePost.ImageType.SELFIE)
+				if (m_imageType == FSSpookygramCreateImagePost.ImageType.Selfie)
 				{
 					GlobalDirector.Service<AnalyticsService>().LogEvent("Selfie_Uploading_Photo_Video", new object[] { "Selfie_Uploading_Photo_Video", "" });
 				}

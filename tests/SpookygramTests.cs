@@ -24,6 +24,60 @@ public class SpookygramTests
         return video;
     }
 
+    /// <summary>
+    /// From the start to the lobby with a customer, under thirteen, then a photo of the customer
+    /// is handed to the post maker, as the salon's photo tool does.
+    /// </summary>
+    private static void StartWithAPhoto(TestRun in_run)
+    {
+        in_run.StartPastTheAgeGate();
+        TestRun.Global<PSDKService>().SetUserAge(12);
+        in_run.Send("start");
+        in_run.Send("charSelected");
+        TestRun.Local<FlowService>().PushState(new FSSpookygramCreateImagePost(FSSpookygramCreateImagePost.ImageType.Character, new Texture2D(8, 8)));
+        in_run.Frames(Host.Program.k_stepFrames);
+    }
+
+    [Fact]
+    public void ALockedStickerAnswersThroughItsLockAndOnlyThePostMakerTakesStickers()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartWithAPhoto(run);
+
+            run.Send("Picker-Sticker_Skull");
+
+            Assert.Equal("PurchaseDialog", TestRun.Screen);
+            Assert.Empty(Object.FindObjectsOfType<SpookygramSticker>());
+            Assert.Equal(FlowActionResult.NOT_EXECUTED, FASpookygramAddSticker.Execute(Host.Program.ActiveScreen(), new SpookygramSticker.Data()));
+        }
+    }
+
+    [Fact]
+    public void APhotoWithAStickerIsSavedAsAPostAndTheFeedFollowsUnderThirteen()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartWithAPhoto(run);
+            Assert.Equal("SpookygramCreateImagePost", TestRun.Screen);
+            Assert.Equal(1, TestRun.Global<GameService>().GetGame().GetPersistentInt("characterSelfies"));
+
+            run.Send("Picker-Sticker_Bat");
+            Assert.Single(Object.FindObjectsOfType<SpookygramSticker>());
+            run.Send("confirm");
+
+            Assert.Equal("Spookygram", TestRun.Screen);
+            Spookygram.Post post = Spookygram.GetInstance().GetPosts()[0];
+            Assert.Equal(Characters.FRANKIE, post.Data.character);
+            Assert.Contains("Java media_savePhotoToGallery " + post.Data.imagePath, run.Log);
+            Assert.Equal(1024, ((Texture2D)post.GetImage()).height);
+
+            run.Restart();
+            run.Start();
+            Assert.Equal(post.Data.imagePath, Spookygram.GetInstance().GetPosts()[0].Data.imagePath);
+        }
+    }
+
     [Fact]
     public void AVideoPostKeepsItsVideoAndGoesToTheFeedUnderThirteen()
     {
