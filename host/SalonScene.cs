@@ -68,6 +68,7 @@ namespace Host
             {
                 BuildHairSalonSection(canvas, section.Key, section.Value);
             }
+            BuildSalonCameraTool(roots, canvas);
 
             foreach (GameObject root in roots)
             {

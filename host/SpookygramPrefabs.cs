@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using LordeRix;
 using TMPro;
 using UnityEngine;
@@ -22,6 +24,18 @@ namespace Host
         private const float k_spookygramPhotoSize = 720f;
 
         /// <summary>
+        /// The salon's photo tool: the camera that renders the customer, and on the accessories
+        /// table the "Camera" button (CameraTool), pressed by its name.
+        /// </summary>
+        private static void BuildSalonCameraTool(List<GameObject> in_roots, GameObject in_canvas)
+        {
+            LobbyRoot(in_roots, "RenderCamera").AddComponent<RenderCamera>();
+            GameObject button = LobbyUIChild(in_canvas.transform.Find("UIHairSalonAccessorize").gameObject, "Camera");
+            button.AddComponent<UIButtonInteractionController>();
+            button.AddComponent<CameraTool>();
+        }
+
+        /// <summary>
         /// UISpookygram: "Container" holds the feed (a viewport over the posts' column, and the
         /// text shown when there are none) and the "quit" button.
         /// </summary>
@@ -39,6 +53,7 @@ namespace Host
             LobbySetField(feedScript, "m_content", content.GetComponent<RectTransform>());
             LobbySetField(feedScript, "m_noPostsText", LobbyLocalisedText(LobbyUIChild(feed, "NoPostsText")).gameObject);
             LobbyButton(container, "Quit_Button", "quit");
+            root.AddComponent<SpookygramReporter>();
             LobbyFillSerializedDefaults(root);
             return root;
         }
@@ -186,6 +201,41 @@ namespace Host
             LobbySetField(facebook, "m_shareType", FASpookygramSharePost.ShareType.FACEBOOK);
             LobbySetField(in_screen, "m_shareActions", new[] { share, facebook });
             LobbyButton(panel, "Done_Button", "done").AddComponent<FASpookygramLaunchSpookygram>();
+        }
+    }
+
+    /// <summary>
+    /// Stands in for the feed's screen: prints the posts when the feed opens and when they change
+    /// (a player's post with its image file's size, and its video), and the files of a post that
+    /// is gone once they are deleted.
+    /// </summary>
+    public class SpookygramReporter : MonoBehaviour
+    {
+        private Spookygram.Post[] m_posts;
+
+        private void LateUpdate()
+        {
+            Spookygram.Post[] posts = Spookygram.GetInstance().GetPosts();
+            if (m_posts != null && posts.Length == m_posts.Length)
+            {
+                return;
+            }
+
+            foreach (Spookygram.Post post in m_posts ?? posts)
+            {
+                if (post.Data.isUserGenerated && !File.Exists(post.Data.imagePath))
+                {
+                    Debug.Log("Deleted " + post.Data.imagePath + (post.IsVideo && !File.Exists(post.Data.videoPath) ? " and " + post.Data.videoPath : string.Empty));
+                }
+            }
+
+            m_posts = posts;
+            Debug.Log("Feed: " + posts.Length + " posts");
+            foreach (Spookygram.Post post in posts)
+            {
+                string image = post.Data.isUserGenerated ? post.Data.imagePath + " (" + new FileInfo(post.Data.imagePath).Length + " bytes)" : post.Data.imagePath + " (preset)";
+                Debug.Log("Post " + post.Data.character + " " + image + (post.IsVideo ? " video " + post.Data.videoPath : string.Empty));
+            }
         }
     }
 }

@@ -25,17 +25,17 @@ public class SpookygramTests
     }
 
     /// <summary>
-    /// From the start to the lobby with a customer, under thirteen, then a photo of the customer
-    /// is handed to the post maker, as the salon's photo tool does.
+    /// From the start (under thirteen) to the salon's accessories with a customer, whose photo the
+    /// salon's photo tool takes.
     /// </summary>
     private static void StartWithAPhoto(TestRun in_run)
     {
         in_run.StartPastTheAgeGate();
-        TestRun.Global<PSDKService>().SetUserAge(12);
         in_run.Send("start");
         in_run.Send("charSelected");
-        TestRun.Local<FlowService>().PushState(new FSSpookygramCreateImagePost(FSSpookygramCreateImagePost.ImageType.Character, new Texture2D(8, 8)));
-        in_run.Frames(Host.Program.k_stepFrames);
+        in_run.Send("salon");
+        in_run.Send("ACCESSORIZE");
+        in_run.Send("Camera");
     }
 
     [Fact]
@@ -54,13 +54,14 @@ public class SpookygramTests
     }
 
     [Fact]
-    public void APhotoWithAStickerIsSavedAsAPostAndTheFeedFollowsUnderThirteen()
+    public void TheSalonsPhotoWithAStickerIsSavedAsAPostAndTheFeedFollowsUnderThirteen()
     {
         using (TestRun run = new TestRun())
         {
             StartWithAPhoto(run);
             Assert.Equal("SpookygramCreateImagePost", TestRun.Screen);
             Assert.Equal(1, TestRun.Global<GameService>().GetGame().GetPersistentInt("characterSelfies"));
+            Assert.Equal(1f, RewardBank.GetInstance().GetRewardCumulativeScore("HairTool_Camera"));
 
             run.Send("Picker-Sticker_Bat");
             Assert.Single(Object.FindObjectsOfType<SpookygramSticker>());
@@ -71,6 +72,7 @@ public class SpookygramTests
             Assert.Equal(Characters.FRANKIE, post.Data.character);
             Assert.Contains("Java media_savePhotoToGallery " + post.Data.imagePath, run.Log);
             Assert.Equal(1024, ((Texture2D)post.GetImage()).height);
+            Assert.Equal(post.Data.timestamp, Object.FindObjectsOfType<UISpookygramPost>()[0].Post.Data.timestamp);
 
             run.Restart();
             run.Start();
@@ -144,7 +146,7 @@ public class SpookygramTests
     {
         using (TestRun run = new TestRun())
         {
-            string video = StartWithAVideoPost(run, 12);
+            StartWithAPhoto(run);
             run.Send("confirm");
             string image = Spookygram.GetInstance().GetPosts()[0].Data.imagePath;
 
@@ -154,7 +156,7 @@ public class SpookygramTests
 
             Assert.Equal("Spookygram", TestRun.Screen);
             Assert.False(File.Exists(image));
-            Assert.False(File.Exists(video));
+            Assert.DoesNotContain(Path.GetFileName(image), File.ReadAllText(Path.Combine(run.DataPath, "Spookygram.json")));
             Assert.Equal(2, Spookygram.GetInstance().GetPosts().Length);
 
             run.Send("delete");

@@ -37,10 +37,14 @@ namespace LordeRix
 
         /// <summary>
         /// Deletes a file given by an absolute path or by a path in the persistent folder. A
-        /// missing file is not an error.
+        /// missing file, or no path (a post with no video), is not an error.
         /// </summary>
         public static void DeleteFile(string in_filePath)
         {
+            if (string.IsNullOrEmpty(in_filePath))
+            {
+                return;
+            }
             string fullPath = BuildFilePath(in_filePath, Location.PERSISTENT);
             if (File.Exists(fullPath))
             {
