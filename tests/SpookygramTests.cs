@@ -134,6 +134,7 @@ public class SpookygramTests
             run.Send("facebook");
             Assert.Equal("OkDialog", TestRun.Screen);
             Assert.Empty(Facebook.Unity.FB.TestGraphQueries);
+            Assert.Equal(2, TestRun.Global<GameService>().GetGame().GetPersistentInt("shares"));
 
             run.Send("confirm");
             run.Send("done");
