@@ -9,7 +9,8 @@ namespace Host
 {
     /// <summary>
     /// The photo feed's prefabs: the feed and its posts, the delete question, and the screens that
-    /// make a post. Blank: no art. Buttons are pressed by their message (or name) as typed.
+    /// make a post; and the salon's photo tool that starts one. Blank: no art. Buttons are pressed
+    /// by their message (or name) as typed.
     /// </summary>
     public static partial class Scenes
     {
