@@ -149,9 +149,10 @@ namespace TabTale.Plugins.PSDK
         {
             s_instance = null;
             PsdkSingleton<PsdkEventSystem>.ResetInstance();
-            PsdkBilling.TestPurchaseSucceeds = false;
+            PsdkBilling.ResetForTests();
             PsdkRewardedAds.ResetForTests();
             PsdkLocationManager.TestLocationsReady = false;
+            PsdkBanners.TestActive = false;
         }
     }
 }
