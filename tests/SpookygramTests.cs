@@ -24,6 +24,62 @@ public class SpookygramTests
         return video;
     }
 
+    /// <summary>
+    /// From the start (under thirteen) to the salon's accessories with a customer, whose photo the
+    /// salon's photo tool takes.
+    /// </summary>
+    private static void StartWithAPhoto(TestRun in_run)
+    {
+        in_run.StartPastTheAgeGate();
+        in_run.Send("start");
+        in_run.Send("charSelected");
+        in_run.Send("salon");
+        in_run.Send("ACCESSORIZE");
+        in_run.Send("Camera");
+    }
+
+    [Fact]
+    public void ALockedStickerAnswersThroughItsLockAndOnlyThePostMakerTakesStickers()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartWithAPhoto(run);
+
+            run.Send("Picker-Sticker_Skull");
+
+            Assert.Equal("PurchaseDialog", TestRun.Screen);
+            Assert.Empty(Object.FindObjectsOfType<SpookygramSticker>());
+            Assert.Equal(FlowActionResult.NOT_EXECUTED, FASpookygramAddSticker.Execute(Host.Program.ActiveScreen(), new SpookygramSticker.Data()));
+        }
+    }
+
+    [Fact]
+    public void TheSalonsPhotoWithAStickerIsSavedAsAPostAndTheFeedFollowsUnderThirteen()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartWithAPhoto(run);
+            Assert.Equal("SpookygramCreateImagePost", TestRun.Screen);
+            Assert.Equal(1, TestRun.Global<GameService>().GetGame().GetPersistentInt("characterSelfies"));
+            Assert.Equal(1f, RewardBank.GetInstance().GetRewardCumulativeScore("HairTool_Camera"));
+
+            run.Send("Picker-Sticker_Bat");
+            Assert.Single(Object.FindObjectsOfType<SpookygramSticker>());
+            run.Send("confirm");
+
+            Assert.Equal("Spookygram", TestRun.Screen);
+            Spookygram.Post post = Spookygram.GetInstance().GetPosts()[0];
+            Assert.Equal(Characters.FRANKIE, post.Data.character);
+            Assert.Contains("Java media_savePhotoToGallery " + post.Data.imagePath, run.Log);
+            Assert.Equal(1024, ((Texture2D)post.GetImage()).height);
+            Assert.Equal(post.Data.timestamp, Object.FindObjectsOfType<UISpookygramPost>()[0].Post.Data.timestamp);
+
+            run.Restart();
+            run.Start();
+            Assert.Equal(post.Data.imagePath, Spookygram.GetInstance().GetPosts()[0].Data.imagePath);
+        }
+    }
+
     [Fact]
     public void AVideoPostKeepsItsVideoAndGoesToTheFeedUnderThirteen()
     {
@@ -78,6 +134,7 @@ public class SpookygramTests
             run.Send("facebook");
             Assert.Equal("OkDialog", TestRun.Screen);
             Assert.Empty(Facebook.Unity.FB.TestGraphQueries);
+            Assert.Equal(2, TestRun.Global<GameService>().GetGame().GetPersistentInt("shares"));
 
             run.Send("confirm");
             run.Send("done");
@@ -90,7 +147,7 @@ public class SpookygramTests
     {
         using (TestRun run = new TestRun())
         {
-            string video = StartWithAVideoPost(run, 12);
+            StartWithAPhoto(run);
             run.Send("confirm");
             string image = Spookygram.GetInstance().GetPosts()[0].Data.imagePath;
 
@@ -100,7 +157,7 @@ public class SpookygramTests
 
             Assert.Equal("Spookygram", TestRun.Screen);
             Assert.False(File.Exists(image));
-            Assert.False(File.Exists(video));
+            Assert.DoesNotContain(Path.GetFileName(image), File.ReadAllText(Path.Combine(run.DataPath, "Spookygram.json")));
             Assert.Equal(2, Spookygram.GetInstance().GetPosts().Length);
 
             run.Send("delete");
