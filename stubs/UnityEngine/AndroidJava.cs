@@ -79,8 +79,13 @@ namespace UnityEngine
     /// <summary>The Java native interface.</summary>
     public static class AndroidJNI
     {
+        /// <summary>
+        /// A thread attached to the VM ends with the app, as on the phone, so it never holds the
+        /// program open.
+        /// </summary>
         public static int AttachCurrentThread()
         {
+            System.Threading.Thread.CurrentThread.IsBackground = true;
             return 0;
         }
 
