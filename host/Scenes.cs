@@ -21,6 +21,8 @@ namespace Host
             { "Main", BuildMain },
             { "MainMenu", BuildMainMenu },
             { "CharacterSelect", BuildCharacterSelect },
+            { "Salon", BuildSalon },
+            { "Nails", BuildNails },
         };
 
         /// <summary>
