@@ -22,6 +22,8 @@ namespace Host
             { "MainMenu", BuildMainMenu },
             { "CharacterSelect", BuildCharacterSelect },
             { "Salon", BuildSalon },
+            { "Makeup", BuildMakeUp },
+            { "Dressup", BuildDressUp },
             { "Nails", BuildNails },
         };
 
