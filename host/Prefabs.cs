@@ -34,6 +34,7 @@ namespace Host
             { "Prefabs/Tutorial/TutorialPointer", BuildTutorialPointer },
             { "Prefabs/UI/UIYesNoDialog", BuildYesNoDialog },
             { "Prefabs/UI/UIOkDialog", BuildOkDialog },
+            { "Prefabs/UI/UIStoreLarge", BuildStore },
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
@@ -167,6 +168,7 @@ namespace Host
             LobbySetField(dialog, "m_titleText", LobbyLocalisedText(LobbyUIChild(out_container, "Title")));
             LobbySetField(dialog, "m_bodyText", LobbyLocalisedText(LobbyUIChild(out_container, "Body")));
             LobbyButton(out_container, "Confirm_Button", "confirm").AddComponent<FAPopState>();
+            root.AddComponent<TextReporter>();
             return root;
         }
 
