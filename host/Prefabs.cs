@@ -62,6 +62,10 @@ namespace Host
             { "Prefabs/Spookygram/UISpookygramCreateImagePost", BuildSpookygramCreateImagePost },
             { "Prefabs/Spookygram/Sticker", BuildSpookygramSticker },
             { "Prefabs/Spookygram/UIStickerPicker", BuildSpookygramStickerPicker },
+            { "Prefabs/Selfie/FilterCat", BuildFilterCat },
+            { "Prefabs/Selfie/FilterRudolph", BuildFilterRudolph },
+            { "Prefabs/Selfie/FilterDraculaura", BuildFilterDraculaura },
+            { "Prefabs/Selfie/FilterIsi", BuildFilterIsi },
         };
 
         private static readonly string[] k_particleNames =

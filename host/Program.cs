@@ -174,6 +174,12 @@ namespace Host
                 Touch(at, TouchPhase.Began);
                 Touch(at, TouchPhase.Ended);
             }
+            else if (words[0] == "hold" && words.Length == 3)
+            {
+                s_holdFrames = (int)(Number(words[2]) / Time.deltaTime);
+                SendMessage(words[1]);
+                s_holdFrames = 0;
+            }
             else if (words[0] == "drag" && words.Length == 5)
             {
                 // The finger moves in steps and holds still at the end before it lifts, so
@@ -214,11 +220,13 @@ namespace Host
                 }
 
                 // A control may also be named, or a button a screen builds by the name it tracks
-                // it by: a toggle flips, a button is pressed.
+                // it by or by the name of the list item holding it: a toggle flips, a button is
+                // pressed.
                 foreach (UnityEngine.UI.Selectable control in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Selectable>())
                 {
                     TutorialTrackerMono tracker = control.GetComponent<TutorialTrackerMono>();
-                    if ((control.name == in_message || (tracker != null && tracker.TrackerName == in_message)) && control.interactable)
+                    Transform item = control.transform.parent;
+                    if ((control.name == in_message || (tracker != null && tracker.TrackerName == in_message) || (item != null && item.name == in_message)) && control.interactable)
                     {
                         Console.WriteLine("Press " + control.name);
                         UnityEngine.UI.Toggle toggle = control as UnityEngine.UI.Toggle;
@@ -253,15 +261,35 @@ namespace Host
         }
 
         /// <summary>
-        /// A tap on a button: the button's click and the object's other click handlers (a tab
-        /// selects itself), as the event system sends a tap to every handler on the object.
+        /// Frames the finger stays down on a button pressed by a `hold` line.
+        /// </summary>
+        private static int s_holdFrames;
+
+        /// <summary>
+        /// A tap on a button: pointer down (held for s_holdFrames frames), pointer up over the
+        /// button, then the button's click and the object's other click handlers (a tab selects
+        /// itself), as the event system sends a tap to every handler on the object.
         /// </summary>
         private static void Click(UnityEngine.UI.Button in_button)
         {
+            UnityEngine.EventSystems.PointerEventData pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            pointer.hovered.Add(in_button.gameObject);
+            foreach (UnityEngine.EventSystems.IPointerDownHandler handler in in_button.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>())
+            {
+                handler.OnPointerDown(pointer);
+            }
+            for (int i = 0; i < s_holdFrames; ++i)
+            {
+                Engine.Frame();
+            }
+            foreach (UnityEngine.EventSystems.IPointerUpHandler handler in in_button.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>())
+            {
+                handler.OnPointerUp(pointer);
+            }
             in_button.onClick.Invoke();
             foreach (UnityEngine.EventSystems.IPointerClickHandler handler in in_button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
             {
-                handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                handler.OnPointerClick(pointer);
             }
         }
 

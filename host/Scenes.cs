@@ -25,6 +25,7 @@ namespace Host
             { "Makeup", BuildMakeUp },
             { "Dressup", BuildDressUp },
             { "Nails", BuildNails },
+            { "Selfie", BuildSelfie },
         };
 
         /// <summary>

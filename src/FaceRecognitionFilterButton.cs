@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 using TMPro;
 using LordeRix;
+using Time = UnityEngine.Time;
 
 [RequireComponent(typeof(Button))]
 public class FaceRecognitionFilterButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler

@@ -249,7 +249,7 @@ public class FilterHairController
             Attachment attachment = m_accessoryAttachments[index];
             attachment.Update();
 
-            if (attachment.State == Attachment.AttachmentState.DETACHED)
+            if (attachment.State == Attachment.AttachmentState.NONE)
             {
                 Object.Destroy(attachment.Transform.gameObject);
                 m_accessoryAttachments.RemoveAt(index);

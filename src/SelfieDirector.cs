@@ -22,7 +22,6 @@ public class SelfieDirector : LocalDirector
 	{
         m_serviceProvider.RegisterService<FlowService>();
         m_serviceProvider.RegisterService<HairService>();
-        m_serviceProvider.RegisterService<CustomisableTextureService>();
         m_serviceProvider.RegisterService<FaceRecognitionService>();
         m_serviceProvider.RegisterService<TutorialService>();
     }

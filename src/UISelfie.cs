@@ -1,4 +1,5 @@
 using UnityEngine;
+using LordeRix;
 
 /// <summary>
 /// The validate button is searched scene-wide in Start, so it may be null. Progress calls then

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The waiting screen: a spinner turning while the game waits for an answer from outside.
-/// FSWaitingScreen ticks it each frame.
+/// FSWaitingScreen ticks it each frame. The selfie camera keeps one in its scene, shown while a
+/// video is finished and ticked each frame.
 /// </summary>
 public class UIWaitingController : UIBMonoAnimated
 {
@@ -16,6 +17,16 @@ public class UIWaitingController : UIBMonoAnimated
         m_UIContainer = transform.Find("Container").gameObject;
 
         base.StartInitializationState();
+    }
+
+    public void Show()
+    {
+        m_spinner.gameObject.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        m_spinner.gameObject.SetActive(false);
     }
 
     public void OnUpdate()
