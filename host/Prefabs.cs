@@ -25,6 +25,9 @@ namespace Host
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
+            { "Prefabs/Event/UIEventGiftBox", BuildEventGiftBox },
+            { "Prefabs/Event/UIEventReward", BuildEventReward },
+            { "Prefabs/UI/UIUnlockableItem", BuildUnlockableItem },
         };
 
         private static readonly string[] k_particleNames =

@@ -21,6 +21,7 @@ namespace Host
             { "Main", BuildMain },
             { "MainMenu", BuildMainMenu },
             { "CharacterSelect", BuildCharacterSelect },
+            { "Event", BuildEvent },
         };
 
         /// <summary>

@@ -63,15 +63,15 @@ public class EventDirector : LocalDirector
         // Devices with little memory get a lighter setup to keep memory usage down.
         bool isHiRes = SystemInfo.systemMemorySize > 512;
 
-        // Use sam and casey on lower res devices.
+        // Use draculaura and frankie on lower res devices.
         Character fromChar = avatar.Char.Char == Characters.CLAWDEEN ? 
-							     Character.LoadBrandDefaultCharacter( isHiRes ? Characters.SAM : Characters.CASEY ) :
+							     Character.LoadBrandDefaultCharacter( isHiRes ? Characters.DRACULAURA : Characters.FRANKIE ) :
 							     Character.LoadBrandDefaultCharacter( Characters.CLAWDEEN );
 
         // Used only on high-memory devices, where the right avatar is created.
         Character toChar   = avatar.Char.Char == Characters.FRANKIE   ? 
-                                 Character.LoadBrandDefaultCharacter(Characters.SAM) :
-                                 Character.LoadBrandDefaultCharacter(Characters.CASEY);
+                                 Character.LoadBrandDefaultCharacter(Characters.DRACULAURA) :
+                                 Character.LoadBrandDefaultCharacter(Characters.FRANKIE);
 
         CharacterAnimationSettings leftSettings  = Resources.Load("AnimationSettings/Event_LeftAvatar") as CharacterAnimationSettings;
         CharacterAnimationSettings rightSettings = Resources.Load("AnimationSettings/Event_RightAvatar") as CharacterAnimationSettings;

@@ -1,5 +1,4 @@
 using System;
-using PlatformSpecific;
 
 public class FSEventPhotos:FSGeneric
 {

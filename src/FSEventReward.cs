@@ -65,7 +65,7 @@ public class FSEventReward : FSGeneric
 		else
 		{
 			//Pop state because there's nothing to show.
-			m_fsm.ExecuteAction((int)FlowState.Action.PRESENT_FINISHED);
+			m_fsm.ExecuteAction((int)FlowStateFSM.Action.PRESENT_COMPLETE);
 		}
 	}
 

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using LordeRix.MiscExt;
 
 /// <summary>
 /// Slides between two copies of one Image by animating anchorMin.y. A value of 1 collapses a copy

@@ -34,6 +34,6 @@ public class UIEventGiftBox : UIBMonoAnimated
     {
         // Dismissal finishes in a single update: the popup is hidden and reported as dismissed.
         m_UIContainer.SetActive(false);
-        m_fsm.ExecuteAction((int)UIBAction.DISMISSED);
+        m_fsm.ExecuteAction((int)FlowStateFSM.Action.DISMISS_COMPLETE);
     }
 }

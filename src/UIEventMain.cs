@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Video;
+using LordeRix;
 
 public class UIEventMain : UIBase
 {
@@ -43,6 +44,6 @@ public class UIEventMain : UIBase
             }
         }
 
-        m_fsm.ExecuteAction((int)UIBAction.ACTIVATED);
+        m_fsm.ExecuteAction((int)FlowStateFSM.Action.PRESENT_COMPLETE);
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LordeRix;
-using BeautyDuty.GameData;
 
 /// <summary>
 /// Popup that shows an event reward item, with its unlock and scene texts.
