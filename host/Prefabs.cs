@@ -28,6 +28,17 @@ namespace Host
             { "Prefabs/Event/UIEventGiftBox", BuildEventGiftBox },
             { "Prefabs/Event/UIEventReward", BuildEventReward },
             { "Prefabs/UI/UIUnlockableItem", BuildUnlockableItem },
+            { "Nails/HandAvatar/HandAvatar", BuildHandAvatar },
+            { "Prefabs/Nails/NailTouchArea", BuildNailTouchArea },
+            { "Prefabs/Nails/HandRingHint", BuildHandRingHint },
+            { "Prefabs/MakeUp/MakeUpSticker", BuildMakeUpSticker },
+            { "Prefabs/Particles/ProgressSparkle", BuildProgressSparkle },
+            { "Prefabs/UI/UIHandRingButton", BuildNailsItemButton<FAHandApply> },
+            { "Prefabs/UI/UINailsColourButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsSelectButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsStickerButton", BuildNailsItemButton<FANailsApply> },
+            { "Prefabs/UI/UINailsEraseButton", BuildNailsEraseButton },
+            { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
         };
 
         private static readonly string[] k_particleNames =

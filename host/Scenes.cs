@@ -22,6 +22,7 @@ namespace Host
             { "MainMenu", BuildMainMenu },
             { "CharacterSelect", BuildCharacterSelect },
             { "Event", BuildEvent },
+            { "Nails", BuildNails },
         };
 
         /// <summary>
