@@ -17,6 +17,13 @@ namespace Host
         private static readonly Dictionary<string, Func<string, GameObject>> s_prefabs = new Dictionary<string, Func<string, GameObject>>
         {
             { "Prefabs/Particles/particles", BuildParticles },
+            { "Prefabs/Particles/ToolSparkle_Particle", BuildSalonParticles },
+            { "Prefabs/Particles/Sparkle", BuildSalonParticles },
+            { "Prefabs/Particles/Drip", BuildSalonParticles },
+            { "Prefabs/Particles/Drip_Bounce", BuildSalonParticles },
+            { "Prefabs/Particles/ShampooContainer", BuildShampooContainer },
+            { "Prefabs/TrailRenderers/cutting_trail", BuildCuttingTrail },
+            { "Prefabs/Hair/HairRoot", BuildHairRoot },
             { "Prefabs/Photo/FlashEffect", BuildFlash },
             { "Prefabs/Tutorial/TutorialMessage", BuildTutorialMessage },
             { "Prefabs/Tutorial/TutorialPointer", BuildTutorialPointer },
@@ -39,6 +46,16 @@ namespace Host
             { "Prefabs/UI/UINailsStickerButton", BuildNailsItemButton<FANailsApply> },
             { "Prefabs/UI/UINailsEraseButton", BuildNailsEraseButton },
             { "Prefabs/UI/UIPurchaseDialog", BuildPurchaseDialog },
+            { "Prefabs/Spookygram/UISpookygram", BuildSpookygram },
+            { "Prefabs/Spookygram/UISpookygramPost", BuildSpookygramPost },
+            { "Prefabs/Spookygram/UISpookygramConfirmDelete", BuildSpookygramConfirmDelete },
+            { "Prefabs/Spookygram/UISpookygramCreateVideoPost", BuildSpookygramCreateVideoPost },
+            { "Prefabs/UI/UIClothingSelectButton", BuildClothingSelectButton },
+            { "Prefabs/Particles/clothing_shine_particles", BuildClothingParticles },
+            { "Prefabs/UI/UIMakeUpSelectButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpColourButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpStickerButton", BuildMakeUpSelectButton },
+            { "Prefabs/UI/UIMakeUpEraseButton", BuildMakeUpEraseButton },
         };
 
         private static readonly string[] k_particleNames =

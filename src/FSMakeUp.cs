@@ -294,7 +294,7 @@ public class FSMakeUp : FSActivity
         FlowActionResult result = base.HandleGenericMessage(message);
         // Base handling gets the first chance at each message. Only unhandled tool names are
         // treated here.
-        if ((result == FlowActionResult.NOT_EXECUTED) && k_activityMessages.Contains(message))
+        if ((result == FlowActionResult.NO_ACTION) && k_activityMessages.Contains(message))
         {
             m_makeUpUI.SelectItems(m_avatar.MakeUp.CreateData().MakeUp);
             MakeUpActivityType type = ParseActivity(message);
@@ -364,7 +364,7 @@ public class FSMakeUp : FSActivity
     {
         if (m_avatar.Char != null)
         {
-            m_avatar.Char.Save(Character.k_saveMakeUpFlag);
+            m_avatar.Char.Save(Character.k_saveMakeUpFlag | Character.k_saveAttachmentsFlag);
             return true;
         }
         return false;
