@@ -62,6 +62,13 @@ namespace Host
             { "Prefabs/UI/UIMakeUpColourButton", BuildMakeUpSelectButton },
             { "Prefabs/UI/UIMakeUpStickerButton", BuildMakeUpSelectButton },
             { "Prefabs/UI/UIMakeUpEraseButton", BuildMakeUpEraseButton },
+            { "Prefabs/Spookygram/UISpookygramCreateImagePost", BuildSpookygramCreateImagePost },
+            { "Prefabs/Spookygram/Sticker", BuildSpookygramSticker },
+            { "Prefabs/Spookygram/UIStickerPicker", BuildSpookygramStickerPicker },
+            { "Prefabs/Selfie/FilterCat", BuildFilterCat },
+            { "Prefabs/Selfie/FilterRudolph", BuildFilterRudolph },
+            { "Prefabs/Selfie/FilterDraculaura", BuildFilterDraculaura },
+            { "Prefabs/Selfie/FilterIsi", BuildFilterIsi },
         };
 
         private static readonly string[] k_particleNames =

@@ -26,6 +26,7 @@ namespace Host
             { "Dressup", BuildDressUp },
             { "Event", BuildEvent },
             { "Nails", BuildNails },
+            { "Selfie", BuildSelfie },
         };
 
         /// <summary>
