@@ -89,6 +89,7 @@ namespace Host
             LobbySetField(photobooth, "m_background", background);
             LobbySetField(photobooth, "m_backgroundSprites", new[] { "Background_Photobooth_01", "Background_Photobooth_02" });
             LobbySetField(photobooth, "m_overlayColours", new[] { Color.white, Color.black });
+            booth.AddComponent<BackgroundReporter>();
         }
 
         /// <summary>
@@ -103,7 +104,7 @@ namespace Host
         }
 
         /// <summary>
-        /// UIEventPhotos: UI with the photo frames (each a button that makes the post), their
+        /// UIEventPhotos: UI with the photo frames (each a button that makes the event's post), their
         /// speech bubbles, the background tool, and the scrolling rainbow over its background.
         /// </summary>
         private static void BuildEventPhotos(GameObject in_canvas)
@@ -138,10 +139,27 @@ namespace Host
             foreach (GameObject frame in frames)
             {
                 frame.AddComponent<UIButtonInteractionController>();
+                frame.AddComponent<FAEventPhotoMono>();
             }
             GameObject backgroundButton = LobbyUIChild(container, "Background_Button");
             backgroundButton.AddComponent<UIButtonInteractionController>();
             backgroundButton.AddComponent<FAEventBackgroundTool>();
+        }
+
+        /// <summary>
+        /// The event's post maker: the photo feed's, whose container also carries the tweens the
+        /// post grows from its shot with (FSEventCreateImagePost.cs:88-110), and the action that
+        /// goes on to the feed once the post is made.
+        /// </summary>
+        private static GameObject BuildEventCreateImagePost(string in_path)
+        {
+            GameObject root = BuildSpookygramCreateImagePost(in_path);
+            GameObject container = root.transform.Find("AspectRatioContainer").gameObject;
+            container.AddComponent<UIAnimationPosition>();
+            container.AddComponent<UIAnimationRotation>();
+            container.AddComponent<UIAnimationScale>();
+            LobbySetField(root.GetComponent<UISpookygramCreateImagePost>(), "m_eventLaunchSpookygram", root.AddComponent<FAEventLaunchSpookygram>());
+            return root;
         }
 
         /// <summary>
@@ -157,7 +175,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The reward: UI with the place the reward's graphic goes and its two texts.
+        /// The reward: UI with the place the reward's graphic goes, its two texts and the button
+        /// that closes it.
         /// </summary>
         private static GameObject BuildEventReward(string in_path)
         {
@@ -168,6 +187,8 @@ namespace Host
             LobbySetField(reward, "m_itemContainer", LobbyUIChild(container, "Item").GetComponent<RectTransform>());
             LobbySetField(reward, "unlockText", LobbyLocalisedText(LobbyUIChild(container, "UnlockText")));
             LobbySetField(reward, "sceneText", LobbyLocalisedText(LobbyUIChild(container, "SceneText")));
+            LobbyButton(container, "Close_Button", "close").AddComponent<FAPopState>();
+            root.AddComponent<RewardReporter>();
             LobbyFillSerializedDefaults(root);
             return root;
         }
@@ -187,6 +208,41 @@ namespace Host
             }
             LobbyFillSerializedDefaults(root);
             return root;
+        }
+    }
+
+    /// <summary>
+    /// Stands in for the screen: prints each background the photobooth changes to.
+    /// </summary>
+    public class BackgroundReporter : MonoBehaviour
+    {
+        private void Start()
+        {
+            PhotoboothBackground background = GetComponent<PhotoboothBackground>();
+            background.OnBackgroundChanged += () => Debug.Log("Background: " + background.GetCurrentBackgroundSpriteName());
+        }
+    }
+
+    /// <summary>
+    /// Stands in for the screen: prints the reward's texts once they are set.
+    /// </summary>
+    public class RewardReporter : MonoBehaviour
+    {
+        private string m_shown = string.Empty;
+
+        private void LateUpdate()
+        {
+            List<string> texts = new List<string>();
+            foreach (TMPro.TextMeshProUGUI label in GetComponentsInChildren<TMPro.TextMeshProUGUI>())
+            {
+                texts.Add(label.text);
+            }
+            string shown = string.Join(" / ", texts).Trim(' ', '/');
+            if (shown != m_shown && shown.Length > 0)
+            {
+                Debug.Log("Reward: " + shown);
+            }
+            m_shown = shown;
         }
     }
 

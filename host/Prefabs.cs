@@ -38,6 +38,7 @@ namespace Host
             { "Prefabs/UI/UIUnlockEventInstruction", BuildUnlockEventInstruction },
             { "CharacterMasterRig/Character", BuildCharacterRig },
             { "CharacterMasterRig/CharacterMed", BuildCharacterRig },
+            { "Prefabs/Event/UIEventCreateImagePost", BuildEventCreateImagePost },
             { "Prefabs/Event/UIEventGiftBox", BuildEventGiftBox },
             { "Prefabs/Event/UIEventReward", BuildEventReward },
             { "Prefabs/UI/UIUnlockableItem", BuildUnlockableItem },

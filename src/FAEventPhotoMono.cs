@@ -14,7 +14,7 @@ public class FAEventPhotoMono : MonoBehaviour, IFlowActionMono
 		LocalDirector.GetInstance().GetService<FlowService>().PushState(fSEventCreateImagePost);
 		// Draws this frame above its siblings while the post state is open.
 		base.transform.SetAsLastSibling();
-		GlobalDirector.Service<AnalyticsService>().LogLoopStepEvent(AnalyticsService.LoopSteps.CHOOSE_PHOTO, exitElement: true);
+		GlobalDirector.Service<AnalyticsService>().LogLoopStepEvent(AnalyticsService.LoopSteps.CHOOSE_PHOTO, ignoreOnSubsequentLoops: true);
 		return FlowActionResult.EXECUTED;
 	}
 }

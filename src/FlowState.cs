@@ -458,11 +458,14 @@ public abstract class FlowState
         return true;
     }
     /// <summary>
-    /// Expects m_ui to be set; it calls through m_ui without a check.
+    /// A state that never made its UI (FSEventReward with no reward left) has nothing to destroy.
     /// </summary>
     protected bool ReleaseUIReferenceAndDestroyGameObject()
     {
-        UnityEngine.Object.Destroy(m_ui.GetGameObject());
+        if (m_ui != null)
+        {
+            UnityEngine.Object.Destroy(m_ui.GetGameObject());
+        }
         m_ui = null;
         return true;
     }

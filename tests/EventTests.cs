@@ -60,6 +60,14 @@ public class EventTests
             string before = background.GetCurrentBackgroundSpriteName();
             run.Send("Background_Button");
             Assert.NotEqual(before, background.GetCurrentBackgroundSpriteName());
+
+            // A shot makes the event's post from a copy of its photo.
+            Texture shot = GameObject.Find("Photo2").GetComponent<UIPhotoFrame>().Image.texture;
+            run.Send("Photo2");
+            Assert.Equal("EventCreateImagePost", TestRun.Screen);
+            Texture post = Object.FindObjectOfType<UISpookygramCreateImagePost>().GetComponentInChildren<UISpookygramFrame>().Image.texture;
+            Assert.NotSame(shot, post);
+            Assert.Equal(720, post.width);
         }
     }
 
@@ -76,6 +84,64 @@ public class EventTests
             run.Frames(Host.Program.k_stepFrames);
             Assert.Equal("Event Photos", TestRun.Screen);
             Assert.Equal(FlowActionResult.NOT_EXECUTED, FAGenericMessageStatic.Execute(main, "photo"));
+        }
+    }
+
+    [Fact]
+    public void ThePostValidatesTheEventAndArchivesTheCustomerThenTheGiftBoxUnlocksTheNextReward()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartAtTheEvent(run);
+            run.Send("photo");
+            run.Send("Photo2");
+
+            run.Send("confirm");
+            Assert.Equal("EventGiftBox", TestRun.Screen);
+            Game game = TestRun.Global<GameService>().GetGame();
+            Assert.Equal(Game.GameState.VACANT, game.State);
+            Assert.Equal(1, game.CustomersServed);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.DataPath, "Archive0.json")));
+
+            run.Send("back");
+            Assert.Equal("EventGiftBox", TestRun.Screen);
+
+            run.Send("tap 540 960");
+            Assert.Equal("Event Reward", TestRun.Screen);
+            Assert.False(LockBank.GetInstance().IsLocked("EventReward_PartyHat"));
+            Assert.True(LockBank.GetInstance().IsLocked("EventReward_GlitterMirror"));
+
+            run.Send("close");
+            run.Send("quit");
+            Assert.Equal("CharacterSelect", TestRun.Scene);
+
+            run.Restart();
+            run.Start();
+            Assert.False(LockBank.GetInstance().IsLocked("EventReward_PartyHat"));
+            Assert.Equal(1, TestRun.Global<GameService>().GetGame().CustomersServed);
+        }
+    }
+
+    [Fact]
+    public void WithNoRewardLeftThereIsNoGiftBoxAndTheRewardStatePopsItself()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartAtTheEvent(run);
+            // Both rewards were given by earlier events.
+            LockBank.GetInstance().Unlock("EventReward_PartyHat");
+            LockBank.GetInstance().Unlock("EventReward_GlitterMirror");
+            run.Send("photo");
+            run.Send("Photo2");
+
+            run.Send("confirm");
+            Assert.Equal("Spookygram", TestRun.Screen);
+
+            FAPushModalStatic.Execute(Host.Program.ActiveScreen(), FlowStateType.EVENT_REWARD);
+            run.Frames(Host.Program.k_stepFrames);
+            Assert.Equal("Spookygram", TestRun.Screen);
+            run.Send("quit");
+            Assert.Equal("CharacterSelect", TestRun.Scene);
         }
     }
 }
