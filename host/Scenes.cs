@@ -24,6 +24,7 @@ namespace Host
             { "Salon", BuildSalon },
             { "Makeup", BuildMakeUp },
             { "Dressup", BuildDressUp },
+            { "Event", BuildEvent },
             { "Nails", BuildNails },
             { "Selfie", BuildSelfie },
             { "AnimationRecording", BuildAnimationRecording },

@@ -3,7 +3,8 @@ using LordeRix;
 using UnityEngine;
 
 /// <summary>
-/// Loads CustomisableTextures and shares them by label. Owners (labels such as "CharacterNails3")
+/// Loads CustomisableTextures and shares them by label; one with an empty label (a brand default
+/// character's, which has no save file) is its owner's alone. Owners (labels such as "CharacterNails3")
 /// hold counted references; a texture is unloaded when its last owner lets go. Pending pixel edits
 /// are uploaded once a frame.
 /// </summary>
@@ -35,7 +36,7 @@ public class CustomisableTextureService : Service
 
     public override void ServiceLateUpdate()
     {
-        foreach (CustomisableTexture texture in m_textures.Values)
+        foreach (CustomisableTexture texture in m_references.Keys)
         {
             texture.ApplyModifications();
         }
@@ -43,7 +44,7 @@ public class CustomisableTextureService : Service
 
     public override void OnUnregister()
     {
-        foreach (CustomisableTexture texture in m_textures.Values)
+        foreach (CustomisableTexture texture in m_references.Keys)
         {
             texture.Unload();
         }
@@ -177,7 +178,7 @@ public class CustomisableTextureService : Service
     public CustomisableTexture TryGetTexture(string in_label)
     {
         CustomisableTexture texture = null;
-        if (in_label != null)
+        if (!string.IsNullOrEmpty(in_label))
         {
             m_textures.TryGetValue(in_label, out texture);
         }
@@ -186,7 +187,10 @@ public class CustomisableTextureService : Service
 
     private CustomisableTexture Add(CustomisableTexture in_texture)
     {
-        m_textures.Add(in_texture.Label, in_texture);
+        if (!string.IsNullOrEmpty(in_texture.Label))
+        {
+            m_textures.Add(in_texture.Label, in_texture);
+        }
         m_references.Add(in_texture, new Dictionary<string, int>());
         return in_texture;
     }
