@@ -55,15 +55,7 @@ namespace Host
             LobbyCameraCanvas(canvas, foregroundCamera);
             BuildCharacterSelectScreen(canvas, characterPrefabs);
 
-            foreach (GameObject root in roots)
-            {
-                LobbyFillSerializedDefaults(root);
-            }
-
-            foreach (GameObject root in roots)
-            {
-                root.SetActive(true);
-            }
+            LobbyOpenRoots(roots);
 
             new GameObject("CharacterSelectDirector").AddComponent<CharacterSelectDirector>();
         }

@@ -83,15 +83,7 @@ namespace Host
         {
             new GameObject("DressingRoomReporter").AddComponent<DressingRoomReporter>();
 
-            foreach (GameObject root in in_roots)
-            {
-                LobbyFillSerializedDefaults(root);
-            }
-
-            foreach (GameObject root in in_roots)
-            {
-                root.SetActive(true);
-            }
+            LobbyOpenRoots(in_roots);
         }
 
         /// <summary>

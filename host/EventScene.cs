@@ -60,15 +60,7 @@ namespace Host
             BuildEventMain(canvas);
             BuildEventPhotos(canvas);
 
-            foreach (GameObject root in roots)
-            {
-                LobbyFillSerializedDefaults(root);
-            }
-
-            foreach (GameObject root in roots)
-            {
-                root.SetActive(true);
-            }
+            LobbyOpenRoots(roots);
 
             new GameObject("EventDirector").AddComponent<EventDirector>();
         }

@@ -87,15 +87,7 @@ namespace Host
             BuildHandScreen(canvas);
             BuildNailsScreen(canvas);
 
-            foreach (GameObject root in roots)
-            {
-                LobbyFillSerializedDefaults(root);
-            }
-
-            foreach (GameObject root in roots)
-            {
-                root.SetActive(true);
-            }
+            LobbyOpenRoots(roots);
 
             new GameObject("NailsDirector").AddComponent<NailsDirector>();
             new GameObject("NailsReporter").AddComponent<NailsReporter>();

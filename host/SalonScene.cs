@@ -70,15 +70,7 @@ namespace Host
             }
             BuildSalonCameraTool(roots, canvas);
 
-            foreach (GameObject root in roots)
-            {
-                LobbyFillSerializedDefaults(root);
-            }
-
-            foreach (GameObject root in roots)
-            {
-                root.SetActive(true);
-            }
+            LobbyOpenRoots(roots);
 
             new GameObject("SalonDirector").AddComponent<SalonDirector>();
         }

@@ -82,15 +82,7 @@ namespace Host
             spinner.SetActive(false);
             LobbySetField(waiting.AddComponent<UIWaitingController>(), "m_spinner", spinner.transform);
 
-            foreach (GameObject root in roots)
-            {
-                LobbyFillSerializedDefaults(root);
-            }
-
-            foreach (GameObject root in roots)
-            {
-                root.SetActive(true);
-            }
+            LobbyOpenRoots(roots);
 
             new GameObject("SelfieDirector").AddComponent<SelfieDirector>();
         }
