@@ -151,6 +151,7 @@ public class SalonTests
 
             run.Send("back");
             Assert.Equal("YesNoDialog", TestRun.Screen);
+            Assert.Contains("UIYesNoDialog: Back to the lobby | Do you want to go back to the lobby?", run.Log);
             run.Send("confirm");
 
             Assert.Equal("MainMenu", TestRun.Scene);
