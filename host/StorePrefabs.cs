@@ -97,7 +97,8 @@ namespace Host
     }
 
     /// <summary>
-    /// Stands in for the screen: prints the texts a prefab shows, each time they change.
+    /// Stands in for the screen: prints the texts a prefab or a scene's screen shows, each time
+    /// they change; a screen whose flow state has not yet taken it shows nothing.
     /// </summary>
     public class TextReporter : MonoBehaviour
     {
@@ -105,6 +106,12 @@ namespace Host
 
         private void LateUpdate()
         {
+            UIBase screen = GetComponent<UIBase>();
+            if (screen != null && screen.GetFSMState() == FlowStateFSM.State.COUNT)
+            {
+                return;
+            }
+
             List<string> texts = new List<string>();
             foreach (TMP_Text label in GetComponentsInChildren<TMP_Text>())
             {

@@ -13,7 +13,7 @@ public class FSInformation : FSGMAD
         m_uiAcquisitionMethod = UIAcquisitionMethod.IN_SCENE;
 
         // The message names used as keys must match the ones the UI sends.
-        m_MAD.Add("help", new FAPushModalCommand(FlowStateType.TUTORIAL));
+        m_MAD.Add("help", new FAPushModalCommand(FlowStateType.HELP));
         m_MAD.Add("credits", new FAPushModalCommand(FlowStateType.CREDITS));
         m_MAD.Add("close", new FAPopStateCommand ());
     }

@@ -57,6 +57,7 @@ public class LobbyDirector: LocalDirector
         FlowStateSet.AddStaticState(FlowStateType.AGE_GATE, new FSLobbyAge());
         FlowStateSet.AddStaticState(FlowStateType.INFORMATION, new FSInformation());
         FlowStateSet.AddStaticState(FlowStateType.CREDITS, new FSCredits());
+        FlowStateSet.AddStaticState(FlowStateType.HELP, new FSHelp());
         // The store state is built with the main in-app product id.
         FlowStateSet.AddStaticState(FlowStateType.STORE, new FSStore("Large", IAPUtils.GetMainInternalProductId()));
         FlowStateSet.AddStaticState(FlowStateType.MORE_APPS, new FSMoreApps());

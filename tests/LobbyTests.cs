@@ -91,8 +91,9 @@ public class LobbyTests
 
             run.Send("close");
             run.Send("help");
-            Assert.Equal("Tutorial", TestRun.Screen);
-            run.Send("back");
+            Assert.Equal("Help", TestRun.Screen);
+            Assert.Contains("UILobbyHelp: Help", run.Log);
+            run.Send("close");
             Assert.Equal("Information", TestRun.Screen);
         }
     }
