@@ -77,14 +77,17 @@ namespace Host
         }
 
         /// <summary>
-        /// The delete question: "confirm" deletes the post and closes it; back or "cancel" keeps
-        /// the post.
+        /// The delete question, with its title and body labels (it prints them): "confirm" deletes
+        /// the post and closes it; back or "cancel" keeps the post.
         /// </summary>
         private static GameObject BuildSpookygramConfirmDelete(string in_path)
         {
             GameObject root = DialogRoot(in_path);
             root.AddComponent<UISpookygramConfirmDelete>();
             GameObject container = root.transform.Find("Container").gameObject;
+            LobbyLocalisedText(LobbyUIChild(container, "Title")).m_key = MasterTextKeys.k_titleDeletePost;
+            LobbyLocalisedText(LobbyUIChild(container, "Body")).m_key = MasterTextKeys.k_bodyDeletePost;
+            root.AddComponent<TextReporter>();
             GameObject confirm = LobbyButton(container, "Confirm_Button", "confirm");
             confirm.AddComponent<FASpookygramDeletePost>();
             confirm.AddComponent<FAPopState>();
