@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using LordeRix;
 using Spine.Unity;
 using UnityEngine;
@@ -294,6 +295,7 @@ namespace Host
             LobbySetField(dialog, "m_costText", LobbyLocalisedText(LobbyUIChild(container, "Cost")));
             LobbyButton(container, "Confirm_Button", "confirm");
             CloseButton(container, "Close_Button");
+            root.AddComponent<PurchaseDialogReporter>();
             LobbyFillSerializedDefaults(root);
             return root;
         }
@@ -356,6 +358,33 @@ namespace Host
             {
                 m_shown = shown;
                 Debug.Log((editing == CharacterNails.Regions.COUNT ? "Hand: " : "Nail: ") + shown);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Stands in for the coin purchase dialog: while it is active, prints the item's cost (the
+    /// cost the dialog's cost text is given) and the player's coins, and again when they change.
+    /// </summary>
+    public class PurchaseDialogReporter : MonoBehaviour
+    {
+        private string m_shown = string.Empty;
+
+        private void LateUpdate()
+        {
+            UIPurchaseDialog dialog = GetComponent<UIPurchaseDialog>();
+            if (dialog.GetFSMState() != FlowStateFSM.State.ACTIVE)
+            {
+                return;
+            }
+
+            string lockName = (string)typeof(FSPurchaseDialog).GetField("m_lockName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog.GetFlowState());
+            string shown = lockName + " costs " + LockBank.GetInstance().GetCost(lockName) + " coins; coins "
+                + GlobalDirector.Service<PlayerInventory>().GetAmount(InventoryItemType.CURRENCY);
+            if (shown != m_shown)
+            {
+                m_shown = shown;
+                Debug.Log("Purchase: " + shown);
             }
         }
     }

@@ -123,6 +123,7 @@ namespace Host
             LobbySetField(message, "m_text", LobbyLocalisedText(text));
             LobbySetField(message, "m_container", container.GetComponent<RectTransform>());
             LobbySetField(message, "m_tail", tail.GetComponent<RectTransform>());
+            root.AddComponent<TextReporter>();
             LobbyFillSerializedDefaults(root);
             return root;
         }

@@ -318,8 +318,8 @@ namespace Host
     /// Stands in for the salon's screen: prints the section and the tool when they change; each
     /// strand's state, length, shape and wetness and the attachments on the hair when a stroke
     /// (or a reset) has changed them; the photo booth's backdrop; the customer's reaction to a
-    /// stroke and the tool's score; the salon's validation progress, and the activity once it is
-    /// validated.
+    /// stroke and the tool's score after each stroke; the salon's validation progress, and the
+    /// activity once it is validated.
     /// </summary>
     public class SalonReporter : MonoBehaviour
     {
@@ -328,7 +328,6 @@ namespace Host
         private string m_strands = string.Empty;
         private string m_shapes = string.Empty;
         private string m_background;
-        private float m_score;
         private bool m_touching;
         private string m_animation;
         private float m_progress;
@@ -394,16 +393,11 @@ namespace Host
                 Debug.Log("Strands" + strands);
             }
 
-            // The score the tool in hand has earned, once a stroke ends.
+            // The score the tool in hand has earned, once each stroke ends.
             if (m_touching && !touching && m_tool != null)
             {
                 string reward = m_tool.GetRewardName();
-                float score = RewardBank.GetInstance().GetRewardCumulativeScore(reward);
-                if (score != m_score)
-                {
-                    m_score = score;
-                    Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Score {0} {1:0.00}", reward, score));
-                }
+                Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Score {0} {1:0.00}", reward, RewardBank.GetInstance().GetRewardCumulativeScore(reward)));
             }
             m_touching = touching;
 

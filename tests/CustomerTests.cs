@@ -27,6 +27,9 @@ public class CustomerTests
             Assert.Equal(Characters.FRANKIE, game.ActiveCustomer);
             Assert.Equal("Lobby Customer", TestRun.Screen);
             Assert.Equal(GameObject.Find("CustomerNode").transform, game.GetActiveCustomer().GetCharacter().GetAvatar().Trans.parent);
+            // The screen prints her request and the buttons: every activity open, the event locked.
+            string request = "Bubble_" + game.GetActiveCustomer().RequestedActivity.ToString().ToLower();
+            Assert.Contains("Customer: request " + request + "; salon available; makeup available; nails available; dressup available; selfie available; event locked", run.Log);
         }
     }
 

@@ -123,6 +123,10 @@ public class LobbyTests
         {
             run.Start();
             Assert.Equal(Tutorial.TutorialState.ACTIVE, TutorialBank.GetInstance().GetTutorialState("AgeGate"));
+            // Its message shows, with the text the game looks up for the tutorial's key.
+            string message = TestRun.Global<LocalisationService>().GetLocalisedText(TutorialBank.GetInstance().VisibleTutorial.Presentation["Message"]);
+            Assert.Equal(message, Object.FindObjectOfType<UITutorialMessage>().GetComponentInChildren<TMPro.TMP_Text>().text);
+            Assert.Contains("TutorialMessage: " + message, run.Log);
 
             run.Send("drag 540 960 340 960");
             run.Send("setAge");

@@ -188,6 +188,12 @@ public class SalonTests
             run.Send(k_strokeOverTheHair);
             Assert.All(Strands(), strand => Assert.Equal(HairTextureSet.Patterns.PatternType.Wavy, strand.StrandTex.EndStyle));
             Assert.All(Roots(), root => Assert.Equal(DesignTool.k_wavyShapeCurve, root.ShapeCurve));
+            // Each stroke prints its score, one equal to the previous tool's too.
+            run.Send("STRAIGHTENER");
+            run.Send(k_strokeOverTheHair);
+            float score = RewardBank.GetInstance().GetRewardCumulativeScore("HairTool_Straightener");
+            Assert.Equal(RewardBank.GetInstance().GetRewardCumulativeScore("HairTool_Wavy"), score);
+            Assert.Contains(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Score HairTool_Straightener {0:0.00}", score), run.Log);
 
             run.Send("DESIGN");
             run.Send(k_strokeOverTheHair);

@@ -35,6 +35,7 @@ public class SelfieTests
             run.Send("finish");
             Assert.Equal("MainMenu", TestRun.Scene);
             Assert.True(GameObject.Find("Selfie_Button").GetComponent<UIButtonStatus>().Complete);
+            Assert.Contains("; selfie done;", run.Log);
 
             run.Restart();
             run.Start();
