@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using System.Reflection;
 using LordeRix;
 using Spine.Unity;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -292,7 +292,9 @@ namespace Host
             UIPurchaseDialog dialog = root.AddComponent<UIPurchaseDialog>();
             GameObject container = root.transform.Find("Container").gameObject;
             LobbySetField(dialog, "m_itemContainer", LobbyUIChild(container, "Item").GetComponent<RectTransform>());
-            LobbySetField(dialog, "m_costText", LobbyLocalisedText(LobbyUIChild(container, "Cost")));
+            TextLocalisationMono cost = LobbyLocalisedText(LobbyUIChild(container, "Cost"));
+            cost.m_key = LocalisationKeys.k_costKey;
+            LobbySetField(dialog, "m_costText", cost);
             LobbyButton(container, "Confirm_Button", "confirm");
             CloseButton(container, "Close_Button");
             root.AddComponent<PurchaseDialogReporter>();
@@ -363,8 +365,8 @@ namespace Host
     }
 
     /// <summary>
-    /// Stands in for the coin purchase dialog: while it is active, prints the item's cost (the
-    /// cost the dialog's cost text is given) and the player's coins, and again when they change.
+    /// Stands in for the coin purchase dialog: while it is active, prints the cost its label shows
+    /// and the player's coins, and again when they change.
     /// </summary>
     public class PurchaseDialogReporter : MonoBehaviour
     {
@@ -372,14 +374,12 @@ namespace Host
 
         private void LateUpdate()
         {
-            UIPurchaseDialog dialog = GetComponent<UIPurchaseDialog>();
-            if (dialog.GetFSMState() != FlowStateFSM.State.ACTIVE)
+            if (GetComponent<UIPurchaseDialog>().GetFSMState() != FlowStateFSM.State.ACTIVE)
             {
                 return;
             }
 
-            string lockName = (string)typeof(FSPurchaseDialog).GetField("m_lockName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog.GetFlowState());
-            string shown = lockName + " costs " + LockBank.GetInstance().GetCost(lockName) + " coins; coins "
+            string shown = transform.Find("Container/Cost").GetComponent<TMP_Text>().text + "; coins "
                 + GlobalDirector.Service<PlayerInventory>().GetAmount(InventoryItemType.CURRENCY);
             if (shown != m_shown)
             {

@@ -217,7 +217,7 @@ public class StoreTests
             StartNailsOnTheThumb(run);
             TestRun.Global<PlayerInventory>().AddItem(InventoryItemType.CURRENCY, 150);
             run.Send("UINailsColourButton_ColourThick_nails_gold");
-            Assert.Contains("Purchase: nails_gold costs " + LockBank.GetInstance().GetCost("nails_gold") + " coins; coins 150", run.Log);
+            Assert.Contains("Purchase: Costs " + LockBank.GetInstance().GetCost("nails_gold") + " coins; coins 150", run.Log);
             run.Send("confirm");
 
             Assert.False(LockBank.GetInstance().IsLocked("nails_gold"));
