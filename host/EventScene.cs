@@ -141,7 +141,8 @@ namespace Host
         /// <summary>
         /// The event's post maker: the photo feed's, whose container also carries the tweens the
         /// post grows from its shot with (FSEventCreateImagePost.cs:88-110), and the action that
-        /// goes on to the feed once the post is made.
+        /// goes on to the feed once the post is made: under 13 at once, at 13 and over by the
+        /// share panel's "done", which carries it in place of the feed's own.
         /// </summary>
         private static GameObject BuildEventCreateImagePost(string in_path)
         {
@@ -150,7 +151,9 @@ namespace Host
             container.AddComponent<UIAnimationPosition>();
             container.AddComponent<UIAnimationRotation>();
             container.AddComponent<UIAnimationScale>();
-            LobbySetField(root.GetComponent<UISpookygramCreateImagePost>(), "m_eventLaunchSpookygram", root.AddComponent<FAEventLaunchSpookygram>());
+            GameObject done = container.transform.Find("SharePanel/Done_Button").gameObject;
+            Object.DestroyImmediate(done.GetComponent<FASpookygramLaunchSpookygram>());
+            LobbySetField(root.GetComponent<UISpookygramCreateImagePost>(), "m_eventLaunchSpookygram", done.AddComponent<FAEventLaunchSpookygram>());
             return root;
         }
 

@@ -88,15 +88,18 @@ public class EventTests
     }
 
     [Fact]
-    public void ThePostValidatesTheEventAndArchivesTheCustomerThenTheGiftBoxUnlocksTheNextReward()
+    public void ThePostSharedAtThirteenValidatesTheEventAndArchivesTheCustomerThenTheGiftBoxUnlocksTheNextReward()
     {
         using (TestRun run = new TestRun())
         {
             StartAtTheEvent(run);
+            TestRun.Global<PSDKService>().SetUserAge(15);
             run.Send("photo");
             run.Send("Photo2");
 
             run.Send("confirm");
+            Assert.Equal("EventCreateImagePost", TestRun.Screen);
+            run.Send("done");
             Assert.Equal("EventGiftBox", TestRun.Screen);
             Game game = TestRun.Global<GameService>().GetGame();
             Assert.Equal(Game.GameState.VACANT, game.State);
