@@ -213,14 +213,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The hint showing where a dragged ring will go: a sprite (HandActivityRings.cs:80).
+        /// The hint showing where a dragged ring will go: a sprite on the root, which the code looks
+        /// up while the hint is hidden (HandActivityRings.cs:80).
         /// </summary>
         private static GameObject BuildHandRingHint(string in_path)
         {
             GameObject root = PrefabRoot(in_path);
-            GameObject sprite = Child(root, "Sprite");
-            sprite.AddComponent<SpriteRenderer>();
-            sprite.AddComponent<UISpriteSetter>();
+            root.AddComponent<SpriteRenderer>();
+            root.AddComponent<UISpriteSetter>();
+            root.AddComponent<RingHintReporter>();
             return root;
         }
 
@@ -312,6 +313,21 @@ namespace Host
             root.AddComponent<UIAppear>();
             LobbyFillSerializedDefaults(root);
             return root;
+        }
+    }
+
+    /// <summary>
+    /// Stands in for the screen: prints the ring hint each time it shows.
+    /// </summary>
+    public class RingHintReporter : MonoBehaviour
+    {
+        private void OnEnable()
+        {
+            string ring = GetComponent<UISpriteSetter>().m_key;
+            if (!string.IsNullOrEmpty(ring))
+            {
+                Debug.Log("Ring hint: " + ring);
+            }
         }
     }
 

@@ -137,7 +137,7 @@ public class NailsTests
     }
 
     [Fact]
-    public void FinishingValidatesTheNailsSavesThemAndShowsThemDoneInTheLobby()
+    public void FinishingValidatesTheNailsSavesThemWithTheDraggedRingAndShowsThemDoneInTheLobby()
     {
         using (TestRun run = new TestRun())
         {
@@ -152,6 +152,9 @@ public class NailsTests
             run.Send("UINailsStickerButton_nail_stickers_star");
             run.Send("copy_to_all");
             run.Send("UIHandRingButton_ring_gold");
+            // The ring dragged from the thumb to the middle finger, its hint showing on the way.
+            run.Send("drag 300 1229 492 1133");
+            Assert.Contains("Ring hint: ring_gold", run.Log);
 
             run.Send("finish");
 
@@ -164,7 +167,8 @@ public class NailsTests
             Game game = TestRun.Global<GameService>().GetGame();
             Assert.True(game.GetActiveCustomer().GetActivity(Game.ActivityType.NAILS).IsValidated());
             run.Send("nails");
-            Assert.Equal("ring_gold", Hand.Hand.Rings["thumb_ring_slot"]);
+            Assert.Equal("ring_gold", Hand.Hand.Rings["middle_ring_slot"]);
+            Assert.Single(Hand.Hand.Rings);
             Assert.Equal("pattern_stripes", Hand.Nails.GetDataForRegion(CharacterNails.Regions.LITTLE_FINGER).Tip);
         }
     }

@@ -235,13 +235,9 @@ namespace UnityEngine
             return GetComponentInChildren<T>(false);
         }
 
-        /// <summary>The first T on this object or its descendants, depth first; inactive objects only when asked.</summary>
+        /// <summary>The first T on this object (whatever its active state) or its descendants, depth first; inactive descendants only when asked.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return default(T);
-            }
             T l_found = GetComponent<T>();
             if (l_found != null)
             {
@@ -249,6 +245,10 @@ namespace UnityEngine
             }
             foreach (Transform l_child in m_transform.m_children)
             {
+                if (!includeInactive && !l_child.m_gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
                 l_found = l_child.m_gameObject.GetComponentInChildren<T>(includeInactive);
                 if (l_found != null)
                 {
