@@ -68,6 +68,14 @@ namespace Host
         }
 
         /// <summary>
+        /// The debug button of a scene whose director registers DEBUG: it pushes the debug menu.
+        /// </summary>
+        private static void DebugButton(GameObject in_container)
+        {
+            LobbyButton(in_container, "Debug_Button", "debug").AddComponent<FAPushModal>().m_pushState = "DEBUG";
+        }
+
+        /// <summary>
         /// The debug menu (UIDebug, its "UI" container) with the button that validates every
         /// activity of the active customer.
         /// </summary>

@@ -44,6 +44,7 @@ namespace Host
             DressingRoomMenus(screen, container, "ClothingMenus", "DressUpNavigation", k_dressUpMenus, k_dressUpTabs, null);
             UIValidateButton validate = DressingRoomValidateButton(container);
             LobbySetField(screen.AddComponent<UIDressUp>(), "m_validateButton", validate);
+            DebugButton(container);
 
             DressingRoomOpen(roots);
             new GameObject("DressUpDirector").AddComponent<DressUpDirector>();

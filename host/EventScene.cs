@@ -85,7 +85,7 @@ namespace Host
         }
 
         /// <summary>
-        /// UIEventMain: UI with the photo button.
+        /// UIEventMain: UI with the photo button and the debug button.
         /// </summary>
         private static void BuildEventMain(GameObject in_canvas)
         {
@@ -93,6 +93,7 @@ namespace Host
             GameObject container = LobbyUIChild(screen, "UI");
             screen.AddComponent<UIEventMain>();
             LobbyButton(container, "Photo_Button", "photo");
+            DebugButton(container);
         }
 
         /// <summary>

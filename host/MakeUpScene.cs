@@ -39,6 +39,7 @@ namespace Host
             DressingRoomMenus(screen, container, "MakeUpMenus", "MakeUpNavigation", k_makeUpMenus, k_makeUpMenus, k_makeUpTabMessages);
             UIValidateButton validate = DressingRoomValidateButton(container);
             LobbySetField(screen.AddComponent<UIMakeUp>(), "m_validateButton", validate);
+            DebugButton(container);
 
             DressingRoomOpen(roots);
             new GameObject("MakeUpDirector").AddComponent<MakeUpDirector>();

@@ -77,9 +77,9 @@ namespace Host
 
         /// <summary>
         /// UIHairSalon: its "UI" container with a navigation button per section (named after it)
-        /// and the reset button, the "TableUI" the parallax scroll changes sections through and
-        /// the accessories are dragged over, and the shower head (its head and pipe) the shower
-        /// moves.
+        /// and the reset and debug buttons, the "TableUI" the parallax scroll changes sections
+        /// through and the accessories are dragged over, and the shower head (its head and pipe)
+        /// the shower moves.
         /// </summary>
         private static void BuildHairSalonScreen(GameObject in_canvas)
         {
@@ -91,6 +91,7 @@ namespace Host
                 navigation.Add(LobbyUIChild(container, section.ToString()));
             }
             GameObject reset = LobbyUIChild(container, "Reset_Button");
+            DebugButton(container);
             GameObject table = LobbyUIChild(screen, "TableUI");
             GameObject shower = LobbyUIChild(screen, "ShowerHead");
             GameObject head = LobbyUIChild(shower, "Head");

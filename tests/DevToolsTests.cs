@@ -13,8 +13,7 @@ public class DevToolsTests
             run.Send("start");
             run.Send("charSelected");
 
-            Host.Program.ActiveFlowService().PushState(FlowStateSet.GetStaticState(FlowStateType.DEBUG));
-            run.Frames(Host.Program.k_stepFrames);
+            run.Send("Debug_Button");
             Assert.Equal("DebugMenu", TestRun.Screen);
 
             Game.Customer customer = TestRun.Global<GameService>().GetGame().GetActiveCustomer();
