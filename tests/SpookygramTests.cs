@@ -54,7 +54,7 @@ public class SpookygramTests
     }
 
     [Fact]
-    public void TheSalonsPhotoWithAStickerIsSavedAsAPostAndTheFeedFollowsUnderThirteen()
+    public void TheSalonsPhotoWithAStickerIsSavedAsAPostTheFeedFollowsUnderThirteenAndTheLobbyOpensItAfterARestart()
     {
         using (TestRun run = new TestRun())
         {
@@ -74,9 +74,18 @@ public class SpookygramTests
             Assert.Equal(1024, ((Texture2D)post.GetImage()).height);
             Assert.Equal(post.Data.timestamp, Object.FindObjectsOfType<UISpookygramPost>()[0].Post.Data.timestamp);
 
+            run.Send("back");
+            run.Send("finish");
             run.Restart();
             run.Start();
-            Assert.Equal(post.Data.imagePath, Spookygram.GetInstance().GetPosts()[0].Data.imagePath);
+            Assert.Equal("Lobby Customer", TestRun.Screen);
+            run.Send("Spookygram_Button");
+            Assert.Equal("Spookygram", TestRun.Screen);
+            UISpookygramPost[] posts = Object.FindObjectsOfType<UISpookygramPost>();
+            Assert.Equal(post.Data.imagePath, posts[0].Post.Data.imagePath);
+            Assert.False(posts[1].Post.Data.isUserGenerated);
+            run.Send("back");
+            Assert.Equal("Lobby Customer", TestRun.Screen);
         }
     }
 
