@@ -145,7 +145,8 @@ namespace Host
 
         /// <summary>
         /// A sticker's button in the panel, pressed by its name ("Picker-" and the sticker): a
-        /// locked sticker answers through its lock before it is placed.
+        /// locked sticker answers through its lock before it is placed, and the coin dialog shows
+        /// the button's graphic.
         /// </summary>
         private static GameObject BuildSpookygramStickerPicker(string in_path)
         {
@@ -153,6 +154,7 @@ namespace Host
             root.AddComponent<RectTransform>();
             root.AddComponent<Image>();
             root.AddComponent<UIButtonInteractionController>();
+            root.AddComponent<ImageGraphicProvider>();
             root.AddComponent<FALockedButtonController>();
             UISpookygramSticker picker = root.AddComponent<UISpookygramSticker>();
             LobbySetField(picker, "m_flowAction", root.AddComponent<FASpookygramAddSticker>());

@@ -25,6 +25,7 @@ public class EventDirector : LocalDirector
         m_serviceProvider.RegisterService<EventPhotoService>();
         m_serviceProvider.RegisterService<TutorialService>();
         m_serviceProvider.RegisterService<ConditionalPrefabService>();
+        m_serviceProvider.RegisterService<CurrencyService>();
     }
 
     protected sealed override void StartOnState()

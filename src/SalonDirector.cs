@@ -40,6 +40,7 @@ public class SalonDirector : ActivityDirector
         m_serviceProvider.RegisterService<TutorialService>();
         m_serviceProvider.RegisterService<ActivityValidationService>();
         m_serviceProvider.RegisterService<ConditionalPrefabService>();
+        m_serviceProvider.RegisterService<CurrencyService>();
     }
 
     protected override void ActivityStart()

@@ -24,6 +24,7 @@ public class SelfieDirector : LocalDirector
         m_serviceProvider.RegisterService<HairService>();
         m_serviceProvider.RegisterService<FaceRecognitionService>();
         m_serviceProvider.RegisterService<TutorialService>();
+        m_serviceProvider.RegisterService<CurrencyService>();
     }
 
     protected sealed override void StartOnState()

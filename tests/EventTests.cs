@@ -95,6 +95,7 @@ public class EventTests
             StartAtTheEvent(run);
             run.Send("photo");
             run.Send("Photo2");
+            SpookygramTests.AssertTheCoinLockedStickerStaysLocked(run, "EventCreateImagePost");
 
             run.Send("confirm");
             Assert.Equal("EventGiftBox", TestRun.Screen);

@@ -86,6 +86,7 @@ public class SelfieTests
             run.Send("Selfie_Cat");
 
             Assert.IsType<FSSpookygramCreateImagePost>(Host.Program.ActiveScreen());
+            SpookygramTests.AssertTheCoinLockedStickerStaysLocked(run, "SpookygramCreateImagePost");
         }
     }
 

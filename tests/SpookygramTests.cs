@@ -38,6 +38,26 @@ public class SpookygramTests
         in_run.Send("Camera");
     }
 
+    /// <summary>
+    /// In a post maker, the coin-locked sticker opens the coin dialog, which takes no sticker;
+    /// `confirm` without coins leaves it open and the sticker locked, and `back` returns to the
+    /// post maker with no sticker placed.
+    /// </summary>
+    public static void AssertTheCoinLockedStickerStaysLocked(TestRun in_run, string in_postMaker)
+    {
+        in_run.Send("Picker-Sticker_Skull");
+        Assert.Equal("PurchaseDialog", TestRun.Screen);
+
+        in_run.Send("confirm");
+        Assert.Equal("PurchaseDialog", TestRun.Screen);
+        Assert.True(LockBank.GetInstance().IsLocked("Sticker_Skull"));
+        Assert.Equal(FlowActionResult.NOT_EXECUTED, FASpookygramAddSticker.Execute(Host.Program.ActiveScreen(), new SpookygramSticker.Data()));
+
+        in_run.Send("back");
+        Assert.Equal(in_postMaker, TestRun.Screen);
+        Assert.Empty(Object.FindObjectsOfType<SpookygramSticker>());
+    }
+
     [Fact]
     public void ALockedStickerAnswersThroughItsLockAndOnlyThePostMakerTakesStickers()
     {
@@ -45,11 +65,7 @@ public class SpookygramTests
         {
             StartWithAPhoto(run);
 
-            run.Send("Picker-Sticker_Skull");
-
-            Assert.Equal("PurchaseDialog", TestRun.Screen);
-            Assert.Empty(Object.FindObjectsOfType<SpookygramSticker>());
-            Assert.Equal(FlowActionResult.NOT_EXECUTED, FASpookygramAddSticker.Execute(Host.Program.ActiveScreen(), new SpookygramSticker.Data()));
+            AssertTheCoinLockedStickerStaysLocked(run, "SpookygramCreateImagePost");
         }
     }
 
