@@ -208,18 +208,25 @@ namespace Host
         }
 
         /// <summary>
-        /// A button on screen that sends the message is pressed, as a tap on it would be; with no
-        /// such button, the message goes straight to the active flow state.
+        /// A button on screen that sends the message is pressed, as a tap on it would be, if it is
+        /// interactable; a button that is not takes no tap. With no such button, the message goes
+        /// straight to the active flow state.
         /// </summary>
         public static FlowActionResult SendMessage(string in_message)
         {
             try
             {
+                UnityEngine.UI.Selectable notInteractable = null;
                 foreach (FAGenericMessage action in UnityEngine.Object.FindObjectsOfType<FAGenericMessage>())
                 {
                     UnityEngine.UI.Button button = action.GetComponent<UnityEngine.UI.Button>();
-                    if (action.m_message == in_message && button != null && button.interactable)
+                    if (action.m_message == in_message && button != null)
                     {
+                        if (!button.IsInteractable())
+                        {
+                            notInteractable = button;
+                            continue;
+                        }
                         Console.WriteLine("Press " + action.name);
                         Click(button);
                         return FlowActionResult.EXECUTED;
@@ -233,8 +240,13 @@ namespace Host
                 {
                     TutorialTrackerMono tracker = control.GetComponent<TutorialTrackerMono>();
                     Transform item = control.transform.parent;
-                    if ((control.name == in_message || (tracker != null && tracker.TrackerName == in_message) || (item != null && item.name == in_message)) && control.interactable)
+                    if (control.name == in_message || (tracker != null && tracker.TrackerName == in_message) || (item != null && item.name == in_message))
                     {
+                        if (!control.IsInteractable())
+                        {
+                            notInteractable = control;
+                            continue;
+                        }
                         Console.WriteLine("Press " + control.name);
                         UnityEngine.UI.Toggle toggle = control as UnityEngine.UI.Toggle;
                         if (toggle != null)
@@ -247,6 +259,12 @@ namespace Host
                         }
                         return FlowActionResult.EXECUTED;
                     }
+                }
+
+                if (notInteractable != null)
+                {
+                    Console.WriteLine(notInteractable.name + " is not interactable");
+                    return FlowActionResult.NOT_EXECUTED;
                 }
 
                 FlowState state = ActiveScreen();

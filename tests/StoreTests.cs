@@ -39,6 +39,10 @@ public class StoreTests
             run.Send("store");
             Assert.Equal("Store", TestRun.Screen);
 
+            // Restore is offered only on iPhone: its hidden button takes no tap.
+            run.Send("restorePurchases");
+            Assert.Equal("Store", TestRun.Screen);
+
             run.Send(k_characterPack1);
             Assert.Contains("The store is not available", run.Log);
             Assert.Empty(Billing.PurchaseRequests);

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI (Unity UI): the controls Selectable, Button, Toggle and Slider.
 // Their events are real: Button.onClick.Invoke() calls the listeners (the host taps a button this
 // way), and setting Toggle.isOn or Slider.value to a new value sends onValueChanged, as in Unity.
+// A control takes input (IsInteractable) only where the CanvasGroups above it let it, as in Unity.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -17,6 +18,25 @@ namespace UnityEngine.UI
         {
             get { return m_interactable; }
             set { m_interactable = value; }
+        }
+
+        /// <summary>
+        /// As in Unity: the control takes input when its own flag is set and no enabled
+        /// CanvasGroup on its object or above it is non-interactable.
+        /// </summary>
+        public bool IsInteractable()
+        {
+            for (Transform parent = transform; parent != null; parent = parent.parent)
+            {
+                foreach (CanvasGroup group in parent.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.interactable)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return m_interactable;
         }
     }
 
