@@ -147,6 +147,12 @@ public class PSDKService : Service
 
     public bool ShowLocationAd(PSDKLocation adType, IFlowActionCommand nextAction)
     {
+        // As above: a requested session-start ad is no longer scheduled.
+        if (adType == PSDKLocation.sessionStart)
+        {
+            m_showSessionStartAd = false;
+        }
+
         if (adType != PSDKLocation.moreApps && !LockBank.GetInstance().IsLocked("LocationAdFree"))
         {
             return false;

@@ -6,8 +6,8 @@ using UnityEngine;
 public static class FAChangeSceneWithAdStatic
 {
     /// <summary>
-    /// Shows the scene transition ad, which changes to in_scene when it closes; with no ad shown,
-    /// the scene changes at once.
+    /// Counts the scene change and hands the change to the ad service's transition ad, which
+    /// changes to in_scene when it closes; with no ad shown, the scene changes at once.
     /// </summary>
     /// <param name="in_state">State.</param>
     /// <param name="in_scene">Scene name.</param>
@@ -20,8 +20,8 @@ public static class FAChangeSceneWithAdStatic
             return FlowActionResult.NOT_EXECUTED;
         }
 
-        PSDKService psdkService = LordeRix.GlobalDirector.Service<PSDKService>();
-        if (psdkService != null && psdkService.ShowLocationAd(PSDKService.PSDKLocation.sceneTransitions, new FAChangeSceneCommand(in_scene)))
+        LordeRix.GlobalDirector.Service<StatService>().HandleEvent(AdService.k_sceneChangesKey);
+        if (LordeRix.GlobalDirector.Service<AdService>().AdTransitionTriggerPoint(new FAChangeSceneCommand(in_scene)))
         {
             return FlowActionResult.EXECUTED;
         }

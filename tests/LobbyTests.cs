@@ -1,4 +1,5 @@
 using LordeRix;
+using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
@@ -41,20 +42,54 @@ public class LobbyTests
         }
     }
 
+    /// <summary>
+    /// With an ad ready, the scene change waits for the ad; once the ad of the given location is
+    /// seen and closed, the scene changes.
+    /// </summary>
+    private static void AssertTheChangeWaitsForTheAd(TestRun in_run, string in_location, string in_from, string in_to)
+    {
+        Assert.Equal(in_from, TestRun.Scene);
+
+        string shown = null;
+        PsdkSingleton<PsdkEventSystem>.Instance.onShownEvent += (in_shown, in_attributes) => shown = in_shown;
+        PsdkLocationManager.TestCloseAd();
+        in_run.Frames(Host.Program.k_stepFrames);
+        Assert.Equal(in_location, shown);
+        Assert.Equal(in_to, TestRun.Scene);
+    }
+
     [Fact]
-    public void WithAnAdReadyGoWaitsForItToCloseBeforeChangingScene()
+    public void WithAnAdReadyTheSceneChangeGameSettingsNamesWaitsForItToClose()
     {
         using (TestRun run = new TestRun())
         {
             run.StartPastTheAgeGate();
-            TabTale.Plugins.PSDK.PsdkLocationManager.TestLocationsReady = true;
+            PsdkLocationManager.TestLocationsReady = true;
+            Assert.Equal(2, GameSettingsBank.GetInstance().GetValue<int>("SceneChangesPerAd"));
 
             run.Send("start");
-            Assert.Equal("MainMenu", TestRun.Scene);
-
-            TabTale.Plugins.PSDK.PsdkLocationManager.TestCloseAd();
-            run.Frames(Host.Program.k_stepFrames);
             Assert.Equal("CharacterSelect", TestRun.Scene);
+
+            run.Send("charSelected");
+            AssertTheChangeWaitsForTheAd(run, "sceneTransitions", "CharacterSelect", "MainMenu");
+            Assert.Equal(2, TestRun.Global<GameService>().GetGame().GetPersistentInt(AdService.k_sceneChangesKey));
+        }
+    }
+
+    [Fact]
+    public void ANewSessionsAdComesAtTheNextSceneChangeOnlyOnce()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.StartPastTheAgeGate();
+            PsdkLocationManager.TestLocationsReady = true;
+            PSDKMgr.TestResume(AppLifeCycleResumeState.ALCRS_NEW_SESSION);
+
+            run.Send("start");
+            AssertTheChangeWaitsForTheAd(run, "sessionStart", "MainMenu", "CharacterSelect");
+
+            run.Send("charSelected");
+            AssertTheChangeWaitsForTheAd(run, "sceneTransitions", "CharacterSelect", "MainMenu");
         }
     }
 

@@ -43,7 +43,7 @@ public class SpookygramTests
     /// `confirm` without coins leaves it open and the sticker locked, and `back` returns to the
     /// post maker with no sticker placed.
     /// </summary>
-    public static void AssertTheCoinLockedStickerStaysLocked(TestRun in_run, string in_postMaker)
+    internal static void AssertTheCoinLockedStickerStaysLocked(TestRun in_run, string in_postMaker)
     {
         in_run.Send("Picker-Sticker_Skull");
         Assert.Equal("PurchaseDialog", TestRun.Screen);
