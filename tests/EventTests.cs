@@ -96,6 +96,7 @@ public class EventTests
             TestRun.Global<PSDKService>().SetUserAge(15);
             run.Send("photo");
             run.Send("Photo2");
+            SpookygramTests.AssertTheCoinLockedStickerStaysLocked(run, "EventCreateImagePost");
 
             run.Send("confirm");
             Assert.Equal("EventCreateImagePost", TestRun.Screen);

@@ -87,6 +87,7 @@ public class SelfieTests
             run.Send("Selfie_Cat");
 
             Assert.IsType<FSSpookygramCreateImagePost>(Host.Program.ActiveScreen());
+            SpookygramTests.AssertTheCoinLockedStickerStaysLocked(run, "SpookygramCreateImagePost");
         }
     }
 
