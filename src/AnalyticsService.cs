@@ -330,11 +330,15 @@ public class AnalyticsService : LordeRix.Service
 
     public override void OnApplicationPause()
     {
-        // Only a non-empty list is written. Save flushes all PlayerPrefs either way.
+        // A non-empty list is written and an empty one clears the key. Save flushes all PlayerPrefs either way.
         if (m_currentLoopSteps.Count > 0)
         {
             string appendedSteps = string.Join(",", m_currentLoopSteps.ToArray());
             PlayerPrefs.SetString("MetricsLoopActs", appendedSteps);
+        }
+        else
+        {
+            PlayerPrefs.DeleteKey("MetricsLoopActs");
         }
 
         PlayerPrefs.Save();

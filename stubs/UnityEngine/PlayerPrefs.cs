@@ -63,6 +63,12 @@ namespace UnityEngine
             return Values().ContainsKey(key ?? string.Empty);
         }
 
+        public static void DeleteKey(string key)
+        {
+            Values().Remove(key ?? string.Empty);
+            Write();
+        }
+
         /// <summary>Writes the file (changes are already written through).</summary>
         public static void Save()
         {
