@@ -416,13 +416,14 @@ public class PSDKService : Service
 
         if (bannerService.IsActive())
         {
+            m_cameraScaleTween = null;
             AdjustableCameras = GetAdjustableCameras();
             for (int i = 0; i < AdjustableCameras.Count; ++i)
             {
                 Rect currentRect = AdjustableCameras[i].rect;
                 // Restores full height at once, with no tween, before the banner is hidden. y is
-                // left as it was.
-                AdjustableCameras[i].rect = new Rect(currentRect.position.x, currentRect.position.y, currentRect.width, 1);
+                // reset to 0.
+                AdjustableCameras[i].rect = new Rect(currentRect.position.x, 0.0f, currentRect.width, 1);
             }
 
             bannerService.Hide();
@@ -773,7 +774,7 @@ public class StatService : Service
             }
         }
 
-        if (EventListeners.ContainsKey(in_eventName))
+        if (EventListeners.ContainsKey(in_eventName) && EventListeners[in_eventName] != null)
         {
             EventListeners[in_eventName]();
         }
@@ -849,14 +850,14 @@ public class StatService : Service
     // adds a listener to an event
     public bool AddEventListener(string in_eventName, Action in_listener)
     {
-        // Only adds to an entry that already exists. An unknown event name returns false.
+        // Adds to an existing entry, or creates the entry for an unknown event name.
         if (EventListeners.ContainsKey(in_eventName))
         {
             EventListeners[in_eventName] += in_listener;
         }
         else
         {
-            return false;
+            EventListeners.Add(in_eventName, in_listener);
         }
         return true;
     }
