@@ -35,7 +35,7 @@ public abstract class Attachment
     public Adjustment GetInverse()
     {
       // A zero scale component inverts to infinity.
-      return new Adjustment( -PositionOffset, Quaternion.Inverse( RotationOffset ), InverseVector( ScaleOffset ) ); 
+      return new Adjustment( -Vector3.Scale( PositionOffset, ScaleOffset ), Quaternion.Inverse( RotationOffset ), InverseVector( ScaleOffset ) ); 
     }
   }
 
