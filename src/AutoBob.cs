@@ -22,10 +22,11 @@ public class AutoBob : MonoBehaviour
         else
         {
             // Phase wraps every m_period seconds, so m_period must not be zero. The sine sets a
-            // per-frame step, so the object swings around its start.
+            // step tuned per frame at 60 fps and scaled by frame time, so the object swings around
+            // its start at any frame rate.
             m_timer = (m_timer + Time.deltaTime) % m_period;
             var alpha = Mathf.Sin((m_timer / m_period) * Mathf.PI * 2.0f);
-            transform.Translate(m_direction * alpha * m_bobDistance);
+            transform.Translate(m_direction * alpha * m_bobDistance * Time.deltaTime * 60.0f);
         }
     }
 }
