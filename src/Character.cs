@@ -430,8 +430,14 @@ public class Character
 		// Move files
 		RuntimeFileUtils.MoveFile( charTexture, archiveName + "_hair.png", RuntimeFileUtils.Location.PERSISTENT, true );
 		
-		// Save character
+		// Save character under the archive type and name, then restore its own
+		CharacterType originalType = in_character.Type;
+		string originalName = in_character.Name;
+		in_character.Type = CharacterType.ARCHIVED;
+		in_character.Name = archiveName;
 		RuntimeFileUtils.SaveDataToJsonFile<Character>( archiveName, RuntimeFileUtils.Location.PERSISTENT, in_character );
+		in_character.Type = originalType;
+		in_character.Name = originalName;
 
 		return true;
 	}
@@ -456,7 +462,7 @@ public class Character
 	}
 	
 	/// <summary>
-	/// The JSON itself is deleted without the ".json" extension, while each texture gets ".png"
+	/// The JSON itself gets ".json" added, while each texture gets ".png"
 	/// added.
 	/// </summary>
 	public static bool DeleteCharacter( Character in_character )
@@ -466,7 +472,7 @@ public class Character
 			return false;
 		
 		// Delete asset files
-		RuntimeFileUtils.DeleteFile( GetCharacterPersistenceFileName( in_character ) );
+		RuntimeFileUtils.DeleteFile( GetCharacterPersistenceFileName( in_character ) + ".json" );
 		RuntimeFileUtils.DeleteFile( GetHairTexturePersistenceFileName( in_character ) + ".png" ); // Hair
 		RuntimeFileUtils.DeleteFile( GetStubbleTexturePersistenceFileName( in_character ) + ".png" ); // Stubble
 		RuntimeFileUtils.DeleteFile( GetMakeUpTexturePersistenceFileName( in_character ) + ".png" ); // MakeUp
