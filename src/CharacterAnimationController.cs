@@ -37,7 +37,8 @@ public class CharacterAnimationController
 
 	~CharacterAnimationController()
 	{
-		StopEyeTracking();
+		if ((object)m_eyeTrackingTransform != null)
+			StopEyeTracking();
 	}
 
 	public TrackEntry PlayAnimation(string in_animationName, int in_track = k_bodyTrack, bool in_loop = false, bool in_queue = false, float in_delay = 0.0f)
