@@ -126,9 +126,9 @@ public class CharacterAnimationService : Service
 		m_timeSinceLastTouch += LordeRix.Time.getDeltaTime(TimeChannel.GAME);
 		if (m_timeSinceLastTouch >= m_attractTimer)
 		{
-			// The int Random.Range excludes its upper bound, so the last registered character is
-			// never picked.
-			var index = Random.Range(0, m_characterAnimations.Count - 1);
+			// The int Random.Range excludes its upper bound, so passing the count lets any
+			// registered character be picked.
+			var index = Random.Range(0, m_characterAnimations.Count);
 			var current = m_characterAnimations[index];
 
 			current.Controller.PlayAnimation(current.Settings.GetRandomAnimation(current.Settings.AttractAnimations), 0, false, true);
