@@ -315,7 +315,13 @@ public class CharacterAttachments
 				case Data.AttachmentType.HAIR:
 				{
 					// Recreate the hair strand first
-					HairStrand strand = Array.Find< HairRoot >( hair.HairRoots, ( HairRoot root ) => { return ( root.HairIndex == accessoryData.strandIndex ); } ).Strand;
+					HairRoot hairRoot = Array.Find< HairRoot >( hair.HairRoots, ( HairRoot root ) => { return ( root.HairIndex == accessoryData.strandIndex ); } );
+					if ( hairRoot == null )
+					{
+						UnityEngine.Object.Destroy( accessory.gameObject );
+						continue;
+					}
+					HairStrand strand = hairRoot.Strand;
 					
 					attachment = new HairAttachment( accessory.transform ) { Strand = strand, Length = accessoryData.strandLength, PositionOffset = accessoryData.positionOffset, RotationOffset = accessoryData.rotationOffset, ScaleOffset = accessoryData.scaleOffset };
 					attachment.SetState( Attachment.AttachmentState.ATTACHED );
