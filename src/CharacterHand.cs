@@ -420,9 +420,10 @@ public class CharacterHand
 		}
 		if (m_nailTouchAreaVisibility != num)
 		{
-			// The value is scaled by 0.75 and stored that way, so the next frame starts from the
-			// scaled value.
+			// The value is scaled by 0.75 for display; the unscaled value is kept so the next
+			// frame starts from it.
 			SetNailTouchAreaVisibility(num * 0.75f);
+			m_nailTouchAreaVisibility = num;
 		}
 	}
 
