@@ -102,6 +102,10 @@ public class DesignTool : HairTool
 		
 		//add to position accumulator
 		float delta = LordeRix.Time.getDeltaTime(TimeChannel.GAME) * k_applyStyleRate;
+		if (delta <= 0f)
+		{
+			return;
+		}
 		float oldLength = in_strand.Length;
 		float newPosition = data.position + delta;
 		float clampedNewPosition = Mathf.Clamp(newPosition, 0f, oldLength);
