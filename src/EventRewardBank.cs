@@ -136,9 +136,9 @@ public class EventRewardBank
 				{
 						string nailsAtlas = "GUINails";
 						UIRewardGraphic graphic = new UIRewardGraphic("Tool_Nail_Polish", nailsAtlas, true);
-						// The polish colour gradient is looked up by the reward name, not by
-						// TypeVarient as the other tinted rewards do.
-						graphic.SetColorGradient("Tool_Nail_Polish_Colour",nailsAtlas,ColourGradientBank.GetInstance().GetGradient(Name));
+						// The polish colour gradient is looked up by TypeVarient as the other tinted
+						// rewards do, falling back to the reward name when no variant is given.
+						graphic.SetColorGradient("Tool_Nail_Polish_Colour",nailsAtlas,ColourGradientBank.GetInstance().GetGradient(string.IsNullOrEmpty(TypeVarient) ? Name : TypeVarient));
 
 						return graphic.CreateGraphic(in_container);
 					}
