@@ -97,7 +97,7 @@ public class EventRewardMetadata
                 case EventRewardType.NAILS_POLISH:
                     // nail polish is build up  from 2 elements (Mask graphic + colored base)
                     UIRewardGraphic graphic = new UIRewardGraphic("Tool_Nail_Polish","GUINails", true);
-                    graphic.SetColorGradient("Tool_Nail_Polish_Colour", "GUINails", ColourGradientBank.GetInstance().GetGradient(Name));
+                    graphic.SetColorGradient("Tool_Nail_Polish_Colour", "GUINails", ColourGradientBank.GetInstance().GetGradient(string.IsNullOrEmpty(TypeVarient) ? Name : TypeVarient));
                     return graphic.CreateGraphic(in_container);
                 case EventRewardType.GENERIC:
                     // A GENERIC reward needs both an atlas and a key. Without them it still shows
@@ -218,7 +218,7 @@ public class EventRewardMetadata
     private void ValidateJSON()
     {
         // The errors count is only kept in this local. Each created graphic is destroyed right
-        // after, and a null return from CreateGraphic would make the Destroy loop throw.
+        // after; a null return from CreateGraphic is skipped by the Destroy loop.
         int errors = 0;
         RectTransform rt = GameObject.Find("DynamicCanvas").GetComponent<RectTransform>();
         List<RectTransform> rewards = new List<RectTransform>();
@@ -232,7 +232,10 @@ public class EventRewardMetadata
         }
         foreach(RectTransform currItem in rewards)
         {
-            GameObject.Destroy(currItem.gameObject);
+            if (currItem != null)
+            {
+                GameObject.Destroy(currItem.gameObject);
+            }
         }
         rewards.Clear();
     }
