@@ -166,10 +166,11 @@ public class FSAd : FSGMAD
 	void OnAdClosed(string location, long attributes)
 	{
 		PsdkSingleton<PsdkEventSystem>.Instance.onClosedEvent -= OnAdClosed;
+		PsdkSingleton<PsdkEventSystem>.Instance.onShownEvent -= OnAdShown;
+		// Restores the volume saved in OnAdShown, only when a shown event came first.
+		if(m_adState == AdState.SHOWING)
+			GlobalDirector.Service<AudioService>().SetGlobalVolume(m_musicVolumeRestore);
 		m_adState = AdState.FINISHED;
-		// Restores the volume saved in OnAdShown; if no shown event came first, the saved value is
-		// still its default of 0.
-		GlobalDirector.Service<AudioService>().SetGlobalVolume(m_musicVolumeRestore);
 	}
 
 	void OnAdShown(string location, long attributes)
