@@ -298,9 +298,9 @@ public class FSMakeUp : FSActivity
         {
             m_makeUpUI.SelectItems(m_avatar.MakeUp.CreateData().MakeUp);
             MakeUpActivityType type = ParseActivity(message);
-            // While the lipstick pattern is active, every tool message maps to LIPSTICK_PATTERN.
-            // For example, "eyebrows" keeps the pattern activity.
-            if (m_currentActivityType == MakeUpActivityType.LIPSTICK_PATTERN)
+            // While the lipstick pattern is active, the "lipstick" message maps to LIPSTICK_PATTERN.
+            // Other tool messages switch activity as usual.
+            if (m_currentActivityType == MakeUpActivityType.LIPSTICK_PATTERN && type == MakeUpActivityType.LIPSTICK_COLOUR)
             {
                 type = MakeUpActivityType.LIPSTICK_PATTERN;
             }
