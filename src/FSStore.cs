@@ -123,7 +123,7 @@ public class FSStore : FlowState
         IAPService.IAPProduct[] sortedAvailableItems = IAPUtils.PriorityFilterSort(m_iapService.GetAvailableItems(), m_mainProductId);
         // Uses a prefix match, so a product whose id starts with m_mainProductId counts; -1 when
         // none does.
-        int mainProductIndex = System.Array.FindIndex(sortedAvailableItems, delegate (IAPService.IAPProduct p) { return p.ProductId.StartsWith(m_mainProductId); });
+        int mainProductIndex = System.Array.FindIndex(sortedAvailableItems, delegate (IAPService.IAPProduct p) { return m_mainProductId != null && p.ProductId.StartsWith(m_mainProductId); });
 
         m_storeUI.SetupIntro(mainProductIndex);
 		// Restore is offered only on iPhone and in the editor.

@@ -896,7 +896,7 @@ public static class IAPUtils
         }
 
         // validate that priorityProduct is not part of sale
-        priorityProductId = ConvertToNonSaleProductId(priorityProductId);
+        priorityProductId = ConvertToNonSaleProductId(priorityProductId ?? GetMainInternalProductId());
         // The main pack was already placed first, so it must not be added again as the priority
         // pack.
         if (priorityProductId != GetMainInternalProductId())
