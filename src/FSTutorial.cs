@@ -21,8 +21,9 @@ public class FSTutorial : FSGMAD
 	{
 		m_tutorialUI = Object.FindObjectOfType<UITutorial>();
 		
-		// Initialize is called before the null check, so a scene with no UITutorial throws here.
-		m_tutorialUI.Initialize(this);
+		// Initialize only when the scene holds a UITutorial.
+		if (m_tutorialUI != null)
+			m_tutorialUI.Initialize(this);
 
 		m_ui = m_tutorialUI;
 
