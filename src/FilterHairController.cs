@@ -156,7 +156,8 @@ public class FilterHairController
                         // Array.Find returns null when no root has this index, and .Strand on null
                         // would throw. Back strands removed in InitializeRoots leave their root
                         // with no strand.
-                        HairStrand strand = System.Array.Find(head.HairRoots, (HairRoot root) => { return root.HairIndex == accessoryData.strandIndex; }).Strand;
+                        HairRoot matchedRoot = System.Array.Find(head.HairRoots, (HairRoot root) => { return root.HairIndex == accessoryData.strandIndex; });
+                        HairStrand strand = matchedRoot != null ? matchedRoot.Strand : null;
                         if (strand != null)
                         {
                             attachment = new HairAttachment(instance.transform)
