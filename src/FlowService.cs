@@ -417,6 +417,12 @@ public class FlowService : Service
 					}
 				}
                 
+				else
+				{
+					// Nothing is revealed, so there is no curtain dismissal to wait for.
+					curtainDismissProgress = FlowStateProgress.COMPLETE;
+				}
+
 				// Always call the "ToDismiss" state as it may need to progress independently of any time delay.
                 dismissProgress = m_transitionState.Dismiss();
                 
