@@ -37,6 +37,7 @@ public class GameService : Service
     public override void OnApplicationResume()
     {
         LoadTotalPlayTime();
+        m_lastSuspendTime = Time.realtimeSinceStartup;
     }
 
     public override void OnApplicationPause()
