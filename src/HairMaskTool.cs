@@ -124,9 +124,9 @@ public class HairMaskTool : HairTool
   {
     m_maskedHairSegments.RemoveAll(x =>
     {
-      // A segment whose wetness has risen since the last check is dropped; the stored value is
+      // A segment that has dried out since the last check is dropped; the stored value is
       // then refreshed for the next check.
-      bool hasBecameDry = x.m_hairSegment.Wet > x.m_wetness;
+      bool hasBecameDry = x.m_hairSegment.Wet <= 0f && x.m_wetness > 0f;
       x.m_wetness = x.m_hairSegment.Wet;
       return hasBecameDry;
     });
