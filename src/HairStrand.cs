@@ -909,7 +909,7 @@ public partial class HairStrand
         Vector2 p = -3 * uu * m_controlPoints[cpiStart];
         p += 3 * uu * m_controlPoints[cpiStart + 1];
         p += -6 * ut * m_controlPoints[cpiStart + 1];
-        p += 3 * tt * m_controlPoints[cpiStart + 2];
+        p += -3 * tt * m_controlPoints[cpiStart + 2];
         p += 6 * ut * m_controlPoints[cpiStart + 2];
         p += 3 * tt * m_controlPoints[cpiStart + 3];
         return p;
