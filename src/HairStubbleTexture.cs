@@ -75,7 +75,7 @@ public class HairStubbleTexture
     public void AddReferenceToTextures(string in_label)
     {
         CustomisableTextureService texture_service = GlobalDirector.Service<CustomisableTextureService>();
-        texture_service.AddTextureReference(m_texture, GetLabelForReference());
+        texture_service.AddTextureReference(m_texture, in_label);
     }
 
     public void ConvertToDisplayOnly()
