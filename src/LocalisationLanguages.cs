@@ -68,6 +68,8 @@ public static class LocalisationLanguages
        { "nl", (string region) => SupportedLanguages.Dutch.ToString()},
        { "pl", (string region) => SupportedLanguages.Polish.ToString()},
        { "nn", (string region) => SupportedLanguages.Norwegian.ToString()},
+       { "no", (string region) => SupportedLanguages.Norwegian.ToString()},
+       { "nb", (string region) => SupportedLanguages.Norwegian.ToString()},
        { "sv", (string region) => SupportedLanguages.Swedish.ToString()}
    };
 
