@@ -98,6 +98,7 @@ namespace LordeRix
             // The asset must hold a bare JSON array of entries, not an object wrapping the array.
             AudioMetaData[] audioData = JsonUtils.ParseJsonFileFromAsset<AudioMetaData[]>(in_identifier);
             m_audioData = audioData;
+            m_audioBankIdentifier = in_identifier;
         }
         
         /// <summary>
