@@ -55,6 +55,7 @@ namespace LordeRix {
             public int Identifier = int.MinValue;
             public AudioClipData AudioClipData = null;
             public PooledAudioSource PooledAudioSource = null;
+            public bool InstanceCountReleased = false;
 
             public AudioService ActiveService = null;
             private FloatTween m_volumeTransition = null;
@@ -63,6 +64,7 @@ namespace LordeRix {
             public override void OnPooledItemReset() {
                 ClearTransitions();
                 Identifier = AudioService.k_invalidAudioId;
+                InstanceCountReleased = false;
                 AudioClipData = null;
                 PooledAudioSource = null;
             }
@@ -72,11 +74,13 @@ namespace LordeRix {
             }
 
             /// <summary>
-            /// The tween starts from the source's current final volume and runs from now to now +
-            /// in_duration.
+            /// The tween starts from the source's current volume, with the base and global scaling
+            /// taken out, and runs from now to now + in_duration.
             /// </summary>
             public void TransitionVolume(float in_duration, float in_targetVolume, System.Action<int> callback = null) {
-                m_volumeTransition = new FloatTween(Time.time, Time.time + in_duration, PooledAudioSource.GetVolume(), in_targetVolume);
+                float scale = ActiveService.GetGlobalVolume() * AudioClipData.m_baseVolume;
+                float startVolume = scale > 0.0f ? PooledAudioSource.GetVolume() / scale : 0.0f;
+                m_volumeTransition = new FloatTween(Time.time, Time.time + in_duration, startVolume, in_targetVolume);
                 m_volumeCallback = callback;
             }
 
@@ -311,7 +315,7 @@ namespace LordeRix {
                 audioChannel.m_audioPool.ReturnToPool(audioData.PooledAudioSource);
 
                 // Reset the proper data
-                if(in_reduceInstanceCount) {
+                if(in_reduceInstanceCount && !audioData.InstanceCountReleased) {
                     audioData.AudioClipData.m_currentPlayingInstances--;
                 }
 
@@ -627,6 +631,7 @@ namespace LordeRix {
                 // The instance slot is freed at once, while the sound is still fading out. That is
                 // why the callback stops it without decrementing again.
                 stopData.AudioClipData.m_currentPlayingInstances--;
+                stopData.InstanceCountReleased = true;
 
                 SetSoundVolumeTransition(in_audioInstanceIdToStop, in_duration, 0.0f, (in_instanceId) => {
                     StopSound(in_instanceId, false);
