@@ -59,7 +59,7 @@ namespace LordeRix
         {
             // Keys are matched upper-case, so "menu_title" and "MENU_TITLE" find the same entry.
             // An unknown key or an unloaded table returns "MISSING_TEXT" instead of throwing.
-            string checkedString = in_key.ToUpper();
+            string checkedString = in_key.ToUpperInvariant();
 
             if (m_localisedTextResource.Text == null || !m_localisedTextResource.Text.ContainsKey(checkedString))
             {

@@ -23,7 +23,7 @@ namespace LordeRix
         {
             foreach (KeyValuePair<string, string> entry in in_text)
             {
-                Text[entry.Key.ToUpper()] = entry.Value;
+                Text[entry.Key.ToUpperInvariant()] = entry.Value;
             }
         }
 
