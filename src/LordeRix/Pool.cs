@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LordeRix
 {
@@ -133,6 +134,10 @@ namespace LordeRix
                     //Reset the pooled item and push back on free items.
                     in_itemToReturn.PooledItemReset();
                     m_freeItems.Push(itemToReturn);
+                    if (m_recyclableItems.Contains(itemToReturn))
+                    {
+                        m_recyclableItems = new Queue<T>(m_recyclableItems.Where(item => item != itemToReturn));
+                    }
                 }
                 else
                 {
@@ -160,6 +165,10 @@ namespace LordeRix
             for (int i = 0; i < m_itemInstances.Count; ++i)
             {
                 T instance = m_itemInstances[i].Target as T;
+                if (instance == null)
+                {
+                    continue;
+                }
                 instance.PooledItemReset();
                 m_freeItems.Push(instance);
             }
@@ -181,7 +190,7 @@ namespace LordeRix
                 }
 
                 instance.PooledItemReset();
-                m_itemInstances.Add(new WeakReference(instance));
+                m_itemInstances.Add(new WeakReference(instance, true));
                 m_freeItems.Push(instance);
             }
         }
