@@ -44,10 +44,13 @@ namespace LordeRix
                 m_label = GetComponent<TextMeshProUGUI>();
             }
 
-            // Returning false here leaves m_key unchanged, and Update tries again on the next
-            // frame.
+            // Returning false here keeps the new key and arguments, and Update tries again on the
+            // next frame.
             if (!GlobalDirector.IsGlobalDirectorReady())
             {
+                m_key = in_key;
+                m_lastParams = (in_params != null && in_params.Length > 0) ? in_params : null;
+                m_textInitialised = false;
                 return false;
             }
 
