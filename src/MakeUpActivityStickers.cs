@@ -238,6 +238,11 @@ public class MakeUpActivityStickers : IMakeUpActivity
 
             m_previousInputRotation = inputTotalRotation;
         }
+        else
+        {
+            m_previousInputScale = null;
+            m_previousInputRotation = null;
+        }
     }
 
     public void OnStop()
