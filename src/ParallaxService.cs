@@ -119,7 +119,7 @@ public class ParallaxService : Service
             rTrans.anchorMin = baseAnchor.x * Vector2.right + rTrans.anchorMin.y * Vector2.up;
             // The layer stays one screen wide. Only the horizontal anchor moves and the vertical
             // anchor is kept.
-            rTrans.anchorMax = rTrans.anchorMin + Vector2.right;
+            rTrans.anchorMax = new Vector2(rTrans.anchorMin.x + 1f, rTrans.anchorMax.y);
         }
         else
         {
@@ -158,9 +158,12 @@ public class ParallaxService : Service
             animService.HandleEvent(CharacterAnimationService.EventTrigger.TRANSITION_RIGHT);
         }
 
-        m_hairSalonChangeSection.m_section = (FSHairSalon.Section)sectionNumber;
-        m_hairSalonChangeSection.m_selectionType = selectionType;
-        m_hairSalonChangeSection.m_relativeChange = FAHairSalonChangeSection.RelativeChange.NONE;
+        if (m_hairSalonChangeSection)
+        {
+            m_hairSalonChangeSection.m_section = (FSHairSalon.Section)sectionNumber;
+            m_hairSalonChangeSection.m_selectionType = selectionType;
+            m_hairSalonChangeSection.m_relativeChange = FAHairSalonChangeSection.RelativeChange.NONE;
+        }
 
         m_sectionScrollTarget = sectionNumber;
         // SectionIndex jumps to the target at once, while the layers keep animating toward it in
@@ -195,7 +198,10 @@ public class ParallaxService : Service
         }
         m_prevSectionScrollTarget = sectionNumber;
 
-        m_interactionController.Trigger();
+        if (m_hairSalonChangeSection)
+        {
+            m_interactionController.Trigger();
+        }
     }
 
     public void ScrollImmediate (int sectionNumber, UISelectionType selectionType)
@@ -207,7 +213,7 @@ public class ParallaxService : Service
         m_sectionScrollTarget = sectionNumber;
         SectionIndex = m_sectionScrollTarget;
 
-        m_sectionCurrentScrollPoint = SectionIndex;
+        m_sectionCurrentScrollPoint = SectionIndex * m_uiSpacing;
 
         // Allows a jump before OnCompleteInitialisation has built the layer list. Start values are
         // not allocated on that path.
