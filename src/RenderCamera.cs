@@ -61,7 +61,7 @@ public class RenderCamera : MonoBehaviour
     {
         // The temporary render texture matches the texture size, so ReadPixels copies the whole
         // image one to one.
-        RenderTexture pause_renderTexture = RenderTexture.GetTemporary(in_texture.width, in_texture.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
+        RenderTexture pause_renderTexture = RenderTexture.GetTemporary(in_texture.width, in_texture.height, 24, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
 
         RenderTexture originalRenderTexture = m_camera.targetTexture;
 
