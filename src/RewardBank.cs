@@ -500,11 +500,11 @@ public class RewardBank
             {
                 for (int i = 0; i < LevelTarget.Length; ++i)
                 {
-                    // A missing or short LevelLaps counts as one lap per level.
-                    CompletionScore += LevelTarget[i] * (LevelLaps == null || LevelLaps.Length <= i ? 1 : LevelLaps[i]);
+                    // A missing or empty LevelLaps counts as one lap per level; a short one reuses its last lap count.
+                    CompletionScore += LevelTarget[i] * (LevelLaps == null || LevelLaps.Length == 0 ? 1 : LevelLaps[Mathf.Min(i, LevelLaps.Length - 1)]);
                     if (i < Level)
                     {
-                        CumulativeScore += LevelTarget[i] * (LevelLaps == null || LevelLaps.Length <= i ? 1 : LevelLaps[i]);
+                        CumulativeScore += LevelTarget[i] * (LevelLaps == null || LevelLaps.Length == 0 ? 1 : LevelLaps[Mathf.Min(i, LevelLaps.Length - 1)]);
                     }
                     else if (i == Level)
                     {
@@ -571,7 +571,7 @@ public class RewardBank
 
                     // A null LevelLaps means every lap ends its level; a short array reuses its
                     // last lap count.
-                    if (LevelLaps == null || Lap >= LevelLaps[Mathf.Min(Level, LevelLaps.Length - 1)])
+                    if (LevelLaps == null || LevelLaps.Length == 0 || Lap >= LevelLaps[Mathf.Min(Level, LevelLaps.Length - 1)])
                     {
                         // With RepeatFinalLevel the last level never advances, so it repeats
                         // forever and keeps paying rewards.
