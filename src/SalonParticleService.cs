@@ -181,6 +181,7 @@ public class SalonParticleService : LordeRix.Service
         m_particlesObject.transform.position = pos;
         ParticleSystem ps = m_particleSystems[type];
         ps.gameObject.SetActive(true);
+        m_deactivationBuffer.RemoveAll(p => p == ps);
         if (!ps.isPlaying)
         {
             ps.Play();
