@@ -84,9 +84,9 @@ public class ShowerHead : MonoBehaviour
     private void UpdatePipeSizeAndPos()
     {
         //Position should be adjusted on the y-axis based on the head position as its pivot is based at the origin.
-        m_showerPipe.sizeDelta = new Vector2(m_showerPipe.sizeDelta.x, canvasRect.sizeDelta.y - m_showerHead.anchoredPosition.y);
+        m_showerPipe.sizeDelta = new Vector2(m_showerPipe.sizeDelta.x, -m_showerHead.anchoredPosition.y);
         // The pipe's pivot is centred, so it is shifted up by half its height. For example, head y
-        // = -1500 on a 2000 tall canvas gives height 500 and centre y = -1250.
+        // = -1500 gives height 1500 and centre y = -750, so the pipe spans the top down to the head.
         m_showerPipe.anchoredPosition = m_showerHead.anchoredPosition + ((m_showerPipe.sizeDelta.y / 2) * Vector2.up);
     }
 
