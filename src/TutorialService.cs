@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using LordeRix;
 using UnityEngine;
 
@@ -132,6 +133,9 @@ public class TutorialService : Service {
 
 	public void HideMessage()
 	{
+		m_messageNextKey = null;
+		m_messageNextInjection = null;
+		m_messageNextTrackerName = null;
 		if (m_message != null && m_messageState != ElementState.Dismissed)
 		{
 			m_messageState = ElementState.Dismissing;
@@ -366,11 +370,11 @@ public class TutorialService : Service {
 			// that order. Split never returns an empty array, so the hide branch below is not
 			// reached from here.
 			string[] pointerPathTrackerNames = in_params[k_pointerTrackerKey].Split(new char[] { ',' });
-			float scale = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerScaleKey, "1.0"));
-			float angle = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerAngleKey, "0.0"));
-			float speed = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerSpeedKey, "1.0"));
+			float scale = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerScaleKey, "1.0"), CultureInfo.InvariantCulture);
+			float angle = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerAngleKey, "0.0"), CultureInfo.InvariantCulture);
+			float speed = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerSpeedKey, "1.0"), CultureInfo.InvariantCulture);
 			bool reverse = bool.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerReverseKey, "false"));
-			float oscillationMagnitude = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerOscillationKey, "0.0"));
+			float oscillationMagnitude = float.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerOscillationKey, "0.0"), CultureInfo.InvariantCulture);
 			bool mirrorX = bool.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerMirrorXKey, "false"));
 			bool mirrorY = bool.Parse(DictionaryUtils.GetValueOrDefault(in_params, k_pointerMirrorYKey, "false"));
 			Vector2 oscillation = Vector2.zero;
