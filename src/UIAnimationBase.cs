@@ -75,7 +75,16 @@ public abstract class UIAnimationBase<T> : MonoBehaviour, IMonoBasedUIAnimation
 			m_initialized = true;
 		}
 
-		SetValue(in_show ? ShownValue : HiddenValue);
+		T value = in_show ? ShownValue : HiddenValue;
+		if (IsTweening())
+		{
+			// Replace the running tween with a finished one that holds the instant value.
+			m_time = m_duration;
+			Tween.Initialise(0, m_duration, value, value, m_showEasing, EasingOption.NORMAL);
+			Tween.UpdateWithAbsX(m_time);
+		}
+
+		SetValue(value);
 	}
 
 	public bool IsTweening()
