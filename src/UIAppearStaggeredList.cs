@@ -17,7 +17,11 @@ public class UIAppearStaggeredList : MonoBehaviour, IMonoBasedUIAnimation
 	// Use this for initialization
 	void Awake ()
     {
-        m_appearUI = gameObject.transform.GetComponentsInChildren<UIAppear>(); 
+        // ShowUI may have found the elements, inactive ones too, before this ran.
+        if (m_appearUI == null || m_appearUI.Length == 0)
+        {
+            m_appearUI = gameObject.transform.GetComponentsInChildren<UIAppear>();
+        }
 	}
 
     // Update is called once per frame
@@ -64,7 +68,7 @@ public class UIAppearStaggeredList : MonoBehaviour, IMonoBasedUIAnimation
         // after children have been added.
         if (m_appearUI == null || m_appearUI.Length == 0)
         {
-            m_appearUI = gameObject.transform.GetComponentsInChildren<UIAppear>();
+            m_appearUI = gameObject.transform.GetComponentsInChildren<UIAppear>(true);
         }
 
         if (m_appearUI.Length > 0)
@@ -88,7 +92,7 @@ public class UIAppearStaggeredList : MonoBehaviour, IMonoBasedUIAnimation
     {
 		if (m_appearUI == null || m_appearUI.Length == 0)
 		{
-			m_appearUI = gameObject.transform.GetComponentsInChildren<UIAppear>();
+			m_appearUI = gameObject.transform.GetComponentsInChildren<UIAppear>(true);
 		}
 
 		if (m_appearUI.Length > 0)
