@@ -164,6 +164,13 @@ public class UIDragAndDropController
                 // object takes the partner's.
                 m_currentlyDraggingDestLayer = m_currentlySwapping.transform.parent;
                 m_currentlyDraggingDestLayerOrder = m_currentlySwapping.transform.GetSiblingIndex();
+                if(m_currentlyDraggingDestLayer == m_currentlyDraggingStartLayer)
+                {
+                    if(m_currentlyDraggingDestLayerOrder >= m_currentlyDraggingStartLayerOrder)
+                        m_currentlyDraggingDestLayerOrder++;
+                    else
+                        m_currentlyDraggingStartLayerOrder--;
+                }
 
                 m_currentlySwapping.transform.SetParent(m_draggingLayer, true);
                 m_currentlySwapping.transform.SetAsLastSibling();
