@@ -137,9 +137,10 @@ public class UIDressUp : UIActivity
     {
         // Passing false finds only the manager of the tab that is currently active.
         UINavigationManager activeNav = GameObjectUtils.FindChildByName(gameObject, "ClothingMenus").GetComponentInChildren<UINavigationManager>(false);
+        bool result = false;
         if (activeNav != null)
         {
-            bool result = activeNav.SelectPrevious(UISelectionType.AUTO);
+            result = activeNav.SelectPrevious(UISelectionType.AUTO);
 
             if (!result)
             {
@@ -147,8 +148,8 @@ public class UIDressUp : UIActivity
             }
         }
 
-        // This always returns false, whether or not a previous item was selected.
-        return false;
+        // Returns whether a previous item was selected.
+        return result;
     }
 
     private void SetupSelectButtons(MenuPairing[] menuPairings, GameObject prefab)
