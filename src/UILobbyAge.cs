@@ -188,8 +188,8 @@ public class UILobbyAge : UIBase
 			m_numbers[i].transform.Translate(moveBy, 0f, 0f);
 			// Positions are in local units, 200 per slot; a number crossing either end moves to
 			// the other end by the same overshoot.
-			float num = (float)m_rightMostSlotIndex * 200f;
-			float num2 = (float)m_leftMostSlotIndex * 200f;
+			float num = ((float)m_rightMostSlotIndex + 0.5f) * 200f;
+			float num2 = ((float)m_leftMostSlotIndex - 0.5f) * 200f;
 			if (m_numbers[i].transform.localPosition.x >= num)
 			{
 				float num3 = m_numbers[i].transform.localPosition.x - num;
