@@ -139,6 +139,8 @@ public class UINails : UIActivity
 
     private UINavigationManager m_nailsNavManager;
 
+    private bool m_analyticsHandlersAdded = false;
+
     public class SelectedPairing
     {
         public string m_id;
@@ -520,15 +522,14 @@ public class UINails : UIActivity
         m_sceneController.CustomerNailView.Enable(true);
         m_sceneController.SetBackgroundForNails();
 
-        // Run on every presentation, so each time adds another analytics handler and each category
-        // open is logged once more.
+        // Run on every presentation; the analytics handlers are only added the first time.
         m_nailsNavManager = GameObjectUtils.FindChildByName(gameObject, "NailsNavigation").GetComponent<UINavigationManager>();
         
         AnalyticsService analytics = GlobalDirector.Service<AnalyticsService>();
         UINavigationElement[] elements = m_nailsNavManager.GetComponentsInChildren<UINavigationElement>();
         for (int i = 0; i < elements.Length; i++)
         {
-            if (elements[i].HasSubMenu())
+            if (!m_analyticsHandlersAdded && elements[i].HasSubMenu())
             {
                 elements[i].OnSelected += (UINavigationElement element, bool selected, UISelectionType selectionType) =>
                 {
@@ -539,6 +540,8 @@ public class UINails : UIActivity
                 };
             }
         }
+
+        m_analyticsHandlersAdded = true;
 
         m_nailsNavManager.DeselectAll(UISelectionType.AUTO);
         m_nailsNavManager.SelectFirst(UISelectionType.AUTO);
