@@ -76,9 +76,10 @@ public class UINavigationManager : MonoBehaviour
     {
         if (m_previouslySelectedElements.Count > 0)
         {
-            for (int i = 0; i < m_previouslySelectedElements.Count; i++)
+            List<UINavigationElement> toRestore = new List<UINavigationElement>(m_previouslySelectedElements);
+            for (int i = 0; i < toRestore.Count; i++)
             {
-                Select(m_previouslySelectedElements[0], selectionType);
+                Select(toRestore[i], selectionType, i == 0);
             }
             return true;
         }
