@@ -22,7 +22,7 @@ public class UIYesNoDialog : UIBMonoAnimated
     {
 		m_UIContainer.SetActive(false);
 
-		base.StartInitializationState();
+		base.StartDismissedState();
     }
 
 	/// <summary>
