@@ -216,6 +216,11 @@ public class NailsActivityStickers : INailsActivity
 
               m_previousInputRotation = angle;
             }
+            else
+            {
+              m_previousInputScale = null;
+              m_previousInputRotation = null;
+            }
         }
     }
 
