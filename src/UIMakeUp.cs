@@ -298,7 +298,7 @@ public class UIMakeUp : UIActivity
 
     /// <summary>
     /// Steps the open colour or product menu back one item, clearing it if there is none before; it
-    /// always returns false.
+    /// returns whether a previous item was selected.
     /// </summary>
     public bool TrySelectPreviousItemForTab()
     {
@@ -306,15 +306,16 @@ public class UIMakeUp : UIActivity
         // Passing false finds only an active manager, so the call does nothing when no submenu is
         // open.
         UINavigationManager makeupColourNavManager = menus.GetComponentInChildren<UINavigationManager>(false);
+        bool success = false;
         if (makeupColourNavManager != null)
         {
-            bool success = makeupColourNavManager.SelectPrevious(UISelectionType.AUTO);
+            success = makeupColourNavManager.SelectPrevious(UISelectionType.AUTO);
             if (!success)
             {
                 makeupColourNavManager.DeselectAll(UISelectionType.AUTO);
             }
         }
-        return false;
+        return success;
     }
 
     /// <summary>

@@ -550,15 +550,16 @@ public class UINails : UIActivity
     public bool TrySelectPreviousItemForTab()
     {
         // Only an active manager is found; if the previous item can't be selected, the menu is
-        // cleared. Always returns false.
+        // cleared. Returns whether a previous item was selected.
         UINavigationManager nm = GameObjectUtils.FindChildByName(gameObject, "NailsMenus").GetComponentInChildren<UINavigationManager>(false);
 
         if (nm != null && nm.SelectPrevious(UISelectionType.AUTO) == false)
         {
             nm.DeselectAll(UISelectionType.AUTO);
+            return false;
         }
 
-        return false;
+        return nm != null;
     }
 
     public override void StartDismissedState()
