@@ -9,7 +9,7 @@ public static class ActivityTypeUtils
     public static string ToSceneName(this Game.ActivityType activityType)
     {
         string sceneName = activityType.ToString();
-        return sceneName.Substring(0, 1).ToUpper() + sceneName.Substring(1).ToLower();
+        return sceneName.Substring(0, 1).ToUpperInvariant() + sceneName.Substring(1).ToLowerInvariant();
     }
 
     /// <summary>

@@ -289,7 +289,7 @@ public class CharacterMakeUp
     /// </summary>
     public static string GetPatternPath(Regions in_region, string in_charName)
     {
-        return k_patternPathPrefix + in_charName + "_" + in_region.ToString().ToLower() + ".bytes";
+        return k_patternPathPrefix + in_charName + "_" + in_region.ToString().ToLowerInvariant() + ".bytes";
     }
 
     /// <summary>

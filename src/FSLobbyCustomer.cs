@@ -206,7 +206,7 @@ public class FSLobbyCustomer : FSGMAD
 			Game.ActivityType activityType = (Game.ActivityType)i;
 			bool activityIsAvailable = m_game.GetActiveCustomer().Activities[activityType].IsAvailable();
 			bool activityIsValidated = m_game.GetActiveCustomer().Activities[activityType].IsValidated();
-            string lowerCaseActivityName = activityType.ToString().ToLower();
+            string lowerCaseActivityName = activityType.ToString().ToLowerInvariant();
 			
 			// An available activity gets both a plain command and a "Bubble_" variant whose second
 			// argument is true, for the same activity and the next customer.

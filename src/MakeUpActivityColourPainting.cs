@@ -131,7 +131,7 @@ public class MakeUpActivityColourPainting : IMakeUpActivity
 
         if (!automaticSelection)
         {
-            TutorialBank.GetInstance().ProcessMessage("ItemSelected_" + m_supportedActivity.ToString().ToLower() + "_" + selectedColourGradient);
+            TutorialBank.GetInstance().ProcessMessage("ItemSelected_" + m_supportedActivity.ToString().ToLowerInvariant() + "_" + selectedColourGradient);
         }
     }
 

@@ -147,7 +147,7 @@ public class MakeUpActivityPatternPainting : IMakeUpActivity
 		}
 		if (!automaticSelection)
 		{
-			TutorialBank.GetInstance().ProcessMessage("ItemSelected_" + m_supportedActivity.ToString().ToLower() + "_" + selectedPattern);
+			TutorialBank.GetInstance().ProcessMessage("ItemSelected_" + m_supportedActivity.ToString().ToLowerInvariant() + "_" + selectedPattern);
 		}
 	}
 

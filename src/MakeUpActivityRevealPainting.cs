@@ -152,7 +152,7 @@ public class MakeUpActivityRevealPainting : IMakeUpActivity
 		m_lockedByType = lockedByType;
 		if (!automaticSelection)
 		{
-			TutorialBank.GetInstance().ProcessMessage("ItemSelected_" + m_supportedActivity.ToString().ToLower() + "_" + selectedPalette);
+			TutorialBank.GetInstance().ProcessMessage("ItemSelected_" + m_supportedActivity.ToString().ToLowerInvariant() + "_" + selectedPalette);
 		}
 	}
 

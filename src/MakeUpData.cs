@@ -27,9 +27,9 @@ public class MakeUpData
 		{
 			// Upper-casing lets the data use any case. Unknown names leave COUNT, so parsing is
 			// retried on each call.
-			if (Enum.IsDefined(typeof(MakeUpCategory), Category.ToUpper()))
+			if (Enum.IsDefined(typeof(MakeUpCategory), Category.ToUpperInvariant()))
 			{
-				m_category = (MakeUpCategory)Enum.Parse(typeof(MakeUpCategory), Category.ToUpper());
+				m_category = (MakeUpCategory)Enum.Parse(typeof(MakeUpCategory), Category.ToUpperInvariant());
 			}
 		}
 		return m_category;

@@ -24,7 +24,7 @@ public class NailsActivityChangeShape : INailsActivity
         m_sceneController = GameObject.FindObjectOfType<NailsSceneController>();
         // The suffix is fixed at start, so the score key follows the region that was active at
         // that moment, e.g. "_index".
-        m_rewardSuffix = "_" + m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLower();
+        m_rewardSuffix = "_" + m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLowerInvariant();
         m_validationService = LordeRix.LocalDirector.GetInstance().GetService<ActivityValidationService>();
     }
 

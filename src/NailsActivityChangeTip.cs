@@ -22,7 +22,7 @@ public class NailsActivityChangeTip : INailsActivity
     public void OnStart()
     {
         m_sceneController = GameObject.FindObjectOfType<NailsSceneController>();
-        m_rewardSuffix = "_" + m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLower();
+        m_rewardSuffix = "_" + m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLowerInvariant();
         m_validationService = LordeRix.LocalDirector.GetInstance().GetService<ActivityValidationService>();
     }
 

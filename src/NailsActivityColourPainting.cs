@@ -50,7 +50,7 @@ public class NailsActivityColourPainting : INailsActivity
     public void OnStart()
     {
         m_sceneController = GameObject.FindObjectOfType<NailsSceneController>();
-        m_rewardSuffix = "_" + m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLower();
+        m_rewardSuffix = "_" + m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLowerInvariant();
         // The brush is built only once, from the region that is active at the first start; later
         // starts reuse it.
         if (m_brush == null)

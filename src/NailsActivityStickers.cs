@@ -46,7 +46,7 @@ public class NailsActivityStickers : INailsActivity
 
     public void OnStart()
     {
-        m_rewardSuffix = "_"+m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLower();
+        m_rewardSuffix = "_"+m_sceneController.CustomerHandAvatar.Nails.GetActiveEditingRegion().ToString().ToLowerInvariant();
         m_validationService = LordeRix.LocalDirector.GetInstance().GetService<ActivityValidationService>();
     }
 

@@ -19,9 +19,9 @@ public class NailsData
     /// </summary>
     public NailsCategory GetCategory()
     {
-        if (m_category == NailsCategory.COUNT && Enum.IsDefined(typeof(NailsCategory), Category.ToUpper()))
+        if (m_category == NailsCategory.COUNT && Enum.IsDefined(typeof(NailsCategory), Category.ToUpperInvariant()))
         {
-            m_category = (NailsCategory)Enum.Parse(typeof(NailsCategory), Category.ToUpper());
+            m_category = (NailsCategory)Enum.Parse(typeof(NailsCategory), Category.ToUpperInvariant());
         }
         return m_category;
     }

@@ -26,9 +26,9 @@ public class OutfitData
     public OutfitCategory GetCategory()
     {
         // Unknown category text stays COUNT and is parsed again on every call.
-        if(m_category == OutfitCategory.COUNT && Enum.IsDefined(typeof(OutfitCategory), Category.ToUpper()))
+        if(m_category == OutfitCategory.COUNT && Enum.IsDefined(typeof(OutfitCategory), Category.ToUpperInvariant()))
         {
-            m_category = (OutfitCategory)Enum.Parse(typeof(OutfitCategory), Category.ToUpper());
+            m_category = (OutfitCategory)Enum.Parse(typeof(OutfitCategory), Category.ToUpperInvariant());
         }
         return m_category;
     }

@@ -113,7 +113,7 @@ public class UILobbyCustomer : UIBMonoAnimated
 	{
 		GlobalDirector.Service<AnalyticsService>().LogEvent("Thought_Bubble_Impression", "Scene", ActivityTypeUtils.ToSceneName(activity));
 		// Message is "Bubble_" plus the lowercase activity name, e.g. "Bubble_event".
-		m_requestButtonAction.m_message = "Bubble_" + activity.ToString().ToLower();
+		m_requestButtonAction.m_message = "Bubble_" + activity.ToString().ToLowerInvariant();
 		m_requestButtonImage.SetSprite(ActivityTypeUtils.ToSpriteKey(activity));
 	}
 

@@ -83,7 +83,7 @@ namespace LordeRix
 
         public static string GetUIAtlasesBundleKey()
         {
-            return string.Format("{0}.{1}", "UIAtlas/", ResourceLevelSettings.GetInstance().ResourceTag.ToLower());
+            return string.Format("{0}.{1}", "UIAtlas/", ResourceLevelSettings.GetInstance().ResourceTag.ToLowerInvariant());
         }
 
         /// <summary>
