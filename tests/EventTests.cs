@@ -106,6 +106,9 @@ public class EventTests
             Assert.Equal(Game.GameState.VACANT, game.State);
             Assert.Equal(1, game.CustomersServed);
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.DataPath, "Archive0.json")));
+            Character archived = Character.LoadArchiveCharacter("Archive0");
+            Assert.Equal(Character.CharacterType.ARCHIVED, archived.Type);
+            Assert.Equal("Archive0", archived.Name);
 
             run.Send("back");
             Assert.Equal("EventGiftBox", TestRun.Screen);

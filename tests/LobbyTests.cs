@@ -1,3 +1,4 @@
+using System.Linq;
 using LordeRix;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
@@ -26,6 +27,20 @@ public class LobbyTests
             run.Start();
             Assert.Equal("Main Menu", TestRun.Screen);
             Assert.Equal(age, TestRun.Global<PSDKService>().GetUserAge());
+        }
+    }
+
+    [Fact]
+    public void EachAgeOfTheCarouselKeepsASlotOfItsOwnAsNumbersWrapRoundItsEnds()
+    {
+        using (TestRun run = new TestRun())
+        {
+            run.Start();
+            run.Send("drag 540 960 340 960");
+            run.Send("drag 40 960 1040 960");
+
+            TMPro.TMP_Text[] numbers = GameObject.Find("Viewport").GetComponentsInChildren<TMPro.TMP_Text>();
+            Assert.Equal(100, numbers.Select(number => Mathf.RoundToInt(number.transform.localPosition.x / 200f)).Distinct().Count());
         }
     }
 

@@ -95,6 +95,16 @@ public class MakeUpTests
             run.Send("eyeshadow");
             run.Send(k_dragOverTheFace);
             Assert.True(Score("MakeUp_EYESHADOW") > 0f);
+
+            // Out of the lipstick pattern, too.
+            run.Send("eyebrows");
+            run.Send("UIMakeUpColourButton_brows_brown");
+            run.Send("lipstick");
+            run.Send("UIMakeUpSelectButton_lipstick_01");
+            run.Send("eyebrows");
+            Assert.Equal(0f, Score("MakeUp_EYEBROWS"));
+            run.Send(k_dragOverTheFace);
+            Assert.True(Score("MakeUp_EYEBROWS") > 0f);
         }
     }
 

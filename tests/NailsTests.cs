@@ -47,6 +47,27 @@ public class NailsTests
     }
 
     [Fact]
+    public void OnATurkishPhoneTheNailsOpenAndTheTextsAreFound()
+    {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+        try
+        {
+            using (TestRun run = new TestRun())
+            {
+                StartNails(run);
+                Assert.Equal("Nails", TestRun.Scene);
+                Assert.Equal("Hand", TestRun.Screen);
+                Assert.Equal("Zomboy", TestRun.Global<LocalisationService>().GetLocalisedText("Selfie_Zomboy"));
+            }
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void TappingANailOpensItForEditingAndTheNextNailFollows()
     {
         using (TestRun run = new TestRun())

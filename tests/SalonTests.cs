@@ -102,6 +102,27 @@ public class SalonTests
     }
 
     [Fact]
+    public void TheMaskHoldsOnWetHairUntilTheDryerDriesIt()
+    {
+        using (TestRun run = new TestRun())
+        {
+            StartInTheSalon(run);
+            run.Send("WASH");
+            run.Send(k_strokeOverTheHair);
+            run.Send(k_strokeOverTheHair);
+            run.Send("MASK");
+            run.Send(k_strokeOverTheHair);
+            HairTool mask = TestRun.Local<ToolService>().CurrentTool;
+            System.Reflection.FieldInfo masked = typeof(HairMaskTool).GetField("m_maskedHairSegments", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.NotEmpty((System.Collections.IList)masked.GetValue(mask));
+
+            run.Send("DRYER");
+            run.Send(k_strokeOverTheHair);
+            Assert.Empty((System.Collections.IList)masked.GetValue(mask));
+        }
+    }
+
+    [Fact]
     public void TheScissorsShortenTheShaversLeaveStubbleOrBaldRootsAndGrowRegrows()
     {
         using (TestRun run = new TestRun())
