@@ -123,27 +123,27 @@ public class MakeUpActivityPatternPainting : IMakeUpActivity
 		// list exactly two slots in left, right order; a third would index past the two-element
 		// region arrays.
 		Dictionary<string, MakeUpData.Slot>.ValueCollection values = makeUpData.Slots.Values;
-		CustomisableTexture[] array = new CustomisableTexture[values.Count];
-		int num = 0;
-		foreach (MakeUpData.Slot item in values)
+		CustomisableTexture[] slotTextures = new CustomisableTexture[values.Count];
+		int slotIndex = 0;
+		foreach (MakeUpData.Slot slot in values)
 		{
-			array[num] = service.CreateOrLoadCustomisableTexture("MakeUpActivityPatternPainting", item.Image, item.Image + ".bytes", null, CustomisableTexture.AccessType.READ_WRITE);
-			if (m_patternRegions[num].w != array[num].w || m_patternRegions[num].h != array[num].h)
+			slotTextures[slotIndex] = service.CreateOrLoadCustomisableTexture("MakeUpActivityPatternPainting", slot.Image, slot.Image + ".bytes", null, CustomisableTexture.AccessType.READ_WRITE);
+			if (m_patternRegions[slotIndex].w != slotTextures[slotIndex].w || m_patternRegions[slotIndex].h != slotTextures[slotIndex].h)
 			{
-				array[num].ResampleTextureWithSize(m_patternRegions[num].w, m_patternRegions[num].h, null);
+				slotTextures[slotIndex].ResampleTextureWithSize(m_patternRegions[slotIndex].w, m_patternRegions[slotIndex].h, null);
 			}
-			num++;
+			slotIndex++;
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < slotTextures.Length; i++)
 		{
 			// Pending edits are discarded before the blit so a stale work array cannot overwrite
 			// the new pattern.
 			m_patternRegions[i].DiscardWorkArray();
-			m_patternRegions[i].BlitTextureToFullRegion(array[i].texture);
+			m_patternRegions[i].BlitTextureToFullRegion(slotTextures[i].texture);
 		}
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < slotTextures.Length; j++)
 		{
-			service.RemoveTextureReference(array[j], "MakeUpActivityPatternPainting");
+			service.RemoveTextureReference(slotTextures[j], "MakeUpActivityPatternPainting");
 		}
 		if (!automaticSelection)
 		{
@@ -206,15 +206,15 @@ public class MakeUpActivityPatternPainting : IMakeUpActivity
 		{
 			// A side whose bone the touch does not map onto is skipped, so a dab can land on one
 			// side only.
-			if (!SpineUtils.TryConvertScreenToUVSpace(m_bones[i], screenPosition, m_skeletonTransform, m_luminanceRegions[i].w, m_luminanceRegions[i].h, m_skeletonScale, out var result))
+			if (!SpineUtils.TryConvertScreenToUVSpace(m_bones[i], screenPosition, m_skeletonTransform, m_luminanceRegions[i].w, m_luminanceRegions[i].h, m_skeletonScale, out var uvPos))
 			{
 				continue;
 			}
 			// Half the brush size, rounded down: a 15-wide brush gives 7, so the dab spans 14
 			// texels either side of the centre.
-			int num = m_brush.w >> 1;
-			int num2 = m_brush.h >> 1;
-			CalculateWorkRegion(result, m_luminanceRegions[i], num, num2, out var out_brushX, out var out_brushY, out var out_xmin, out var out_ymin, out var out_xmax, out var out_ymax);
+			int brushHalfWidth = m_brush.w >> 1;
+			int brushHalfHeight = m_brush.h >> 1;
+			CalculateWorkRegion(uvPos, m_luminanceRegions[i], brushHalfWidth, brushHalfHeight, out var out_brushX, out var out_brushY, out var out_xmin, out var out_ymin, out var out_xmax, out var out_ymax);
 			Paint(i, out_brushX, out_brushY, out_xmin, out_ymin, out_xmax - out_xmin, out_ymax - out_ymin);
 			if (m_audioInstanceIDPaint == int.MinValue)
 			{
@@ -236,18 +236,18 @@ public class MakeUpActivityPatternPainting : IMakeUpActivity
 	/// </summary>
 	private static void CalculateWorkRegion(Vector2 uvPos, TextureRegion region, int brushHalfWidth, int brushHalfHeight, out int out_brushX, out int out_brushY, out int out_xmin, out int out_ymin, out int out_xmax, out int out_ymax)
 	{
-		int num = (int)(uvPos.x * (float)region.w);
-		int num2 = num - brushHalfWidth;
-		int num3 = num + brushHalfWidth;
-		int num4 = (int)(uvPos.y * (float)region.h);
-		int num5 = num4 - brushHalfHeight;
-		int num6 = num4 + brushHalfHeight;
-		out_xmin = Mathf.Max(num2, 0);
-		out_xmax = Mathf.Min(num3, region.w);
-		out_ymin = Mathf.Max(num5, 0);
-		out_ymax = Mathf.Min(num6, region.h);
-		out_brushX = num2 - out_xmin;
-		out_brushY = num5 - out_ymin;
+		int centreX = (int)(uvPos.x * region.w);
+		int unclampedXMin = centreX - brushHalfWidth;
+		int unclampedXMax = centreX + brushHalfWidth;
+		int centreY = (int)(uvPos.y * region.h);
+		int unclampedYMin = centreY - brushHalfHeight;
+		int unclampedYMax = centreY + brushHalfHeight;
+		out_xmin = Mathf.Max(unclampedXMin, 0);
+		out_xmax = Mathf.Min(unclampedXMax, region.w);
+		out_ymin = Mathf.Max(unclampedYMin, 0);
+		out_ymax = Mathf.Min(unclampedYMax, region.h);
+		out_brushX = unclampedXMin - out_xmin;
+		out_brushY = unclampedYMin - out_ymin;
 	}
 
 	private void Paint(int regionIdx, int brushX, int brushY, int x, int y, int w, int h)
