@@ -161,27 +161,27 @@ public class MakeUpActivityRevealPainting : IMakeUpActivity
 		MakeUpData makeUpData = MakeUpBank.GetInstance().MakeUp[selectedPalette];
 		CustomisableTextureService service = GlobalDirector.Service<CustomisableTextureService>();
 		System.Collections.Generic.Dictionary<string, MakeUpData.Slot>.ValueCollection values = makeUpData.Slots.Values;
-		CustomisableTexture[] array = new CustomisableTexture[values.Count];
-		int num = 0;
+		CustomisableTexture[] slotTextures = new CustomisableTexture[values.Count];
+		int slotIndex = 0;
 		// Slots are matched to the two read regions in enumeration order, so palette data must
 		// list exactly two slots.
-		foreach (MakeUpData.Slot item in values)
+		foreach (MakeUpData.Slot slot in values)
 		{
-			array[num] = service.CreateOrLoadCustomisableTexture("MakeUpActivityRevealPainting", item.Image, item.Image + ".bytes", null, CustomisableTexture.AccessType.READ_WRITE);
-			if (m_readRegions[num].w != array[num].w || m_readRegions[num].h != array[num].h)
+			slotTextures[slotIndex] = service.CreateOrLoadCustomisableTexture("MakeUpActivityRevealPainting", slot.Image, slot.Image + ".bytes", null, CustomisableTexture.AccessType.READ_WRITE);
+			if (m_readRegions[slotIndex].w != slotTextures[slotIndex].w || m_readRegions[slotIndex].h != slotTextures[slotIndex].h)
 			{
-				array[num].ResampleTextureWithSize(m_readRegions[num].w, m_readRegions[num].h, null);
+				slotTextures[slotIndex].ResampleTextureWithSize(m_readRegions[slotIndex].w, m_readRegions[slotIndex].h, null);
 			}
-			num++;
+			slotIndex++;
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < slotTextures.Length; i++)
 		{
 			m_readRegions[i].DiscardWorkArray();
-			m_readRegions[i].BlitTextureToFullRegion(array[i].texture);
+			m_readRegions[i].BlitTextureToFullRegion(slotTextures[i].texture);
 		}
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < slotTextures.Length; j++)
 		{
-			service.RemoveTextureReference(array[j], "MakeUpActivityRevealPainting");
+			service.RemoveTextureReference(slotTextures[j], "MakeUpActivityRevealPainting");
 		}
 	}
 
@@ -201,17 +201,17 @@ public class MakeUpActivityRevealPainting : IMakeUpActivity
 		{
 			// The read and saving regions are assumed to share one size, since the UV from saving
 			// sizes is also used for the read region.
-			if (!SpineUtils.TryConvertScreenToUVSpace(m_bones[i], screenPosition, m_skeletonTransform, m_savingRegions[i].w, m_savingRegions[i].h, m_skeletonScale, out var result))
+			if (!SpineUtils.TryConvertScreenToUVSpace(m_bones[i], screenPosition, m_skeletonTransform, m_savingRegions[i].w, m_savingRegions[i].h, m_skeletonScale, out var uvPos))
 			{
 				continue;
 			}
-			int num = m_brush.w >> 1;
-			int num2 = m_brush.h >> 1;
+			int brushHalfWidth = m_brush.w >> 1;
+			int brushHalfHeight = m_brush.h >> 1;
 			// Only the last call's brush offsets are kept; this relies on all three regions having
 			// the same size, so the clamped offsets agree.
-			SetupWorkRegion(result, m_readRegions[i], num, num2, out var out_brushX, out var out_brushY);
-			SetupWorkRegion(result, m_savingRegions[i], num, num2, out out_brushX, out out_brushY);
-			SetupWorkRegion(result, m_displayRegions[i], num, num2, out out_brushX, out out_brushY);
+			SetupWorkRegion(uvPos, m_readRegions[i], brushHalfWidth, brushHalfHeight, out var out_brushX, out var out_brushY);
+			SetupWorkRegion(uvPos, m_savingRegions[i], brushHalfWidth, brushHalfHeight, out out_brushX, out out_brushY);
+			SetupWorkRegion(uvPos, m_displayRegions[i], brushHalfWidth, brushHalfHeight, out out_brushX, out out_brushY);
 			m_savingRegions[i].ArrayBrush(m_readRegions[i], m_brush, out_brushX, out_brushY);
 			m_displayRegions[i].ArrayBrush(m_readRegions[i], m_brush, out_brushX, out_brushY);
 			// The read region is only a source; its work array is dropped so the palette itself is
@@ -236,19 +236,19 @@ public class MakeUpActivityRevealPainting : IMakeUpActivity
 	/// </summary>
 	private static void SetupWorkRegion(Vector2 uvPos, TextureRegion region, int brushHalfWidth, int brushHalfHeight, out int out_brushX, out int out_brushY)
 	{
-		int num = Mathf.FloorToInt(uvPos.x * (float)region.w);
-		int xmin = num - brushHalfWidth;
-		int xmax = num + brushHalfWidth;
-		int num2 = Mathf.FloorToInt(uvPos.y * (float)region.h);
-		int ymin = num2 - brushHalfHeight;
-		int ymax = num2 + brushHalfHeight;
-		int xmin2 = Mathf.Max(xmin, 0);
-		int num3 = Mathf.Min(xmax, region.w);
-		int ymin2 = Mathf.Max(ymin, 0);
-		int num4 = Mathf.Min(ymax, region.h);
-		region.PrepareWorkRegion(xmin2, ymin2, num3 - xmin2, num4 - ymin2);
-		out_brushX = xmin - xmin2;
-		out_brushY = ymin - ymin2;
+		int centreX = Mathf.FloorToInt(uvPos.x * region.w);
+		int xmin = centreX - brushHalfWidth;
+		int xmax = centreX + brushHalfWidth;
+		int centreY = Mathf.FloorToInt(uvPos.y * region.h);
+		int ymin = centreY - brushHalfHeight;
+		int ymax = centreY + brushHalfHeight;
+		int clampedXMin = Mathf.Max(xmin, 0);
+		int clampedXMax = Mathf.Min(xmax, region.w);
+		int clampedYMin = Mathf.Max(ymin, 0);
+		int clampedYMax = Mathf.Min(ymax, region.h);
+		region.PrepareWorkRegion(clampedXMin, clampedYMin, clampedXMax - clampedXMin, clampedYMax - clampedYMin);
+		out_brushX = xmin - clampedXMin;
+		out_brushY = ymin - clampedYMin;
 	}
 
 	public void OnStop()
