@@ -410,11 +410,11 @@ public class TextureRegion
 			
 			for (int x=0; x<w; ++x)
 			{
-				float val = brushArray[idxM++];
+				float brushV = brushArray[idxM++];
 				// On transparent pixels (a=0) the colour is applied fully; on opaque ones it
 				// scales with the brush value. Alpha accumulates and is capped at 1.
-				c = Color.LerpUnclamped(m_workArray[idx], in_color, Mathf.LerpUnclamped(1, val, m_workArray[idx].a));
-				c.a = Mathf.Min(m_workArray[idx].a+val, 1);
+				c = Color.LerpUnclamped(m_workArray[idx], in_color, Mathf.LerpUnclamped(1, brushV, m_workArray[idx].a));
+				c.a = Mathf.Min(m_workArray[idx].a+brushV, 1);
 				m_workArray[idx] = c;
 				idx++;
 			}
@@ -469,9 +469,9 @@ public class TextureRegion
 			
 			for (int x=0; x<w; ++x)
 			{
-				float val = brushArray[idxM++];
+				float brushV = brushArray[idxM++];
 				// Lowers alpha only; RGB is kept, so later painting can recover it.
-				m_workArray[idx].a = Mathf.Max(m_workArray[idx].a-val, 0);
+				m_workArray[idx].a = Mathf.Max(m_workArray[idx].a-brushV, 0);
 				idx++;
 			}
 		}
@@ -529,9 +529,9 @@ public class TextureRegion
 			
 			for (int x=0; x<w; ++x)
 			{
-				float val = brushArray[idxM++];
+				float brushV = brushArray[idxM++];
 				float alpha = m_workArray[idx].a;
-				m_workArray[idx] = m_workArray[idx] * (1f-val) + in_color * val;
+				m_workArray[idx] = m_workArray[idx] * (1f-brushV) + in_color * brushV;
 				m_workArray[idx].a = alpha;
 				idx++;
 			}
@@ -587,8 +587,8 @@ public class TextureRegion
 			
 			for (int x=0; x<w; ++x)
 			{
-				float val = brushArray[idxM++];
-				m_workArray[idx].a = Mathf.Min(1, m_workArray[idx].a+val*alpha);
+				float brushV = brushArray[idxM++];
+				m_workArray[idx].a = Mathf.Min(1, m_workArray[idx].a+brushV*alpha);
 				idx++;
 			}
 		}
@@ -644,11 +644,11 @@ public class TextureRegion
 			
 			for (int x=0; x<w; ++x)
 			{
-				float val = brushArray[idxM++];
+				float brushV = brushArray[idxM++];
 				// Alpha grows by the brush value times the mask's alpha and never exceeds the
 				// mask's alpha at the same index; the mask's array must share this sub-region's
 				// layout.
-				m_workArray[idx].a = Mathf.Min(in_mask.m_workArray[idx].a, m_workArray[idx].a+val*in_alpha*in_mask.m_workArray[idx].a);
+				m_workArray[idx].a = Mathf.Min(in_mask.m_workArray[idx].a, m_workArray[idx].a+brushV*in_alpha*in_mask.m_workArray[idx].a);
 				idx++;
 			}
 		}
@@ -755,11 +755,11 @@ public class TextureRegion
 
 			for (int x=0; x<w; )
 			{
-				float val = in_brush.BrushArray[idxM]; //read brush value
-				float val3 = 1-val;
+				float brushV = in_brush.BrushArray[idxM]; //read brush value
+				float inverseBrushV = 1-brushV;
 				for (int xx=0; xx<gradientSize; ++xx)
 				{
-					m_workArray[idx] = m_workArray[idx] * val3 + in_colors[xx] * val; //blend array element against source with brush
+					m_workArray[idx] = m_workArray[idx] * inverseBrushV + in_colors[xx] * brushV; //blend array element against source with brush
 					// Band strokes always leave the pixel fully opaque.
 					m_workArray[idx].a = 1;
 					idx++;
@@ -1766,22 +1766,22 @@ public class TextureRegion
 		float step;
 		float datDiff;
 		float grDiff;
-		float val = in_vals[0];
+		float endVal = in_vals[0];
 		for (int i=0; i<in_ys.Length-1; ++i)
 		{
 			y = yb;
 			yb = (int)(in_ys[i+1] * in_h);
 			yDiffB = yb - y;
 
-			grDiff = val;
-			val = in_vals[i+1];
+			grDiff = endVal;
+			endVal = in_vals[i+1];
 
-			// Zero-height segments are skipped, but val still advances so the next segment starts
+			// Zero-height segments are skipped, but endVal still advances so the next segment starts
 			// from this value.
 			if (yDiffB <= 0)
 				continue;
 
-			datDiff = val - grDiff;
+			datDiff = endVal - grDiff;
 			step = datDiff/yDiffB;
 			float grVal = grDiff;
 			int baseIndex = y*in_w;
