@@ -50,31 +50,31 @@ public abstract class IFilter : MonoBehaviour
 		public FaceInfo(FaceMesh in_faceMesh)
 		{
 			Vector3[] vertices = in_faceMesh.Vertices;
-			Vector2 vector = vertices[45] - vertices[36];
-			Vector2 vector2 = vertices[27] - vertices[8];
-			Vector2 vector3 = vertices[27] - vertices[30];
-			float magnitude = vector2.magnitude;
-			float magnitude2 = vector3.magnitude;
-			eyeDirection = vector.normalized;
+			Vector2 eyeLine = vertices[45] - vertices[36];
+			Vector2 faceLine = vertices[27] - vertices[8];
+			Vector2 noseLine = vertices[27] - vertices[30];
+			float faceLength = faceLine.magnitude;
+			float noseLength = noseLine.magnitude;
+			eyeDirection = eyeLine.normalized;
 			// A zero nose or face length here divides by zero and gives NaN directions.
-			noseDirection = vector3 / magnitude2;
-			faceDirection = vector2 / magnitude;
+			noseDirection = noseLine / noseLength;
+			faceDirection = faceLine / faceLength;
 			width = (vertices[16] - vertices[0]).magnitude;
 			// Head height is scaled up from the chin-to-bridge distance, e.g. 0.33 / 0.66 = 0.5.
-			height = magnitude / 0.66f;
+			height = faceLength / 0.66f;
 			// Roll is the eye-line angle in degrees; 57.29578 converts radians.
-			rollAngle = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
+			rollAngle = Mathf.Atan2(eyeLine.y, eyeLine.x) * 57.29578f;
 			// Yaw is the nose direction measured against the upright set by roll plus 90 degrees.
-			yawAngle = Mathf.Atan2(vector3.y, vector3.x) * 57.29578f - (rollAngle + 90f);
+			yawAngle = Mathf.Atan2(noseLine.y, noseLine.x) * 57.29578f - (rollAngle + 90f);
 			// Centre averages the jaw midpoint with a point about three quarters up from chin to
 			// nose bridge.
 			centre = Vector2.LerpUnclamped(Vector2.LerpUnclamped(vertices[0], vertices[16], 0.5f), Vector2.LerpUnclamped(vertices[8], vertices[27], 0.75757575f), 0.5f);
 			headTop = centre + faceDirection * (height * 0.5f);
 			leftEye = Vector2.LerpUnclamped(vertices[36], vertices[39], 0.5f);
 			rightEye = Vector2.LerpUnclamped(vertices[42], vertices[45], 0.5f);
-			float num = height * 0.04f;
+			float mouthOpenGap = height * 0.04f;
 			// Squared lengths are compared so no square root is needed.
-			isMouthOpen = (vertices[62] - vertices[66]).sqrMagnitude > num * num;
+			isMouthOpen = (vertices[62] - vertices[66]).sqrMagnitude > mouthOpenGap * mouthOpenGap;
 		}
 
 		/// <summary>
@@ -82,24 +82,24 @@ public abstract class IFilter : MonoBehaviour
 		/// </summary>
 		public FaceInfo(Vector2[] in_points)
 		{
-			Vector2 vector = in_points[45] - in_points[36];
-			Vector2 vector2 = in_points[27] - in_points[8];
-			Vector2 vector3 = in_points[27] - in_points[30];
-			float magnitude = vector2.magnitude;
-			float magnitude2 = vector3.magnitude;
+			Vector2 eyeLine = in_points[45] - in_points[36];
+			Vector2 faceLine = in_points[27] - in_points[8];
+			Vector2 noseLine = in_points[27] - in_points[30];
+			float faceLength = faceLine.magnitude;
+			float noseLength = noseLine.magnitude;
 			width = (in_points[16] - in_points[0]).magnitude;
-			height = magnitude / 0.66f;
-			rollAngle = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
-			yawAngle = Mathf.Atan2(vector3.y, vector3.x) * 57.29578f - (rollAngle + 90f);
-			eyeDirection = vector.normalized;
-			noseDirection = vector3 / magnitude2;
-			faceDirection = vector2 / magnitude;
+			height = faceLength / 0.66f;
+			rollAngle = Mathf.Atan2(eyeLine.y, eyeLine.x) * 57.29578f;
+			yawAngle = Mathf.Atan2(noseLine.y, noseLine.x) * 57.29578f - (rollAngle + 90f);
+			eyeDirection = eyeLine.normalized;
+			noseDirection = noseLine / noseLength;
+			faceDirection = faceLine / faceLength;
 			centre = Vector2.LerpUnclamped(Vector2.LerpUnclamped(in_points[0], in_points[16], 0.5f), Vector2.LerpUnclamped(in_points[8], in_points[27], 0.75757575f), 0.5f);
 			headTop = centre + faceDirection * (height * 0.5f);
 			leftEye = Vector2.LerpUnclamped(in_points[36], in_points[39], 0.5f);
 			rightEye = Vector2.LerpUnclamped(in_points[42], in_points[45], 0.5f);
-			float num = height * 0.04f;
-			isMouthOpen = (in_points[62] - in_points[66]).sqrMagnitude > num * num;
+			float mouthOpenGap = height * 0.04f;
+			isMouthOpen = (in_points[62] - in_points[66]).sqrMagnitude > mouthOpenGap * mouthOpenGap;
 		}
 
 		/// <summary>
