@@ -61,7 +61,7 @@ public abstract class IFilter : MonoBehaviour
 			faceDirection = faceLine / faceLength;
 			width = (vertices[16] - vertices[0]).magnitude;
 			// Head height is scaled up from the chin-to-bridge distance, e.g. 0.33 / 0.66 = 0.5.
-			height = faceLength / 0.66f;
+			height = faceLength / k_faceSizeGuess;
 			// Roll is the eye-line angle in degrees; 57.29578 converts radians.
 			rollAngle = Mathf.Atan2(eyeLine.y, eyeLine.x) * 57.29578f;
 			// Yaw is the nose direction measured against the upright set by roll plus 90 degrees.
@@ -72,7 +72,7 @@ public abstract class IFilter : MonoBehaviour
 			headTop = centre + faceDirection * (height * 0.5f);
 			leftEye = Vector2.LerpUnclamped(vertices[36], vertices[39], 0.5f);
 			rightEye = Vector2.LerpUnclamped(vertices[42], vertices[45], 0.5f);
-			float mouthOpenGap = height * 0.04f;
+			float mouthOpenGap = height * k_mouthSizeThreshold;
 			// Squared lengths are compared so no square root is needed.
 			isMouthOpen = (vertices[62] - vertices[66]).sqrMagnitude > mouthOpenGap * mouthOpenGap;
 		}
@@ -88,7 +88,7 @@ public abstract class IFilter : MonoBehaviour
 			float faceLength = faceLine.magnitude;
 			float noseLength = noseLine.magnitude;
 			width = (in_points[16] - in_points[0]).magnitude;
-			height = faceLength / 0.66f;
+			height = faceLength / k_faceSizeGuess;
 			rollAngle = Mathf.Atan2(eyeLine.y, eyeLine.x) * 57.29578f;
 			yawAngle = Mathf.Atan2(noseLine.y, noseLine.x) * 57.29578f - (rollAngle + 90f);
 			eyeDirection = eyeLine.normalized;
@@ -98,7 +98,7 @@ public abstract class IFilter : MonoBehaviour
 			headTop = centre + faceDirection * (height * 0.5f);
 			leftEye = Vector2.LerpUnclamped(in_points[36], in_points[39], 0.5f);
 			rightEye = Vector2.LerpUnclamped(in_points[42], in_points[45], 0.5f);
-			float mouthOpenGap = height * 0.04f;
+			float mouthOpenGap = height * k_mouthSizeThreshold;
 			isMouthOpen = (in_points[62] - in_points[66]).sqrMagnitude > mouthOpenGap * mouthOpenGap;
 		}
 
