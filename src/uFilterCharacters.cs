@@ -56,9 +56,9 @@ public class FilterUnicorn : FilterCharacter
 		m_earRight.rotation = Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z);
 		// Horn height grows by at most 0.1 over its base, e.g. 1.0 to 1.1 at peak; x and z stay
 		// fixed.
-		float num = m_baseHornScale.y + value * 0.1f;
-		m_horn.localScale = new Vector3(m_baseHornScale.x, num, m_baseHornScale.z);
-		m_hornOverlay.transform.localScale = new Vector3(m_baseHornScale.x, num, m_baseHornScale.z);
+		float hornScaleY = m_baseHornScale.y + value * 0.1f;
+		m_horn.localScale = new Vector3(m_baseHornScale.x, hornScaleY, m_baseHornScale.z);
+		m_hornOverlay.transform.localScale = new Vector3(m_baseHornScale.x, hornScaleY, m_baseHornScale.z);
 		Color color = m_hornOverlay.color;
 		// Overlay alpha follows the tween, so the glow is invisible at 0 and full at peak.
 		color.a = value;
@@ -121,9 +121,9 @@ public class FilterWebby : IFilter
 		m_animDurationTotal = (float)m_framesTotal / (float)m_fps;
 		m_animDurationDescend = (float)m_framesDescendAnim / (float)m_fps;
 		m_animDurationAscend = (float)m_framesAscendAnim / (float)m_fps;
-		SkeletonAnimation component = m_webby.GetComponent<SkeletonAnimation>();
-		m_webbySkeleton = component.Skeleton;
-		m_webbyAnimState = component.AnimationState;
+		SkeletonAnimation skeletonAnimation = m_webby.GetComponent<SkeletonAnimation>();
+		m_webbySkeleton = skeletonAnimation.Skeleton;
+		m_webbyAnimState = skeletonAnimation.AnimationState;
 		// Starts hidden and unsubscribed; Activate is needed to show it.
 		Deactivate();
 	}
@@ -131,15 +131,15 @@ public class FilterWebby : IFilter
 	public override void Activate()
 	{
 		base.gameObject.SetActive(value: true);
-		Camera main = Camera.main;
-		float orthographicSize = main.orthographicSize;
-		float num = orthographicSize * main.aspect;
-		MeshRenderer component = m_webby.GetComponent<MeshRenderer>();
+		Camera mainCamera = Camera.main;
+		float orthographicSize = mainCamera.orthographicSize;
+		float halfWidth = orthographicSize * mainCamera.aspect;
+		MeshRenderer meshRenderer = m_webby.GetComponent<MeshRenderer>();
 		// Places the mesh so its lowest point sits exactly at the top screen edge and starts out
 		// of view.
-		float num2 = orthographicSize + (component.bounds.center.y - component.bounds.min.y);
+		float hiddenY = orthographicSize + (meshRenderer.bounds.center.y - meshRenderer.bounds.min.y);
 		// Right edge minus half the width keeps the whole mesh inside the screen horizontally.
-		m_hidePos = new Vector3(num - component.bounds.size.x * 0.5f, num2, 1f);
+		m_hidePos = new Vector3(halfWidth - meshRenderer.bounds.size.x * 0.5f, hiddenY, 1f);
 		m_webby.position = m_hidePos;
 		// Deactivate removes this handler, so every Activate must be paired with a Deactivate or
 		// the handler runs more than once.
@@ -171,11 +171,11 @@ public class FilterWebby : IFilter
 
 	private void StartDescendAnim()
 	{
-		Camera main = Camera.main;
-		float num = main.orthographicSize * 2f;
+		Camera mainCamera = Camera.main;
+		float screenHeight = mainCamera.orthographicSize * 2f;
 		// The drop is measured in screen heights: 1.0 on the left, 0.8 on the right.
-		float num2 = ((m_hidePos.x >= 0f) ? m_rightDescendPerc : m_leftDescendPerc);
-		Vector3 endValue = m_hidePos + new Vector3(0f, (0f - num2) * num, 0f);
+		float descendPerc = ((m_hidePos.x >= 0f) ? m_rightDescendPerc : m_leftDescendPerc);
+		Vector3 endValue = m_hidePos + new Vector3(0f, (0f - descendPerc) * screenHeight, 0f);
 		m_webby.position = m_hidePos;
 		// Flips the skeleton on the left side so it mirrors the right-side pose.
 		m_webbySkeleton.FlipX = m_hidePos.x < 0f;
