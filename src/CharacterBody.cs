@@ -99,22 +99,22 @@ public class CharacterBody
 		{
 			return null;
 		}
-		if (!OutfitBank.GetInstance().Outfits.TryGetValue(in_clothing, out OutfitData value))
+		if (!OutfitBank.GetInstance().Outfits.TryGetValue(in_clothing, out OutfitData outfit))
 		{
 			return null;
 		}
 		// Outfits in mutually exclusive categories are removed first, so at most one of them is
 		// worn.
-		OutfitCategory[] mutuallyExclusiveCategories = OutfitBank.GetMutuallyExclusiveCategories(value.GetCategory());
+		OutfitCategory[] mutuallyExclusiveCategories = OutfitBank.GetMutuallyExclusiveCategories(outfit.GetCategory());
 		for (int i = 0; i < mutuallyExclusiveCategories.Length; i++)
 		{
 			RemoveClothingInCategory(mutuallyExclusiveCategories[i]);
 		}
-		string[] slotsToDisable = value.GetSlotsToDisable();
+		string[] slotsToDisable = outfit.GetSlotsToDisable();
 		if (slotsToDisable.Length > 0)
 		{
 			RestoreSlotData restoreSlotData = new RestoreSlotData();
-			restoreSlotData.m_outfit = value;
+			restoreSlotData.m_outfit = outfit;
 			restoreSlotData.m_attachments = new Spine.Attachment[slotsToDisable.Length];
 			for (int j = 0; j < slotsToDisable.Length; j++)
 			{
@@ -125,7 +125,7 @@ public class CharacterBody
 			}
 			m_slotsToRestore.Add(restoreSlotData);
 		}
-		foreach (KeyValuePair<string, OutfitData.Slot> slot in value.Slots)
+		foreach (KeyValuePair<string, OutfitData.Slot> slot in outfit.Slots)
 		{
 			m_textureSet.OverwriteRegion(slot.Value.Attachment, slot.Value.Image);
 			if (updateData)
@@ -138,7 +138,7 @@ public class CharacterBody
 		{
 			TryPreserveModesty();
 		}
-		return value;
+		return outfit;
 	}
 
 	public bool RemoveClothing(string in_clothing)
@@ -147,11 +147,11 @@ public class CharacterBody
 		{
 			return false;
 		}
-		if (!OutfitBank.GetInstance().Outfits.TryGetValue(in_clothing, out OutfitData value))
+		if (!OutfitBank.GetInstance().Outfits.TryGetValue(in_clothing, out OutfitData outfit))
 		{
 			return false;
 		}
-		RemoveClothingInternal(value);
+		RemoveClothingInternal(outfit);
 		TryPreserveModesty();
 		return true;
 	}
@@ -164,16 +164,16 @@ public class CharacterBody
 			Clothing.Remove(slot.Key);
 		}
 		// Only the first entry for this outfit is restored and removed.
-		int num = m_slotsToRestore.FindIndex((RestoreSlotData a) => a.m_outfit == outfit);
-		if (num >= 0)
+		int restoreIndex = m_slotsToRestore.FindIndex((RestoreSlotData restoreData) => restoreData.m_outfit == outfit);
+		if (restoreIndex >= 0)
 		{
-			RestoreSlotData restoreSlotData = m_slotsToRestore[num];
+			RestoreSlotData restoreSlotData = m_slotsToRestore[restoreIndex];
 			string[] slotsToDisable = outfit.GetSlotsToDisable();
 			for (int i = 0; i < restoreSlotData.m_attachments.Length; i++)
 			{
 				SpineUtils.SetAttachment(m_skeleton, slotsToDisable[i], restoreSlotData.m_attachments[i]);
 			}
-			m_slotsToRestore.RemoveAt(num);
+			m_slotsToRestore.RemoveAt(restoreIndex);
 		}
 	}
 
@@ -195,47 +195,47 @@ public class CharacterBody
 	{
 		// Starts with all bits set and clears bits for covered areas. A long dress clears both,
 		// giving 0xFFFFFFFC.
-		uint num = uint.MaxValue;
-		foreach (KeyValuePair<string, string> item in Clothing)
+		uint modestyState = uint.MaxValue;
+		foreach (KeyValuePair<string, string> slotOutfit in Clothing)
 		{
-			if (!string.IsNullOrEmpty(item.Value) && OutfitBank.GetInstance().Outfits.TryGetValue(item.Value, out OutfitData value))
+			if (!string.IsNullOrEmpty(slotOutfit.Value) && OutfitBank.GetInstance().Outfits.TryGetValue(slotOutfit.Value, out OutfitData outfit))
 			{
-				switch (value.GetCategory())
+				switch (outfit.GetCategory())
 				{
 				case OutfitCategory.TOP:
-					num &= 0xFFFFFFFEu;
+					modestyState &= 0xFFFFFFFEu;
 					break;
 				case OutfitCategory.DRESS_LONG:
-					num &= 0xFFFFFFFEu;
-					num &= 0xFFFFFFFDu;
+					modestyState &= 0xFFFFFFFEu;
+					modestyState &= 0xFFFFFFFDu;
 					break;
 				case OutfitCategory.SHORTS:
 				case OutfitCategory.SKIRT:
 				case OutfitCategory.TROUSERS:
-					num &= 0xFFFFFFFDu;
+					modestyState &= 0xFFFFFFFDu;
 					break;
 				}
 			}
 		}
-		return num;
+		return modestyState;
 	}
 
 	public bool RemoveClothingInCategory(OutfitCategory in_category)
 	{
 		// Matches are collected first, because removing while enumerating Clothing would throw.
-		List<OutfitData> list = new List<OutfitData>(5);
-		foreach (KeyValuePair<string, string> item in Clothing)
+		List<OutfitData> outfitsToRemove = new List<OutfitData>(5);
+		foreach (KeyValuePair<string, string> slotOutfit in Clothing)
 		{
-			if (!string.IsNullOrEmpty(item.Value) && OutfitBank.GetInstance().Outfits.TryGetValue(item.Value, out OutfitData value) && value.GetCategory() == in_category)
+			if (!string.IsNullOrEmpty(slotOutfit.Value) && OutfitBank.GetInstance().Outfits.TryGetValue(slotOutfit.Value, out OutfitData outfit) && outfit.GetCategory() == in_category)
 			{
-				list.Add(value);
+				outfitsToRemove.Add(outfit);
 			}
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < outfitsToRemove.Count; i++)
 		{
-			RemoveClothingInternal(list[i]);
+			RemoveClothingInternal(outfitsToRemove[i]);
 		}
-		return list.Count > 0;
+		return outfitsToRemove.Count > 0;
 	}
 
 	public void ConvertToDisplayOnly()
@@ -248,9 +248,9 @@ public class CharacterBody
 	{
 		Data data = new Data();
 		data.Clothing = new HashSet<string>();
-		foreach (KeyValuePair<string, string> item in Clothing)
+		foreach (KeyValuePair<string, string> slotOutfit in Clothing)
 		{
-			data.Clothing.Add(item.Value);
+			data.Clothing.Add(slotOutfit.Value);
 		}
 		return data;
 	}
@@ -263,9 +263,9 @@ public class CharacterBody
 		{
 			if (in_data != null && in_data.Clothing != null)
 			{
-				foreach (string item in in_data.Clothing)
+				foreach (string outfitId in in_data.Clothing)
 				{
-					AddClothing(item);
+					AddClothing(outfitId);
 				}
 			}
 		}
