@@ -180,12 +180,12 @@ public class CharacterBody
 	private void TryPreserveModesty()
 	{
 		uint modestyPreserveState = GetModestyPreserveState();
-		if ((modestyPreserveState & 1) > 0)
+		if ((modestyPreserveState & k_toplessFlag) > 0)
 		{
 			// The first outfit listed under TOP or SHORTS is used as the default cover.
 			AddClothing(OutfitBank.GetInstance().OutfitsByCategory[OutfitCategory.TOP][0], false);
 		}
-		if ((modestyPreserveState & 2) > 0)
+		if ((modestyPreserveState & k_bottomlessFlag) > 0)
 		{
 			AddClothing(OutfitBank.GetInstance().OutfitsByCategory[OutfitCategory.SHORTS][0], false);
 		}
