@@ -90,12 +90,12 @@ public class CharacterAvatar
 	public CharacterAvatar(Character in_char, Transform in_trans, ExtendedTaggedResources.Levels in_level, CharacterAttachments.AttachmentPolicy attachmentPolicy, CharacterBody.ClothingMode clothingMode, HairMode in_hairMode, int in_flags)
 	{
 		SkeletonAnim = in_trans.gameObject.GetComponent<SkeletonAnimation>();
-		MeshRenderer component = in_trans.gameObject.GetComponent<MeshRenderer>();
+		MeshRenderer meshRenderer = in_trans.gameObject.GetComponent<MeshRenderer>();
 		// Bit 8 set means pre-rendered; the texture set is built with that flag and no makeup is
 		// created.
-		bool flag = (in_flags & 8) != 0;
-		AnimController = new CharacterAnimationController(SkeletonAnim, component, in_char.Name);
-		m_textureSet = new CharacterTextureSet(in_char.Name, SkeletonAnim, in_level, flag);
+		bool isPreRendered = (in_flags & 8) != 0;
+		AnimController = new CharacterAnimationController(SkeletonAnim, meshRenderer, in_char.Name);
+		m_textureSet = new CharacterTextureSet(in_char.Name, SkeletonAnim, in_level, isPreRendered);
 		Char = in_char;
 		Trans = in_trans;
 		Body = new CharacterBody(CharacterUtils.CharacterToName(in_char.Char), SkeletonAnim.Skeleton, m_textureSet, false, clothingMode);
@@ -114,7 +114,7 @@ public class CharacterAvatar
 		}
 		Body.ApplyData(Char.BodyData);
 		Attachments.ApplyData(Char.AttachmentsData, this);
-		if (!flag)
+		if (!isPreRendered)
 		{
 			MakeUp = new CharacterMakeUp(in_char, m_textureSet);
 			MakeUp.ApplyData(Char.MakeUpData);
