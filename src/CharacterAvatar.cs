@@ -93,7 +93,7 @@ public class CharacterAvatar
 		MeshRenderer meshRenderer = in_trans.gameObject.GetComponent<MeshRenderer>();
 		// Bit 8 set means pre-rendered; the texture set is built with that flag and no makeup is
 		// created.
-		bool isPreRendered = (in_flags & 8) != 0;
+		bool isPreRendered = (in_flags & k_preRendered) != 0;
 		AnimController = new CharacterAnimationController(SkeletonAnim, meshRenderer, in_char.Name);
 		m_textureSet = new CharacterTextureSet(in_char.Name, SkeletonAnim, in_level, isPreRendered);
 		Char = in_char;
@@ -104,7 +104,7 @@ public class CharacterAvatar
 		{
 			Hair = Trans.GetComponentInChildren<HairHead>();
 			Hair.SetAvatar(this);
-			Hair.Init(in_level, (in_flags & 1) == 0, in_hairMode == HairMode.FIXED, Character.GetHairTexturePersistenceFileName(Char) + ".png");
+			Hair.Init(in_level, (in_flags & k_editHair) == 0, in_hairMode == HairMode.FIXED, Character.GetHairTexturePersistenceFileName(Char) + ".png");
 		}
 		else
 		{
@@ -121,7 +121,7 @@ public class CharacterAvatar
 			MakeUp.ApplyLoadedTexture();
 			// Makeup textures are loaded, applied and then unloaded unless makeup is editable
 			// (flag 4).
-			if ((in_flags & 4) == 0)
+			if ((in_flags & k_editMakeup) == 0)
 			{
 				MakeUp.UnloadTextures();
 			}
