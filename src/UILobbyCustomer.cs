@@ -102,10 +102,10 @@ public class UILobbyCustomer : UIBMonoAnimated
 		else
 		{
 			// The event button looks live only when enabled, unlocked and not completed.
-			bool flag = in_enabled && in_lockType == UIButtonStatus.LockType.NONE && !in_completed;
-			m_eventButton.GetComponent<UIButtonAnimation>().Attract = flag;
-			m_eventButton.GetComponent<UnityEngine.UI.Image>().enabled = flag;
-			m_eventButton.transform.Find("Icon").GetComponent<UISpriteSetter>().SetSprite(flag ? "Icon_SalonEvent01" : "Icon_SalonEvent_Locked");
+			bool eventLive = in_enabled && in_lockType == UIButtonStatus.LockType.NONE && !in_completed;
+			m_eventButton.GetComponent<UIButtonAnimation>().Attract = eventLive;
+			m_eventButton.GetComponent<UnityEngine.UI.Image>().enabled = eventLive;
+			m_eventButton.transform.Find("Icon").GetComponent<UISpriteSetter>().SetSprite(eventLive ? "Icon_SalonEvent01" : "Icon_SalonEvent_Locked");
 		}
 	}
 
