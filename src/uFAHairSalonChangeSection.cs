@@ -44,23 +44,23 @@ public static class FAHairSalonChangeSectionStatic
 {
 	public static FlowActionResult Execute(FlowState in_currentState, FSHairSalon.Section in_section, FAHairSalonChangeSection.RelativeChange in_relativeChange, UISelectionType in_selectionType)
 	{
-		FSHairSalon fSHairSalon = in_currentState as FSHairSalon;
-		if (fSHairSalon == null)
+		FSHairSalon hairSalonState = in_currentState as FSHairSalon;
+		if (hairSalonState == null)
 		{
 			return FlowActionResult.NO_ACTION;
 		}
 		if (in_section == FSHairSalon.Section.NONE)
 		{
-			int num = (int)fSHairSalon.CurrentSection;
+			int sectionIndex = (int)hairSalonState.CurrentSection;
 			// Any value other than PREVIOUS moves forward, including NONE.
-			num = ((in_relativeChange != FAHairSalonChangeSection.RelativeChange.PREVIOUS) ? (num + 1) : (num - 1));
+			sectionIndex = ((in_relativeChange != FAHairSalonChangeSection.RelativeChange.PREVIOUS) ? (sectionIndex + 1) : (sectionIndex - 1));
 			// Clamped to 0..5, so stepping past either end stays on the first or last section.
-			fSHairSalon.SetSection((FSHairSalon.Section)Mathf.Clamp(num, 0, 5), in_selectionType);
+			hairSalonState.SetSection((FSHairSalon.Section)Mathf.Clamp(sectionIndex, 0, 5), in_selectionType);
 		}
 		else
 		{
 			// An explicit section wins and the relative change is ignored.
-			fSHairSalon.SetSection(in_section, in_selectionType);
+			hairSalonState.SetSection(in_section, in_selectionType);
 		}
 		return FlowActionResult.EXECUTED;
 	}
