@@ -33,9 +33,9 @@ public class UIAnimationRotation : UIAnimationBase<float>
 	{
 		// Keeps the current X and Y rotation and only replaces Z; this is world rotation, not
 		// local.
-		Vector3 vector = m_rectTransform.rotation.eulerAngles;
-		vector.z = in_value;
-		m_rectTransform.rotation = Quaternion.Euler(vector.x, vector.y, vector.z);
+		Vector3 eulerAngles = m_rectTransform.rotation.eulerAngles;
+		eulerAngles.z = in_value;
+		m_rectTransform.rotation = Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z);
 	}
 
 	#endregion
