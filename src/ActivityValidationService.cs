@@ -56,8 +56,8 @@ public class ActivityValidationService : QDTService
         float splitResult = distribution / in_sparkleCount;
         for (int i = 0; i < in_sparkleCount; i++)
         {
-            GameObject obj = GameObject.Instantiate(m_sparklePrefab, in_ceremonySource, Quaternion.identity);
-            ProgressSparkleMono sparkle = obj.GetComponent<ProgressSparkleMono>();
+            GameObject sparkleObject = GameObject.Instantiate(m_sparklePrefab, in_ceremonySource, Quaternion.identity);
+            ProgressSparkleMono sparkle = sparkleObject.GetComponent<ProgressSparkleMono>();
             sparkle.Init(splitResult, in_ceremonySource, m_validateButtonPosition, this);
             // Each sparkle is tracked as a transaction.
             AddTransaction(sparkle);
