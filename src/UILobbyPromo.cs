@@ -72,8 +72,8 @@ public class UILobbyPromo : UILobbyPanel
 	public void SetDiscountPercentage(int discountPercentage)
 	{
 		// Rounds down to a multiple of 5, e.g. 37 becomes 35.
-		int num = discountPercentage / 5 * 5;
-		m_discountText.SetParams(num);
+		int roundedDiscount = discountPercentage / 5 * 5;
+		m_discountText.SetParams(roundedDiscount);
 	}
 
 	public void SetDescription(string key)
