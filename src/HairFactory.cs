@@ -24,7 +24,7 @@ public static class HairFactory {
 
 	    if ( in_length > 0.0f )
 		{
-		    int numSegs = (int)Mathf.FloorToInt( in_length / resLength );
+		    int numSegs = Mathf.FloorToInt( in_length / resLength );
 
 		    float fixableLength = 0.0f;
 	
