@@ -20,8 +20,8 @@ public class FADressUpApplyClothing : MonoBehaviour, IFlowActionMono, IFADressUp
 		{
 			// The current state must be FSDressUp; any other state fails the cast and throws on
 			// the null.
-			FSDressUp fSDressUp = currentState as FSDressUp;
-			return fSDressUp.ApplyClothing(clothing, true);
+			FSDressUp dressUpState = currentState as FSDressUp;
+			return dressUpState.ApplyClothing(clothing, true);
 		}
 	}
 }
