@@ -5,15 +5,15 @@ public class FAEventLaunchSpookygram : MonoBehaviour, IFlowActionMono
 {
 	public FlowActionResult Execute(FlowState state)
 	{
-		FSSpookygram fSSpookygram = new FSSpookygram(goToCharSelectOnClose: true, FSSpookygram.LaunchPath.FROM_EVENT);
+		FSSpookygram spookygramState = new FSSpookygram(goToCharSelectOnClose: true, FSSpookygram.LaunchPath.FROM_EVENT);
 		// The event is validated when the new state runs, before any gift box appears.
-		fSSpookygram.AddFAIntent(new FAValidateEventCommand());
+		spookygramState.AddFAIntent(new FAValidateEventCommand());
 		// A gift box modal is queued only when another event reward remains.
 		if (EventRewardMetadata.GetInstance().GetNextEventReward() != null)
 		{
-			fSSpookygram.AddFAIntent(new FAPushModalCommand(FlowStateType.EVENT_GIFTBOX));
+			spookygramState.AddFAIntent(new FAPushModalCommand(FlowStateType.EVENT_GIFTBOX));
 		}
-		state.GetFlowService().ChangeState(fSSpookygram);
+		state.GetFlowService().ChangeState(spookygramState);
 		return FlowActionResult.EXECUTED;
 	}
 }
