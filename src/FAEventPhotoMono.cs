@@ -8,10 +8,10 @@ public class FAEventPhotoMono : MonoBehaviour, IFlowActionMono
 	{
 		// Copies the frame texture so the post keeps its image even after the frame changes.
 		Texture texture = Object.Instantiate(GetComponent<UIPhotoFrame>().Image.texture);
-		Vector2 vector = RectTransformUtility.WorldToScreenPoint(Camera.main, base.transform.position);
-		FSEventCreateImagePost fSEventCreateImagePost = new FSEventCreateImagePost(FSSpookygramCreateImagePost.ImageType.Character, vector, base.transform);
-		fSEventCreateImagePost.CreateImagePost(texture);
-		LocalDirector.GetInstance().GetService<FlowService>().PushState(fSEventCreateImagePost);
+		Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, base.transform.position);
+		FSEventCreateImagePost createImagePostState = new FSEventCreateImagePost(FSSpookygramCreateImagePost.ImageType.Character, screenPoint, base.transform);
+		createImagePostState.CreateImagePost(texture);
+		LocalDirector.GetInstance().GetService<FlowService>().PushState(createImagePostState);
 		// Draws this frame above its siblings while the post state is open.
 		base.transform.SetAsLastSibling();
 		GlobalDirector.Service<AnalyticsService>().LogLoopStepEvent(AnalyticsService.LoopSteps.CHOOSE_PHOTO, ignoreOnSubsequentLoops: true);
