@@ -81,13 +81,13 @@ public class FAHairReset : MonoBehaviour, IFlowActionMono
 			// stack.
 			m_flowState = LocalDirector.GetInstance().GetService<FlowService>().GetStateInStack(FlowStateLayer.MAIN);
 			State = ResetState.CONFIRMING;
-			FSYesNoDialog fSYesNoDialog = new FSYesNoDialog("TITLE_RESET_HAIR", "BODY_RESET_HAIR", null, null);
+			FSYesNoDialog resetConfirmDialog = new FSYesNoDialog("TITLE_RESET_HAIR", "BODY_RESET_HAIR", null, null);
 			FlowTransaction flowTransaction = new FlowTransaction();
 			flowTransaction.AddStateCommand(FlowTransaction.State.APPROVED, new FAResetHairConfirmCommand(this, in_confirm: true));
 			flowTransaction.AddStateCommand(FlowTransaction.State.DENIED, new FAResetHairConfirmCommand(this, in_confirm: false));
-			fSYesNoDialog.SetInvocationTransaction(flowTransaction);
+			resetConfirmDialog.SetInvocationTransaction(flowTransaction);
 			m_flowState.AddTransaction(flowTransaction);
-			m_flowState.GetFlowService().PushState(fSYesNoDialog);
+			m_flowState.GetFlowService().PushState(resetConfirmDialog);
 			return FlowActionResult.EXECUTED;
 		}
 		return FlowActionResult.NOT_EXECUTED;
