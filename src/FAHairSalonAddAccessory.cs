@@ -15,13 +15,13 @@ public class FAHairSalonAddAccessory : MonoBehaviour, IFlowActionMono
 
 	public static FlowActionResult Execute(FlowState in_state, Accessory.Data in_accessory)
 	{
-		FSHairSalonAccessorize fSHairSalonAccessorize = in_state as FSHairSalonAccessorize;
+		FSHairSalonAccessorize accessorizeState = in_state as FSHairSalonAccessorize;
 		// Does nothing outside the accessorize state or with no accessory set.
-		if (fSHairSalonAccessorize == null || in_accessory == null)
+		if (accessorizeState == null || in_accessory == null)
 		{
 			return FlowActionResult.NOT_EXECUTED;
 		}
-		fSHairSalonAccessorize.CreateAccessory(in_accessory);
+		accessorizeState.CreateAccessory(in_accessory);
 		return FlowActionResult.EXECUTED;
 	}
 }
