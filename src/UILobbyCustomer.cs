@@ -91,12 +91,12 @@ public class UILobbyCustomer : UIBMonoAnimated
 		{
 			// Index into m_activityButtonStatus is the activity type value; the array must cover
 			// every non-event type, with null entries skipped.
-			UIButtonStatus uIButtonStatus = m_activityButtonStatus[(int)in_type];
-			if (uIButtonStatus != null)
+			UIButtonStatus buttonStatus = m_activityButtonStatus[(int)in_type];
+			if (buttonStatus != null)
 			{
-				uIButtonStatus.Enabled = in_enabled;
-				uIButtonStatus.Lock = in_lockType;
-				uIButtonStatus.Complete = in_completed;
+				buttonStatus.Enabled = in_enabled;
+				buttonStatus.Lock = in_lockType;
+				buttonStatus.Complete = in_completed;
 			}
 		}
 		else
