@@ -47,9 +47,9 @@ public class CharacterAvatarService : Service
 	public override void ServiceLateUpdate()
 	{
 		// Attachments are updated in late update so they follow bones after animation has run.
-		foreach (CharacterAvatar value in m_characters.Values)
+		foreach (CharacterAvatar avatar in m_characters.Values)
 		{
-			value.Attachments.UpdateAttachments();
+			avatar.Attachments.UpdateAttachments();
 		}
 	}
 
@@ -57,31 +57,31 @@ public class CharacterAvatarService : Service
 	{
 		// Names must be unique: a second avatar for a character with the same name returns null
 		// and creates nothing.
-		foreach (Character key in m_characters.Keys)
+		foreach (Character existingCharacter in m_characters.Keys)
 		{
-			if (key.Name == in_char.Name)
+			if (existingCharacter.Name == in_char.Name)
 			{
 				return null;
 			}
 		}
-		GameObject gameObject = new GameObject("CharacterContainer");
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		GameObject original = Resources.Load<GameObject>(k_prefabForResourceLevels[(int)m_resourceLevel]);
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(original);
+		GameObject container = new GameObject("CharacterContainer");
+		container.transform.localScale = Vector3.one;
+		container.transform.localPosition = Vector3.zero;
+		container.transform.localRotation = Quaternion.identity;
+		GameObject rigPrefab = Resources.Load<GameObject>(k_prefabForResourceLevels[(int)m_resourceLevel]);
+		GameObject rig = UnityEngine.Object.Instantiate(rigPrefab);
 		// The rig keeps its world pose when parented; worldPosition moves the rig while localScale
 		// scales the container.
-		gameObject2.transform.SetParent(gameObject.transform, true);
+		rig.transform.SetParent(container.transform, true);
 		if (worldPosition.HasValue)
 		{
-			gameObject2.transform.position = worldPosition.Value;
+			rig.transform.position = worldPosition.Value;
 		}
 		if (localScale.HasValue)
 		{
-			gameObject.transform.localScale = localScale.Value;
+			container.transform.localScale = localScale.Value;
 		}
-		CharacterAvatar characterAvatar = new CharacterAvatar(in_char, gameObject2.transform, m_resourceLevel, attachmentPolicy, clothingMode, hairMode, in_editFlags);
+		CharacterAvatar characterAvatar = new CharacterAvatar(in_char, rig.transform, m_resourceLevel, attachmentPolicy, clothingMode, hairMode, in_editFlags);
 		CharacterAnimationService service = m_ownerDirector.GetService<CharacterAnimationService>();
 		if (service != null)
 		{
@@ -96,25 +96,25 @@ public class CharacterAvatarService : Service
 
 	public CharacterAvatar TryGetAvatar(Character in_char)
 	{
-		CharacterAvatar value = null;
-		m_characters.TryGetValue(in_char, out value);
-		return value;
+		CharacterAvatar avatar = null;
+		m_characters.TryGetValue(in_char, out avatar);
+		return avatar;
 	}
 
 	public bool DestroyAvatar(Character in_char)
 	{
-		CharacterAvatar value;
-		if (!m_characters.TryGetValue(in_char, out value))
+		CharacterAvatar avatar;
+		if (!m_characters.TryGetValue(in_char, out avatar))
 		{
 			return false;
 		}
 		// Hair roots are deleted before textures are unloaded and the object is destroyed.
-		if (value.Hair != null)
+		if (avatar.Hair != null)
 		{
-			value.Hair.DeleteRoots();
+			avatar.Hair.DeleteRoots();
 		}
-		value.UnloadTextures();
-		UnityEngine.Object.Destroy(value.Trans.gameObject);
+		avatar.UnloadTextures();
+		UnityEngine.Object.Destroy(avatar.Trans.gameObject);
 		in_char.SetAvatar(null);
 		m_characters.Remove(in_char);
 		return true;
@@ -124,15 +124,15 @@ public class CharacterAvatarService : Service
 	{
 		// The dictionary is cleared only after the loop, since removing entries while enumerating
 		// would throw.
-		foreach (CharacterAvatar value in m_characters.Values)
+		foreach (CharacterAvatar avatar in m_characters.Values)
 		{
-			if (value.Hair != null)
+			if (avatar.Hair != null)
 			{
-				value.Hair.DeleteRoots();
+				avatar.Hair.DeleteRoots();
 			}
-			value.Char.SetAvatar(null);
-			value.UnloadTextures();
-			UnityEngine.Object.Destroy(value.Trans.gameObject);
+			avatar.Char.SetAvatar(null);
+			avatar.UnloadTextures();
+			UnityEngine.Object.Destroy(avatar.Trans.gameObject);
 		}
 		m_characters.Clear();
 		return true;
