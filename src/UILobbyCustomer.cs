@@ -38,9 +38,9 @@ public class UILobbyCustomer : UIBMonoAnimated
 		m_cameraControl = Object.FindObjectOfType<MenuCameraControl>();
 		m_sceneController = Object.FindObjectOfType<LobbySceneController>();
 		m_activityList = m_UIContainer.transform.GetComponentsInChildren<UIAppearStaggeredList>();
-		Transform transform = m_requestBubble.transform.Find("Activity_Button");
-		m_requestButtonAction = transform.GetComponent<FAGenericMessage>();
-		m_requestButtonImage = transform.GetComponent<UISpriteSetter>();
+		Transform activityButton = m_requestBubble.transform.Find("Activity_Button");
+		m_requestButtonAction = activityButton.GetComponent<FAGenericMessage>();
+		m_requestButtonImage = activityButton.GetComponent<UISpriteSetter>();
 	}
 
 	public override void UpdateInitializationState()
