@@ -11,9 +11,9 @@ public class UILobbyInformation : UILobbyPanel
 	public override void StartInitializationState()
 	{
 		base.StartInitializationState();
-		GameObject gameObject = GameObjectUtils.FindChildByName(m_UIContainer, "AudioOff");
-		UnityEngine.UI.Toggle component = gameObject.GetComponent<UnityEngine.UI.Toggle>();
+		GameObject audioOffObject = GameObjectUtils.FindChildByName(m_UIContainer, "AudioOff");
+		UnityEngine.UI.Toggle audioOffToggle = audioOffObject.GetComponent<UnityEngine.UI.Toggle>();
 		// Set after base setup, which finds m_UIContainer.
-		component.isOn = (GlobalDirector.Service<AudioService>().MuteMode == AudioMuteMode.MUTED);
+		audioOffToggle.isOn = (GlobalDirector.Service<AudioService>().MuteMode == AudioMuteMode.MUTED);
 	}
 }
