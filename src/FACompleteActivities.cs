@@ -7,9 +7,9 @@ public class FACompleteActivities : MonoBehaviour, IFlowActionMono
 	{
 		Game game = GlobalDirector.Service<GameService>().GetGame();
 		// Validates every activity of the active customer, whatever their current state.
-		foreach (Game.Activity value in game.GetActiveCustomer().Activities.Values)
+		foreach (Game.Activity activity in game.GetActiveCustomer().Activities.Values)
 		{
-			value.Validate();
+			activity.Validate();
 		}
 		return FlowActionResult.EXECUTED;
 	}
