@@ -37,21 +37,21 @@ public class MakeUpBank
 	void CreateOutfitsByCategoryDictionary()
 	{
 		MakeUpByCategory.Clear();
-		foreach (var item in MakeUp)
+		foreach (var entry in MakeUp)
 		{
-			MakeUpCategory category = item.Value.GetCategory();
+			MakeUpCategory category = entry.Value.GetCategory();
 
-			List<string> outfits = null;
+			List<string> makeUpNames = null;
 			if (!MakeUpByCategory.ContainsKey(category))
 			{
-				outfits = new List<string>();
-				MakeUpByCategory.Add(category, outfits);
+				makeUpNames = new List<string>();
+				MakeUpByCategory.Add(category, makeUpNames);
 			}
 			else
 			{
-				outfits = MakeUpByCategory[category];
+				makeUpNames = MakeUpByCategory[category];
 			}
-			outfits.Add(item.Key);
+			makeUpNames.Add(entry.Key);
 		}
 	}
 }
