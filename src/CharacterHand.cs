@@ -147,36 +147,36 @@ public class CharacterHand
 		// k_fingerNames order.
 		for (int i = 0; i < 5; i++)
 		{
-			GameObject val = UnityEngine.Object.Instantiate(m_nailTouchAreaPrefab);
-			val.transform.localPosition = Vector3.zero;
-			val.transform.localScale = Vector3.one;
-			val.transform.localRotation = Quaternion.identity;
-			BoneAttachment boneAttachment = new BoneAttachment(val.transform, m_skeletonAnim, m_skeletonAnim.Skeleton.FindBone(CharacterNails.GetBoneForRegion((CharacterNails.Regions)i)));
+			GameObject touchAreaObject = UnityEngine.Object.Instantiate(m_nailTouchAreaPrefab);
+			touchAreaObject.transform.localPosition = Vector3.zero;
+			touchAreaObject.transform.localScale = Vector3.one;
+			touchAreaObject.transform.localRotation = Quaternion.identity;
+			BoneAttachment boneAttachment = new BoneAttachment(touchAreaObject.transform, m_skeletonAnim, m_skeletonAnim.Skeleton.FindBone(CharacterNails.GetBoneForRegion((CharacterNails.Regions)i)));
 			boneAttachment.PositionOffset = Vector3.zero;
 			boneAttachment.RotationOffset = Quaternion.identity;
-			NailTouchArea component = val.GetComponent<NailTouchArea>();
-			component.Region = (CharacterNails.Regions)i;
-			m_nailTouchAreas.Add((CharacterNails.Regions)i, component);
-			MakeUpSticker component2 = val.GetComponent<MakeUpSticker>();
-			TutorialTrackerMono tutorialTrackerMono = val.gameObject.AddComponent<TutorialTrackerMono>();
+			NailTouchArea nailTouchArea = touchAreaObject.GetComponent<NailTouchArea>();
+			nailTouchArea.Region = (CharacterNails.Regions)i;
+			m_nailTouchAreas.Add((CharacterNails.Regions)i, nailTouchArea);
+			MakeUpSticker touchAreaSticker = touchAreaObject.GetComponent<MakeUpSticker>();
+			TutorialTrackerMono tutorialTrackerMono = touchAreaObject.gameObject.AddComponent<TutorialTrackerMono>();
 			tutorialTrackerMono.TrackPosition = true;
 			tutorialTrackerMono.RenameTracker("NailTouchArea_" + k_fingerNames[i]);
 			// Each finger adds two attachments but one sticker, so Stickers holds only the touch
 			// areas.
 			NailTouchAttachments.Attachments.Add(boneAttachment);
-			NailTouchAttachments.Stickers.Add(component2);
+			NailTouchAttachments.Stickers.Add(touchAreaSticker);
 			// An empty tracker follows each ring bone so tutorials can point at a ring slot.
-			GameObject val2 = new GameObject("RingSlotTracker_" + k_fingerNames[i]);
-			val2.transform.localPosition = Vector3.zero;
-			val2.transform.localScale = Vector3.one;
-			val2.transform.localRotation = Quaternion.identity;
-			BoneAttachment boneAttachment2 = new BoneAttachment(val2.transform, m_skeletonAnim, m_ringBones[i]);
-			boneAttachment2.PositionOffset = Vector3.zero;
-			boneAttachment2.RotationOffset = Quaternion.identity;
-			NailTouchAttachments.Attachments.Add(boneAttachment2);
-			TutorialTrackerMono tutorialTrackerMono2 = val2.gameObject.AddComponent<TutorialTrackerMono>();
-			tutorialTrackerMono2.TrackPosition = true;
-			tutorialTrackerMono2.RenameTracker("RingSlotTracker_" + k_fingerNames[i]);
+			GameObject ringSlotTracker = new GameObject("RingSlotTracker_" + k_fingerNames[i]);
+			ringSlotTracker.transform.localPosition = Vector3.zero;
+			ringSlotTracker.transform.localScale = Vector3.one;
+			ringSlotTracker.transform.localRotation = Quaternion.identity;
+			BoneAttachment ringSlotAttachment = new BoneAttachment(ringSlotTracker.transform, m_skeletonAnim, m_ringBones[i]);
+			ringSlotAttachment.PositionOffset = Vector3.zero;
+			ringSlotAttachment.RotationOffset = Quaternion.identity;
+			NailTouchAttachments.Attachments.Add(ringSlotAttachment);
+			TutorialTrackerMono ringSlotTutorialTracker = ringSlotTracker.gameObject.AddComponent<TutorialTrackerMono>();
+			ringSlotTutorialTracker.TrackPosition = true;
+			ringSlotTutorialTracker.RenameTracker("RingSlotTracker_" + k_fingerNames[i]);
 		}
 	}
 
@@ -220,7 +220,7 @@ public class CharacterHand
 	public GameObject AddRing(string in_sprite, string in_bone = null, bool in_rebuild = false)
 	{
 		Spine.Bone bone = null;
-		int num = -1;
+		int ringIndex = -1;
 		// With no bone given the first vacant slot in finger order is used; all five taken returns
 		// null.
 		if (string.IsNullOrEmpty(in_bone))
@@ -231,7 +231,7 @@ public class CharacterHand
 				{
 					bone = m_ringBones[i];
 					in_bone = k_ringBones[i];
-					num = i;
+					ringIndex = i;
 					break;
 				}
 			}
@@ -249,7 +249,7 @@ public class CharacterHand
 						return null;
 					}
 					bone = m_ringBones[j];
-					num = j;
+					ringIndex = j;
 					break;
 				}
 			}
@@ -258,28 +258,28 @@ public class CharacterHand
 		{
 			return null;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(m_ringPrefab);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = k_ringScale;
-		UISpriteSetter componentInChildren = gameObject.GetComponentInChildren<UISpriteSetter>();
-		componentInChildren.m_atlas = "NailAccessories";
-		componentInChildren.SetSprite(in_sprite);
-		BoneAttachment boneAttachment = new BoneAttachment(gameObject.transform, m_skeletonAnim, bone);
+		GameObject ringObject = UnityEngine.Object.Instantiate(m_ringPrefab);
+		ringObject.transform.localPosition = Vector3.zero;
+		ringObject.transform.localScale = k_ringScale;
+		UISpriteSetter spriteSetter = ringObject.GetComponentInChildren<UISpriteSetter>();
+		spriteSetter.m_atlas = "NailAccessories";
+		spriteSetter.SetSprite(in_sprite);
+		BoneAttachment boneAttachment = new BoneAttachment(ringObject.transform, m_skeletonAnim, bone);
 		boneAttachment.PositionOffset = Vector3.zero;
 		boneAttachment.RotationOffset = Quaternion.identity;
-		boneAttachment.Adjust(k_ringAdjustments[num]);
-		MakeUpSticker component = gameObject.GetComponent<MakeUpSticker>();
-		component.Attachment = boneAttachment;
-		component.ImageName = in_sprite;
-		component.Atlas = "NailAccessories";
-		component.SortingOrder = 2;
-		component.SetSortingOrder(m_avatar.SortingOrder);
+		boneAttachment.Adjust(k_ringAdjustments[ringIndex]);
+		MakeUpSticker ringSticker = ringObject.GetComponent<MakeUpSticker>();
+		ringSticker.Attachment = boneAttachment;
+		ringSticker.ImageName = in_sprite;
+		ringSticker.Atlas = "NailAccessories";
+		ringSticker.SortingOrder = 2;
+		ringSticker.SetSortingOrder(m_avatar.SortingOrder);
 		Attachments.Attachments.Add(boneAttachment);
-		Attachments.Stickers.Add(component);
+		Attachments.Stickers.Add(ringSticker);
 		// The first ring placed is tagged for the tutorial, checked before it is added to Rings.
 		if (Rings.Count == 0)
 		{
-			TutorialTrackerMono tutorialTrackerMono = component.gameObject.AddComponent<TutorialTrackerMono>();
+			TutorialTrackerMono tutorialTrackerMono = ringSticker.gameObject.AddComponent<TutorialTrackerMono>();
 			tutorialTrackerMono.TrackPosition = true;
 			tutorialTrackerMono.RenameTracker("FirstRing");
 		}
@@ -289,7 +289,7 @@ public class CharacterHand
 			TutorialBank.GetInstance().ProcessMessage("RingCreated");
 		}
 		boneAttachment.Update();
-		return gameObject;
+		return ringObject;
 	}
 
 	public bool ReattachRing(MakeUpSticker in_ring, string in_bone)
@@ -300,14 +300,14 @@ public class CharacterHand
 		{
 			return false;
 		}
-		int num = -1;
+		int ringIndex = -1;
 		Spine.Bone bone = null;
 		for (int i = 0; i < k_ringBones.Length; i++)
 		{
 			if (k_ringBones[i] == in_bone)
 			{
 				bone = m_ringBones[i];
-				num = i;
+				ringIndex = i;
 				break;
 			}
 		}
@@ -319,7 +319,7 @@ public class CharacterHand
 		boneAttachment.AttachToBone(m_skeletonAnim, bone);
 		boneAttachment.PositionOffset = Vector3.zero;
 		boneAttachment.RotationOffset = Quaternion.identity;
-		boneAttachment.Adjust(k_ringAdjustments[num]);
+		boneAttachment.Adjust(k_ringAdjustments[ringIndex]);
 		Rings.Add(in_bone, in_ring.ImageName);
 		return true;
 	}
@@ -341,18 +341,18 @@ public class CharacterHand
 	{
 		int result = -1;
 		// Starts at the snap distance, so only bones closer than 4 units can win; -1 means none.
-		float num = 4f;
+		float closestDistance = 4f;
 		for (int i = 0; i < m_ringBones.Length; i++)
 		{
 			if (!Rings.ContainsKey(k_ringBones[i]))
 			{
 				// Bone coordinates are skeleton-local and are moved into world space before
 				// measuring.
-				float num2 = Vector2.Distance(in_pos, m_skeletonAnim.transform.TransformPoint(new Vector2(m_ringBones[i].worldX, m_ringBones[i].worldY)));
-				if (num2 < num)
+				float distance = Vector2.Distance(in_pos, m_skeletonAnim.transform.TransformPoint(new Vector2(m_ringBones[i].worldX, m_ringBones[i].worldY)));
+				if (distance < closestDistance)
 				{
 					result = i;
-					num = num2;
+					closestDistance = distance;
 				}
 			}
 		}
@@ -401,29 +401,29 @@ public class CharacterHand
 
 	private void UpdateNailTouchAreaVisiblityAnimation()
 	{
-		float num = m_nailTouchAreaVisibility;
+		float visibility = m_nailTouchAreaVisibility;
 		switch (m_nailTouchAreaAnimation)
 		{
 		case NailTouchAreaAnimation.OFF:
-			num = Mathf.Clamp01(m_nailTouchAreaVisibility - LordeRix.Time.getDeltaTime(TimeChannel.GAME) * 2f);
+			visibility = Mathf.Clamp01(m_nailTouchAreaVisibility - LordeRix.Time.getDeltaTime(TimeChannel.GAME) * 2f);
 			break;
 		case NailTouchAreaAnimation.ON:
-			num = Mathf.Clamp01(m_nailTouchAreaVisibility + LordeRix.Time.getDeltaTime(TimeChannel.GAME) * 2f);
+			visibility = Mathf.Clamp01(m_nailTouchAreaVisibility + LordeRix.Time.getDeltaTime(TimeChannel.GAME) * 2f);
 			break;
 		case NailTouchAreaAnimation.PULSE:
 			// Time wraps over 4π while the sine uses only 0 to 2π and is clamped to 0 to 1, so
 			// each cycle is a bump then an equal pause. At speed 2 a full cycle takes 2π seconds,
 			// about 6.3.
 			m_nailTouchAreaEffectTime = Mathf.Repeat(m_nailTouchAreaEffectTime + LordeRix.Time.getDeltaTime(TimeChannel.GAME) * 2f, (float)Math.PI * 4f);
-			num = Mathf.Clamp01(Mathf.Sin(Mathf.Clamp(m_nailTouchAreaEffectTime, 0f, (float)Math.PI * 2f)));
+			visibility = Mathf.Clamp01(Mathf.Sin(Mathf.Clamp(m_nailTouchAreaEffectTime, 0f, (float)Math.PI * 2f)));
 			break;
 		}
-		if (m_nailTouchAreaVisibility != num)
+		if (m_nailTouchAreaVisibility != visibility)
 		{
 			// The value is scaled by 0.75 for display; the unscaled value is kept so the next
 			// frame starts from it.
-			SetNailTouchAreaVisibility(num * 0.75f);
-			m_nailTouchAreaVisibility = num;
+			SetNailTouchAreaVisibility(visibility * 0.75f);
+			m_nailTouchAreaVisibility = visibility;
 		}
 	}
 
