@@ -272,7 +272,7 @@ public class CharacterHand
 		ringSticker.Attachment = boneAttachment;
 		ringSticker.ImageName = in_sprite;
 		ringSticker.Atlas = "NailAccessories";
-		ringSticker.SortingOrder = 2;
+		ringSticker.SortingOrder = k_ringSortingOrder;
 		ringSticker.SetSortingOrder(m_avatar.SortingOrder);
 		Attachments.Attachments.Add(boneAttachment);
 		Attachments.Stickers.Add(ringSticker);
@@ -341,7 +341,7 @@ public class CharacterHand
 	{
 		int result = -1;
 		// Starts at the snap distance, so only bones closer than 4 units can win; -1 means none.
-		float closestDistance = 4f;
+		float closestDistance = k_ringSnapDistance;
 		for (int i = 0; i < m_ringBones.Length; i++)
 		{
 			if (!Rings.ContainsKey(k_ringBones[i]))
@@ -405,10 +405,10 @@ public class CharacterHand
 		switch (m_nailTouchAreaAnimation)
 		{
 		case NailTouchAreaAnimation.OFF:
-			visibility = Mathf.Clamp01(m_nailTouchAreaVisibility - LordeRix.Time.getDeltaTime(TimeChannel.GAME) * 2f);
+			visibility = Mathf.Clamp01(m_nailTouchAreaVisibility - LordeRix.Time.getDeltaTime(TimeChannel.GAME) * k_nailTouchAreaAnimationFadeSpeed);
 			break;
 		case NailTouchAreaAnimation.ON:
-			visibility = Mathf.Clamp01(m_nailTouchAreaVisibility + LordeRix.Time.getDeltaTime(TimeChannel.GAME) * 2f);
+			visibility = Mathf.Clamp01(m_nailTouchAreaVisibility + LordeRix.Time.getDeltaTime(TimeChannel.GAME) * k_nailTouchAreaAnimationFadeSpeed);
 			break;
 		case NailTouchAreaAnimation.PULSE:
 			// Time wraps over 4π while the sine uses only 0 to 2π and is clamped to 0 to 1, so
