@@ -72,26 +72,26 @@ public class UILobbyAge : UIBase
 		m_rightMostSlotIndex = m_leftMostSlotIndex + m_numbers.Length - 1;
 		m_viewport = GameObjectUtils.FindChildByName(m_UIContainer, "Viewport").transform as RectTransform;
 		m_uiCamera = GameObject.Find("ForegroundUICamera").GetComponent<Camera>();
-		int num = 0;
+		int slotIndex = 0;
 		// Layout starts with the number 10 at slot 0, so 10 is shown selected at first; 0 is shown
 		// as "-".
-		int num2 = 10;
+		int age = 10;
 		for (int i = 0; i < m_numbers.Length; i++)
 		{
-			m_numberSlotIndex[num2] = num;
-			GameObject gameObject = Object.Instantiate(m_numberPrefab);
-			m_numbers[num2] = gameObject.GetComponent<TMPro.TMP_Text>();
-			m_numbers[num2].transform.SetParent(m_viewport.transform, worldPositionStays: false);
-			m_numbers[num2].transform.localPosition = new Vector3((float)num * 200f, 0f, 0f);
-			m_numbers[num2].text = num2.ToString();
-			if (num2 == 0)
+			m_numberSlotIndex[age] = slotIndex;
+			GameObject numberObject = Object.Instantiate(m_numberPrefab);
+			m_numbers[age] = numberObject.GetComponent<TMPro.TMP_Text>();
+			m_numbers[age].transform.SetParent(m_viewport.transform, worldPositionStays: false);
+			m_numbers[age].transform.localPosition = new Vector3((float)slotIndex * 200f, 0f, 0f);
+			m_numbers[age].text = age.ToString();
+			if (age == 0)
 			{
-				m_numbers[num2].text = "-";
+				m_numbers[age].text = "-";
 			}
 			// Number index and slot advance together, so m_numbers[n] always holds the text for
 			// age n.
-			num2 = (num2 + 1) % m_numbers.Length;
-			num = Wrap(num + 1, m_leftMostSlotIndex, m_rightMostSlotIndex);
+			age = (age + 1) % m_numbers.Length;
+			slotIndex = Wrap(slotIndex + 1, m_leftMostSlotIndex, m_rightMostSlotIndex);
 		}
 		m_defaultColour = m_numbers[0].color;
 		m_worldOffsetBetweenNumbers = Mathf.Abs(m_numbers[1].transform.position.x - m_numbers[0].transform.position.x);
@@ -134,21 +134,21 @@ public class UILobbyAge : UIBase
 	{
 		if (m_state == State.DRAGGING)
 		{
-			float num = m_lastWorldInputTimes[1] - m_lastWorldInputTimes[0];
-			float num2 = m_lastWorldInputPositions[1] - m_lastWorldInputPositions[0];
+			float interval = m_lastWorldInputTimes[1] - m_lastWorldInputTimes[0];
+			float distance = m_lastWorldInputPositions[1] - m_lastWorldInputPositions[0];
 			// A last drag step older than 0.4 s counts as a stop with no fling; a zero interval
 			// would divide by zero.
-			if (num > 0.4f || num <= 0f)
+			if (interval > 0.4f || interval <= 0f)
 			{
 				m_velocity = 0f;
 			}
 			else
 			{
-				m_velocity = num2 / num;
+				m_velocity = distance / interval;
 			}
-			float num3 = (m_velocity > 0f) ? 1 : ((m_velocity < 0f) ? (-1f) : 0f);
+			float direction = (m_velocity > 0f) ? 1 : ((m_velocity < 0f) ? (-1f) : 0f);
 			// Fling speed is capped at 50 world units per second, keeping the sign.
-			m_velocity = Mathf.Min(Mathf.Abs(m_velocity), 50f) * num3;
+			m_velocity = Mathf.Min(Mathf.Abs(m_velocity), 50f) * direction;
 			m_state = State.SNAPPING;
 		}
 	}
@@ -188,17 +188,17 @@ public class UILobbyAge : UIBase
 			m_numbers[i].transform.Translate(moveBy, 0f, 0f);
 			// Positions are in local units, 200 per slot; a number crossing either end moves to
 			// the other end by the same overshoot.
-			float num = ((float)m_rightMostSlotIndex + 0.5f) * 200f;
-			float num2 = ((float)m_leftMostSlotIndex - 0.5f) * 200f;
-			if (m_numbers[i].transform.localPosition.x >= num)
+			float rightEdge = ((float)m_rightMostSlotIndex + 0.5f) * 200f;
+			float leftEdge = ((float)m_leftMostSlotIndex - 0.5f) * 200f;
+			if (m_numbers[i].transform.localPosition.x >= rightEdge)
 			{
-				float num3 = m_numbers[i].transform.localPosition.x - num;
-				m_numbers[i].transform.localPosition = new Vector3(num2 + num3, 0f, 0f);
+				float overshoot = m_numbers[i].transform.localPosition.x - rightEdge;
+				m_numbers[i].transform.localPosition = new Vector3(leftEdge + overshoot, 0f, 0f);
 			}
-			else if (m_numbers[i].transform.localPosition.x <= num2)
+			else if (m_numbers[i].transform.localPosition.x <= leftEdge)
 			{
-				float num4 = m_numbers[i].transform.localPosition.x - num2;
-				m_numbers[i].transform.localPosition = new Vector3(num + num4, 0f, 0f);
+				float overshoot = m_numbers[i].transform.localPosition.x - leftEdge;
+				m_numbers[i].transform.localPosition = new Vector3(rightEdge + overshoot, 0f, 0f);
 			}
 			// Slot index is the nearest slot, so GetSelectedAge and snapping follow the live
 			// position.
@@ -220,8 +220,8 @@ public class UILobbyAge : UIBase
 			{
 				for (int j = 0; j < m_numbers.Length; j++)
 				{
-					int num = m_numberSlotIndex[j];
-					m_numbers[j].transform.localPosition = Vector3.Lerp(m_numbers[j].transform.localPosition, new Vector3((float)num * 200f, 0f, 0f), Time.deltaTime * 5f);
+					int slotIndex = m_numberSlotIndex[j];
+					m_numbers[j].transform.localPosition = Vector3.Lerp(m_numbers[j].transform.localPosition, new Vector3((float)slotIndex * 200f, 0f, 0f), Time.deltaTime * 5f);
 				}
 				if (Mathf.Abs(m_numbers[0].transform.localPosition.x - (float)m_numberSlotIndex[0] * 200f) <= 10f)
 				{
@@ -246,9 +246,9 @@ public class UILobbyAge : UIBase
 				return;
 			}
 			// Spins at ten slots per second and never overshoots m_spinDist.
-			float num2 = Mathf.Min(m_worldOffsetBetweenNumbers * 10f * Time.deltaTime, m_spinDist - m_currentSpinDist);
-			m_currentSpinDist += num2;
-			MoveCarousel(num2);
+			float spinStep = Mathf.Min(m_worldOffsetBetweenNumbers * 10f * Time.deltaTime, m_spinDist - m_currentSpinDist);
+			m_currentSpinDist += spinStep;
+			MoveCarousel(spinStep);
 		}
 	}
 
