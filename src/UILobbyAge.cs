@@ -82,7 +82,7 @@ public class UILobbyAge : UIBase
 			GameObject numberObject = Object.Instantiate(m_numberPrefab);
 			m_numbers[age] = numberObject.GetComponent<TMPro.TMP_Text>();
 			m_numbers[age].transform.SetParent(m_viewport.transform, worldPositionStays: false);
-			m_numbers[age].transform.localPosition = new Vector3((float)slotIndex * 200f, 0f, 0f);
+			m_numbers[age].transform.localPosition = new Vector3(slotIndex * k_offsetBetweenNumbers, 0f, 0f);
 			m_numbers[age].text = age.ToString();
 			if (age == 0)
 			{
@@ -188,8 +188,8 @@ public class UILobbyAge : UIBase
 			m_numbers[i].transform.Translate(moveBy, 0f, 0f);
 			// Positions are in local units, 200 per slot; a number crossing either end moves to
 			// the other end by the same overshoot.
-			float rightEdge = ((float)m_rightMostSlotIndex + 0.5f) * 200f;
-			float leftEdge = ((float)m_leftMostSlotIndex - 0.5f) * 200f;
+			float rightEdge = (m_rightMostSlotIndex + 0.5f) * k_offsetBetweenNumbers;
+			float leftEdge = (m_leftMostSlotIndex - 0.5f) * k_offsetBetweenNumbers;
 			if (m_numbers[i].transform.localPosition.x >= rightEdge)
 			{
 				float overshoot = m_numbers[i].transform.localPosition.x - rightEdge;
@@ -202,7 +202,7 @@ public class UILobbyAge : UIBase
 			}
 			// Slot index is the nearest slot, so GetSelectedAge and snapping follow the live
 			// position.
-			m_numberSlotIndex[i] = Mathf.RoundToInt(m_numbers[i].transform.localPosition.x / 200f);
+			m_numberSlotIndex[i] = Mathf.RoundToInt(m_numbers[i].transform.localPosition.x / k_offsetBetweenNumbers);
 		}
 	}
 
@@ -221,9 +221,9 @@ public class UILobbyAge : UIBase
 				for (int j = 0; j < m_numbers.Length; j++)
 				{
 					int slotIndex = m_numberSlotIndex[j];
-					m_numbers[j].transform.localPosition = Vector3.Lerp(m_numbers[j].transform.localPosition, new Vector3((float)slotIndex * 200f, 0f, 0f), Time.deltaTime * 5f);
+					m_numbers[j].transform.localPosition = Vector3.Lerp(m_numbers[j].transform.localPosition, new Vector3(slotIndex * k_offsetBetweenNumbers, 0f, 0f), Time.deltaTime * 5f);
 				}
-				if (Mathf.Abs(m_numbers[0].transform.localPosition.x - (float)m_numberSlotIndex[0] * 200f) <= 10f)
+				if (Mathf.Abs(m_numbers[0].transform.localPosition.x - m_numberSlotIndex[0] * k_offsetBetweenNumbers) <= 10f)
 				{
 					m_state = State.IDLE;
 				}
