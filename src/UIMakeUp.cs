@@ -350,7 +350,7 @@ public class UIMakeUp : UIActivity
                                 GameObject selectButton = Instantiate(prefab);
                                 selectButton.transform.SetParent(subMenu, false);
 
-                                FAMakeUpApply fAMakeUpApply = selectButton.GetComponentInChildren<FAMakeUpApply>();
+                                FAMakeUpApply makeUpApply = selectButton.GetComponentInChildren<FAMakeUpApply>();
 
                                 LockBank.LockInfo lockInfo = LockBank.GetInstance().GetLockInfo(makeUpIds[k]);
                                 LockBank.LockType lockType = lockInfo != null ? lockInfo.lockType : LockBank.LockType.NONE;
@@ -362,7 +362,7 @@ public class UIMakeUp : UIActivity
                                     lockInfo.SetTempCategory(k_lockCategoryPrefix + menuPairings[j].m_uiElementName);
                                 }
 
-                                fAMakeUpApply.Setup(menuPairings[j].m_activity, makeUpIds[k], lockType);
+                                makeUpApply.Setup(menuPairings[j].m_activity, makeUpIds[k], lockType);
                                 
                                 UIButtonInteractionController interactionController = selectButton.GetComponentInChildren<UIButtonInteractionController>();
                                 interactionController.SetBase(this);
@@ -418,9 +418,9 @@ public class UIMakeUp : UIActivity
             }
             
             // The manager is initialised after all children exist, so it can pick up every button.
-            UINavigationManager uINavigationManager = subMenu.GetComponent<UINavigationManager>();
-            uINavigationManager.Init();
-            uINavigationManager.DeselectAll(UISelectionType.AUTO);
+            UINavigationManager subMenuNavManager = subMenu.GetComponent<UINavigationManager>();
+            subMenuNavManager.Init();
+            subMenuNavManager.DeselectAll(UISelectionType.AUTO);
         }
     }
 
@@ -442,7 +442,7 @@ public class UIMakeUp : UIActivity
                     GameObject selectButton = Instantiate(prefab);
                     selectButton.transform.SetParent(subMenu, false);
 
-                    FAMakeUpApply fAMakeUpApply = selectButton.GetComponentInChildren<FAMakeUpApply>();
+                    FAMakeUpApply makeUpApply = selectButton.GetComponentInChildren<FAMakeUpApply>();
 
                     LockBank.LockInfo lockInfo = LockBank.GetInstance().GetLockInfo(palette[j]);
                     LockBank.LockType lockType = lockInfo != null ? lockInfo.lockType : LockBank.LockType.NONE;
@@ -452,7 +452,7 @@ public class UIMakeUp : UIActivity
                         lockInfo.SetTempCategory(k_lockCategoryPrefix + menuPairings[i].m_uiElementName);
                     }
 
-                    fAMakeUpApply.Setup(menuPairings[i].m_activity, palette[j], lockType);
+                    makeUpApply.Setup(menuPairings[i].m_activity, palette[j], lockType);
 
                     UIButtonInteractionController interactionController = selectButton.GetComponentInChildren<UIButtonInteractionController>();
                     interactionController.SetBase(this);
@@ -497,9 +497,9 @@ public class UIMakeUp : UIActivity
                 }
             }
             
-            UINavigationManager uINavigationManager = subMenu.GetComponent<UINavigationManager>();
-            uINavigationManager.Init();
-            uINavigationManager.DeselectAll(UISelectionType.AUTO);
+            UINavigationManager subMenuNavManager = subMenu.GetComponent<UINavigationManager>();
+            subMenuNavManager.Init();
+            subMenuNavManager.DeselectAll(UISelectionType.AUTO);
         }
     }
 
@@ -523,7 +523,7 @@ public class UIMakeUp : UIActivity
                     GameObject selectButton = Instantiate(prefab);
                     selectButton.transform.SetParent(subMenu, false);
 
-                    FAMakeUpApply fAMakeUpApply = selectButton.GetComponentInChildren<FAMakeUpApply>();
+                    FAMakeUpApply makeUpApply = selectButton.GetComponentInChildren<FAMakeUpApply>();
 
                     LockBank.LockInfo lockInfo = LockBank.GetInstance().GetLockInfo(stickerBank[i].Id);
                     LockBank.LockType lockType = lockInfo != null ? lockInfo.lockType : LockBank.LockType.NONE;
@@ -533,7 +533,7 @@ public class UIMakeUp : UIActivity
                         lockInfo.SetTempCategory(k_lockCategoryPrefix + menuPairings[j].m_uiElementName);
                     }
                    
-                    fAMakeUpApply.Setup(menuPairings[j].m_activity, stickerBank[i].Id, lockType);
+                    makeUpApply.Setup(menuPairings[j].m_activity, stickerBank[i].Id, lockType);
 
                     UIButtonInteractionController interactionController = selectButton.GetComponentInChildren<UIButtonInteractionController>();
                     // For the STICKERS activity this gives "SFX_Tool_Use_STICKERS".
@@ -597,9 +597,9 @@ public class UIMakeUp : UIActivity
             eraseButton.transform.SetParent(menu, false);
             
             string makeUpId = "Eraser";
-            FAMakeUpApply fAMakeUpApply = eraseButton.GetComponentInChildren<FAMakeUpApply>();
+            FAMakeUpApply makeUpApply = eraseButton.GetComponentInChildren<FAMakeUpApply>();
             // Erasers are never locked.
-            fAMakeUpApply.Setup(menuPairings[i].m_activity, makeUpId, LockBank.LockType.NONE);
+            makeUpApply.Setup(menuPairings[i].m_activity, makeUpId, LockBank.LockType.NONE);
 
             UIButtonInteractionController interactionController = eraseButton.GetComponentInChildren<UIButtonInteractionController>();
             interactionController.m_onClickSfxId = "SFX_Tool_Select_ERASE";
@@ -617,10 +617,10 @@ public class UIMakeUp : UIActivity
 
             // The eraser joins the menu's existing submenu manager, which was created during
             // button setup, so erasers must be built after the colour and bank buttons.
-            UINavigationManager manMan = menu.GetComponentInChildren<UINavigationManager>(true);
-            manMan.AddNavElement(navElement);
+            UINavigationManager subMenuNavManager = menu.GetComponentInChildren<UINavigationManager>(true);
+            subMenuNavManager.AddNavElement(navElement);
 
-            manMan.DeselectAll(UISelectionType.AUTO);
+            subMenuNavManager.DeselectAll(UISelectionType.AUTO);
         }
     }
 
