@@ -693,10 +693,10 @@ public class StatService : Service
             ConditionName = in_conditionName;
             EventName = in_eventName;
             m_target = in_target;
-            Game mGame = GlobalDirector.Service<GameService>().GetGame();
+            Game game = GlobalDirector.Service<GameService>().GetGame();
             // A new condition resumes from the saved event total modulo the target. With a total
             // of 7 and a target of 3 it starts at 1. A target of 0 throws here.
-            m_count = mGame.GetPersistentInt(EventName) % m_target;
+            m_count = game.GetPersistentInt(EventName) % m_target;
         }
 
         public string ConditionName
