@@ -58,8 +58,8 @@ public class UILargeStoreItemMono : IUIStoreItemMono, ILayoutElement
 	}
 
 	/// <summary>
-	/// Price and image key come in the reverse order from the base declaration, so callers must
-	/// pass them by position as the base declares.
+	/// The store passes the price fourth and the image key fifth (UIStore.ShowItems), which is this
+	/// override's own order and the reverse of the base's parameter names.
 	/// </summary>
 	public override void Show(string messageId, string name, string description, string price, string imageKey, float delay, float duration, bool available)
 	{
