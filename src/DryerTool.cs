@@ -113,9 +113,6 @@ public class DryerTool : HairTool
       head.SignalMergeActiveSorting();
     }
 
-    // The whole drag duration is scored again on release, on top of the per-frame deltas already
-    // added.
-    AddScore(m_time);
     ParticleService.Stop(SalonParticleService.ParticleType.DRYER);
     EndAudio();
   }

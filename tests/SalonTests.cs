@@ -119,6 +119,10 @@ public class SalonTests
             run.Send("DRYER");
             run.Send(k_strokeOverTheHair);
             Assert.Empty((System.Collections.IList)masked.GetValue(mask));
+
+            // The dryer scores the time it blows, once.
+            System.Reflection.FieldInfo blown = typeof(DryerTool).GetField("m_time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Equal((float)blown.GetValue(TestRun.Local<ToolService>().CurrentTool), RewardBank.GetInstance().GetRewardCumulativeScore("HairTool_Dryer"), 3);
         }
     }
 
