@@ -199,10 +199,10 @@ public class HorizontalItemScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDr
 
         TextMeshProUGUI closestItemText = closestItem.GetComponent<TextMeshProUGUI>();
 
-        m_textToClean.Enqueue(closestItemText);
-
         if (closestItemText)
         {
+            m_textToClean.Enqueue(closestItemText);
+
             float distanceToClose = ((RectTransform)m_scrollRect.transform).InverseTransformPoint(m_closestItem.position).x;
             float width = closestItem.GetComponent<RectTransform>().sizeDelta.x;
 
