@@ -29,7 +29,7 @@ public class OutfitBank
     /// </summary>
     static readonly OutfitCategory[][] k_exclusions =
     {
-            new OutfitCategory[] { OutfitCategory.DRESS_LONG }, // dress_long
+            new OutfitCategory[] { OutfitCategory.BODY }, // body
             new OutfitCategory[] { OutfitCategory.TOP, OutfitCategory.DRESS_LONG }, // top
             new OutfitCategory[] { OutfitCategory.DRESS_LONG, OutfitCategory.TOP, OutfitCategory.TROUSERS, OutfitCategory.SKIRT, OutfitCategory.SHORTS }, // bottom+
             new OutfitCategory[] { OutfitCategory.TROUSERS, OutfitCategory.DRESS_LONG, OutfitCategory.SKIRT, OutfitCategory.SHORTS }, // bottom
